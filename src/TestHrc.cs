@@ -8,7 +8,6 @@ using Sfs2X.Util;
 using Sfs2X.Requests;
 using Sfs2X.Protocol.Serialization;
 using com.dalneVex.valvaNix.client;
-using com.dalneVex.valvaNix.client.utility.objectUtility;
 using com.dalneVex.valvaNix.client.utility.logger;
 
 /// <summary>

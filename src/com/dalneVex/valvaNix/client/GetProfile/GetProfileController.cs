@@ -5,7 +5,6 @@ using com.dalneVex.valvaNix.common.networkObject;
 using UnityEngine;
 using Sfs2X.Util;
 using Sfs2X.Requests;
-using com.dalneVex.valvaNix.client.messageHandler.lobbySystem;
 
 namespace com.dalneVex.valvaNix.client.GetProfile
 {

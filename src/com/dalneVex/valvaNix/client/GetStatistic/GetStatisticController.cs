@@ -1,15 +1,10 @@
 using com.dalneVex.valvaNix.client.messageHandler;
 using com.dalneVex.valvaNix.client.messageHandler.commonSystem;
 using com.dalneVex.valvaNix.client.messageHandler.profileSystem;
-using com.dalneVex.valvaNix.client.messageHandler.tableManagementSystem;
-using com.dalneVex.valvaNix.client.scriptedEvent.userProfile.ui;
 using com.dalneVex.valvaNix.common.networkObject;
-using com.dalneVex.valvaNix.gameCore.tableManager;
-using com.dalneVex.valvaNix.gameCore.tableManager.poker.texasHoldem;
 using UnityEngine;
 using Sfs2X.Util;
 using Sfs2X.Requests;
-using com.dalneVex.valvaNix.client.messageHandler.lobbySystem;
 using System.Collections.Generic;
 
 namespace com.dalneVex.valvaNix.client.GetStatistic

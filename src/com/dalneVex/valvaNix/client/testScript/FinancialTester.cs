@@ -3,13 +3,11 @@ using System;
 using System.Collections.Generic;
 using com.dalneVex.valvaNix.client.utility.logger;
 using com.dalneVex.valvaNix.common;
-using com.dalneVex.valvaNix.common.networkConst;
 using com.dalneVex.valvaNix.common.networkObject;
 using com.dalneVex.valvaNix.client.messageHandler;
 using com.dalneVex.valvaNix.client.messageHandler.commonSystem;
 using com.dalneVex.valvaNix.client.messageHandler.accountSystem;
 using com.dalneVex.valvaNix.client.messageHandler.financialSystem;
-using com.dalneVex.valvaNix.client.utility.config;
 
 namespace com.dalneVex.valvaNix.client.testScript
 {

@@ -450,6 +450,12 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			messageDialog.showConfirmDialog(infoMessage, localize);
 			
 			messageDialog.clearAfterClickedEvent();
+			if (!string.IsNullOrEmpty(nextScene)) {
+				messageDialog.afterClickedEvent += (isYes) => {
+					LoadingSceneUiController.setNextScene(nextScene);
+					SceneManager.LoadScene("loading");
+				};
+			}
 		}
 		
 		private void onChangeState() {
@@ -875,7 +881,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 									case "raise":
 										
 										if (GameManager.getSingleton().getSubscribeRoomGroup() == "club") {
-											addMessageChatBox(displayName + " " + Localization.Get("bet") + ConverterUtility.centiCreditToCreditString(user.GetVariable("bet").GetIntValue()) + ".");
+											addMessageChatBox(displayName + " " + Localization.Get("raised") + ConverterUtility.centiCreditToCreditString(user.GetVariable("bet").GetIntValue()) + ".");
 										}
 										else{
 											addMessageChatBox(displayName + " " + Localization.Get("raised") + user.GetVariable("bet").GetIntValue() + ".");
@@ -1775,6 +1781,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		
 		public System.Collections.IEnumerator disableAddOnBtn (float delay) {
 			yield return new WaitForSeconds(delay);
+			addOnButton.SetActive(false);
 		}
 		
 		private void onRequestAddOnRs(bool result, string description, int seatId, int newStack, bool isRebuy, int userId) {

@@ -1,9 +1,6 @@
 using UnityEngine;
-using com.dalneVex.valvaNix.client.enums;
 using com.dalneVex.valvaNix.client.gameSettings;
-using com.dalneVex.valvaNix.client.observerPattern.eventArgs;
 using com.dalneVex.valvaNix.client.utility.logger;
-using com.dalneVex.valvaNix.common.enums;
 using com.dalneVex.valvaNix.common.networkObject;
 using Sfs2X.Entities;
 

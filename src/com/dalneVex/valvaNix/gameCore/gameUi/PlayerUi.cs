@@ -344,9 +344,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         return true;
                     else
                         return false;
-                // A FOLD pre-action sends the fold from inside this check and reports success.
+                // A FOLD pre-action is always valid; setActiveTurn sends it.
                 case PREDICT_ACTION.FOLD:
-                    this.onFoldButtonClicked();
                     return true;
                 // CALL_ANY always proceeds, and setActiveTurn picks the concrete action.
                 case PREDICT_ACTION.CALL_ANY:
@@ -399,16 +398,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                             }
                             else
                             {
-                                // findMaxRaise already counts in server units. In club rooms it is
-                                // multiplied by 100 here as well.
-                                if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
-                                { 
-                                    GameManager.getSingleton().getPlayer().raise(Mathf.RoundToInt(this.findMaxRaise()*100));
-                                }
-                                else
-                                {
-                                    GameManager.getSingleton().getPlayer().raise(Mathf.RoundToInt(this.findMaxRaise()));
-                                }
+                                // findMaxRaise already counts in server units, club rooms included.
+                                GameManager.getSingleton().getPlayer().raise(Mathf.RoundToInt(this.findMaxRaise()));
                             }
                             break;
                     }

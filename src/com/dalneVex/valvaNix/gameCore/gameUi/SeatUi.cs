@@ -371,7 +371,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         break;
                     case "check":
                         NGUITools.SetActive(actionCheck, false);
-                        callValueLabel.text = ConverterUtility.centiCreditToCreditShortString(0f);
+                        checkValueLabel.text = ConverterUtility.centiCreditToCreditShortString(0f);
                         break;
                     case "fold":
                         NGUITools.SetActive(actionFold, false);

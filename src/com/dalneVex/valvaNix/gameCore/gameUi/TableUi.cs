@@ -12,7 +12,6 @@ using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.common;
 using com.dalneVex.valvaNix.client.testScript;
 using com.dalneVex.valvaNix.common.networkObject;
-using com.dalneVex.valvaNix.common.networkObject.qc;
 
 
 using com.dalneVex.valvaNix.gameCore.player;
@@ -1272,7 +1271,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			GameManager.GAMESTATE gameState = GameManager.getSingleton ().getCurrentGameState ();
 
-			if (gameState >= GameManager.GAMESTATE.FLOP) 
+			if (gameState >= GameManager.GAMESTATE.PREFLOP) 
 			{
 				int maxBetRangeSeat = 3;
 

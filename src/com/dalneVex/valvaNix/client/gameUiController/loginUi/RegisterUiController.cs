@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.dalneVex.valvaNix.gameCore.mainGame;
-using com.dalneVex.valvaNix.client.constant;
 using com.dalneVex.valvaNix.client.gameSettings;
 using Sfs2X.Requests;
 using Sfs2X.Entities.Data;

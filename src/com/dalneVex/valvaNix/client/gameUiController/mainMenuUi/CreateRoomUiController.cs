@@ -6,7 +6,6 @@ using Sfs2X.Requests;
 using Sfs2X.Requests.Game;
 using UnityEngine.SceneManagement;
 using com.dalneVex.valvaNix.client.utility;
-using com.dalneVex.valvaNix.client.constant;
 using com.dalneVex.valvaNix.client.tutorial;
 using com.dalneVex.valvaNix.client.gameSettings;
 

@@ -406,9 +406,9 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
         {
             List<int> result = new List<int>();
 
-            // Window start is position modulo 200: a position of 650 gives 50, covering rows 50 to
-            // 59; a negative position gives a negative start, and such indices are skipped.
-            int i = Mathf.RoundToInt(scrollViewlastUpdatePos) % 200;
+            // Window start is the row at the position, rows being 200 apart: a position of 650
+            // gives row 3, covering rows 3 to 12; negative indices are skipped.
+            int i = Mathf.RoundToInt(scrollViewlastUpdatePos) / 200;
             for (int j = i; j < i + 10; j++)
             {
                 if (j >= 0 && j < roomList.Count)

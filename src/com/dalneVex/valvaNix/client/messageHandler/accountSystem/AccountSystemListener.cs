@@ -125,6 +125,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.accountSystem
 				// Expects the server's login data to hold a "userData" class object; the cast
 				// fails if another type is registered under that key.
 				UserData myInfo = (UserData)paramz.GetClass ("userData");
+				UserProfileManager.getSingleton ().setLocalUserData (myInfo);
 				if (isDebugMode ()) {
 					logMgr.logIncomingInfo ("AccountSystemListener.parseLogin userData=" + myInfo + "]");
 				}

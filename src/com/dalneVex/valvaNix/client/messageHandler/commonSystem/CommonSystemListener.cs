@@ -1,9 +1,9 @@
 using UnityEngine;
+using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
 using com.dalneVex.valvaNix.client.utility.logger;
 using Sfs2X.Logging;
-using com.dalneVex.valvaNix.client.message;
 
 namespace com.dalneVex.valvaNix.client.messageHandler.commonSystem
 {

@@ -4,14 +4,9 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Logging;
 using Sfs2X.Util;
-using com.dalneVex.valvaNix.client.translation;
 using System.Collections;
-using com.dalneVex.valvaNix.client.service.tempData;
 using com.dalneVex.valvaNix.client.utility;
 using UnityEngine;
-using com.dalneVex.valvaNix.client.service.tableData.shortData;
-using com.dalneVex.valvaNix.client.service.tableData;
-using com.dalneVex.valvaNix.client.service.tableGameplay;
 using com.dalneVex.valvaNix.client.utility.logger;
 
 namespace com.dalneVex.valvaNix.client.messageHandler.gameSystem

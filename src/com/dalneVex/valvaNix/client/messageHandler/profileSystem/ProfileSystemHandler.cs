@@ -1,5 +1,3 @@
-using com.dalneVex.valvaNix.client.service.tempData;
-using com.dalneVex.valvaNix.client.service.tempData.profile;
 using com.dalneVex.valvaNix.client.utility;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;

@@ -8,14 +8,8 @@ using Sfs2X.Requests;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using com.dalneVex.valvaNix.common.networkObject;
-using com.dalneVex.valvaNix.client.networkManager;
 using com.dalneVex.valvaNix.client.EditProfile;
-using com.dalneVex.valvaNix.client.userManager;
 using com.dalneVex.valvaNix.client.utility.logger;
-using com.dalneVex.valvaNix.client.utility.singleton;
-using com.dalneVex.valvaNix.client.account.lobbyAccount;
-using GameAnalyticsSDK;
-using com.dalneVex.valvaNix.client.gameAnalytics;
 
 
 namespace com.dalneVex.valvaNix.client.messageHandler.profileSystem

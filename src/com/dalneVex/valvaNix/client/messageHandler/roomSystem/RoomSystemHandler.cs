@@ -2,7 +2,6 @@ using Sfs2X.Requests;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Match;
 using Sfs2X.Entities.Variables;
-using com.dalneVex.valvaNix.common.command.system;
 using com.dalneVex.valvaNix.common.networkObject;
 using com.dalneVex.valvaNix.client.utility.logger;
 
@@ -17,6 +16,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
 		public bool subscribeRoomGroup(string groupId)
 		{
 			if(isDebugMode()) logMgr.logOutgoingInfo("RoomSystemHandler.subscribeRoomGroup groupId=" + groupId);
+			com.dalneVex.valvaNix.gameCore.mainGame.GameManager.getSingleton().setSubscribeRoomGroup(groupId);
 			return sendMessage(new SubscribeRoomGroupRequest(groupId));
 		}
 

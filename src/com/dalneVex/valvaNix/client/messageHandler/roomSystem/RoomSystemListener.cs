@@ -5,11 +5,8 @@ using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using System.Collections.Generic;
 using com.dalneVex.valvaNix.common.networkObject;
-using com.dalneVex.valvaNix.common.extension.system;
 using com.dalneVex.valvaNix.client.gameUiController.tournamentUi;
 using com.dalneVex.valvaNix.client.utility.logger;
-using GameAnalyticsSDK;
-using com.dalneVex.valvaNix.client.gameAnalytics;
 
 namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
 {
@@ -38,7 +35,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
         /// Filled in by parseRoomFindResult only when no onRoomFindResult callback is set; it must
         /// be assigned before such a search result arrives.
         /// </summary>
-        public TournamentListProperties activeTournament; //for checking if there is any tournament available
+        public TournamentListProperties activeTournament = new TournamentListProperties(); //for checking if there is any tournament available
 
         /// <summary>
         /// Every listener is registered on the same SmartFox instance; each parse method forwards

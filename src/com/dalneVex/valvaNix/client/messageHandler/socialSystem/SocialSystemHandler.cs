@@ -1,6 +1,5 @@
 using Sfs2X.Requests;
 using Sfs2X.Entities.Data;
-using com.dalneVex.valvaNix.common.command.system;
 using com.dalneVex.valvaNix.client.utility.logger;
 
 

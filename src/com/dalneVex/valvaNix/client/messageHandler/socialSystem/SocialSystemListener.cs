@@ -9,10 +9,8 @@ using Sfs2X.Requests;
 using com.dalneVex.valvaNix.client.utility.logger;
 using com.dalneVex.valvaNix.common.networkObject;
 using com.dalneVex.valvaNix.client.security;
-using com.dalneVex.valvaNix.client.hotroom;
 using com.dalneVex.valvaNix.client.messageHandler;
 using com.dalneVex.valvaNix.client.utility;
-using com.dalneVex.valvaNix.gameCore.constant;
 
 namespace com.dalneVex.valvaNix.client.messageHandler.socialSystem
 {

@@ -7,7 +7,6 @@ using Sfs2X.Entities.Data;
 
 using UnityEngine;
 
-using com.dalneVex.valvaNix.client.hotroom;
 using com.dalneVex.valvaNix.client.utility;
 using com.dalneVex.valvaNix.client.utility.logger;
 using com.dalneVex.valvaNix.client.messageHandler;

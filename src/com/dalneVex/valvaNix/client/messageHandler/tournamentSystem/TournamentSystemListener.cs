@@ -6,14 +6,8 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X;
 using com.dalneVex.valvaNix.client.messageHandler;
-using com.dalneVex.valvaNix.client.hotroom;
-using com.dalneVex.valvaNix.gameCore.constant;
 using com.dalneVex.valvaNix.common.networkObject;
-using com.dalneVex.valvaNix.client.ui;
 using com.dalneVex.valvaNix.gameCore.mainGame;
-using com.dalneVex.valvaNix.gameCore.mainGame.manager;
-using com.dalneVex.valvaNix.gameCore.mainGame.entity;
-using strange.extensions.signal.impl;
 using com.dalneVex.valvaNix.client.utility.logger;
 
 

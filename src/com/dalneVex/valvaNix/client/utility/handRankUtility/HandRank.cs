@@ -360,9 +360,8 @@ public static class HandRank
 	
 	/// <summary>
 	/// Enumerates every opponent hole-card pair not already in play and scores the player's hand
-	/// against each one on the current board. The result is (wins + draws / 2) / total. drawCount /
-	/// 2 is integer division, so one draw adds nothing and three draws add 1. With no cards it
-	/// returns 0 before any division.
+	/// against each one on the current board. The result is (wins + draws / 2) / total, so each
+	/// draw counts half a win. With no cards it returns 0 before any division.
 	/// </summary>
 	public static float calcurateHandStrenght (List<Card> holdCards, List<Card> boardCards)
 	{
@@ -424,7 +423,7 @@ public static class HandRank
 				}
 			}
 		}
-		return (float)(winCount + drawCount / 2) / (float)(winCount + drawCount + loseCount);
+		return (winCount + drawCount / 2f) / (float)(winCount + drawCount + loseCount);
 	}
 	
 	/// <summary>
@@ -728,14 +727,13 @@ public static class HandRank
 	}
 
 	/// <summary>
-	/// A straight flush whose first card is an ace. This relies on descending order. After the
-	/// reorder in getBestHand an ace-low straight flush ends with its ace, but the rank tests run
-	/// before that reorder.
+	/// A straight flush running A-K-Q-J-10: in descending order an ace first and a king second, so
+	/// A,5,4,3,2 stays a plain straight flush. This relies on descending order.
 	/// </summary>
 	public static bool isFiveCardsRoyalFlush (List<Card> cards)
 	{
 		if (isFiveCardsStraightFlush (cards)) {
-			if (cards [0].getRank () == getCardRankByte (CardRankType.CARD_RANK_ACE)) {
+			if (cards [0].getRank () == getCardRankByte (CardRankType.CARD_RANK_ACE) && cards [1].getRank () == getCardRankByte (CardRankType.CARD_RANK_KING)) {
 				return true;
 			}
 		}

@@ -1,5 +1,3 @@
-using com.dalneVex.valvaNix.client.applicationResource;
-using com.dalneVex.valvaNix.client.securityUtility;
 using com.dalneVex.valvaNix.client.utility.logger;
 
 namespace com.dalneVex.valvaNix.client.utility.logger  {

@@ -1,0 +1,66 @@
+using UnityEngine;
+
+namespace com.dalneVex.valvaNix.client.gameSettings
+{
+	/// <summary>
+	/// Vibrates the handset for feedback unless vibration is switched off; the switch is kept in
+	/// PlayerPrefs.
+	/// </summary>
+	public class VibrationManager
+	{
+		private static VibrationManager vibrationMgr;
+
+		private bool vibrationEnable = true;
+
+		public static VibrationManager getSingleton()
+		{
+			if (vibrationMgr == null)
+			{
+				vibrationMgr = new VibrationManager();
+			}
+			return vibrationMgr;
+		}
+
+		public void loadVibrationSettings()
+		{
+			vibrationEnable = PlayerPrefs.GetString("vibrationEnable") != "False";
+		}
+
+		public void saveVibrationSettings()
+		{
+			PlayerPrefs.SetString("vibrationEnable", vibrationEnable.ToString());
+		}
+
+		public void setEnableVibration(bool enable)
+		{
+			vibrationEnable = enable;
+		}
+
+		public bool isVibrationEnable()
+		{
+			return vibrationEnable;
+		}
+
+		/// <summary>
+		/// The handset has one fixed pulse, so the duration only says that a pulse is wanted.
+		/// </summary>
+		public void vibrate(float duration)
+		{
+			if (vibrationEnable && duration > 0)
+			{
+				Handheld.Vibrate();
+			}
+		}
+
+		/// <summary>
+		/// A pattern: pulses for the whole duration, one every interval.
+		/// </summary>
+		public void vibrate(float duration, float interval)
+		{
+			for (float t = 0; t < duration; t += interval)
+			{
+				vibrate(duration);
+			}
+		}
+	}
+}

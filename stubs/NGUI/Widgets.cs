@@ -1,0 +1,110 @@
+// NGUI replacement: the widgets, inputs and helpers the game scripts call (global namespace), keeping their state.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EventDelegate
+{
+	public delegate void Callback();
+	public Callback callback;
+	public EventDelegate(Callback callback) { this.callback = callback; }
+	public void Execute() { if (callback != null) callback(); }
+}
+
+public static class NGUITools
+{
+	public static void SetActive(GameObject go, bool state) { if (go != null) go.SetActive(state); }
+	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
+	public static bool GetActive(Behaviour mb) { return mb != null && mb.enabled && mb.gameObject.activeInHierarchy; }
+}
+
+// No localisation data ships with the game, so every key reads as itself.
+public static class Localization
+{
+	public static string Get(string key) { return key; }
+	public static string Get(string key, bool warnIfMissing) { return key; }
+}
+
+public class UIWidget : MonoBehaviour
+{
+	public Color color = new Color(1f, 1f, 1f, 1f);
+	public int depth;
+	public int width = 100;
+	public int height = 100;
+	public float alpha { get { return color.a; } set { color = new Color(color.r, color.g, color.b, value); } }
+	public virtual void MakePixelPerfect() { }
+}
+
+public class UILabel : UIWidget
+{
+	public string text = "";
+	public GameObject anchorTarget;
+	public int anchorLeft, anchorBottom, anchorRight, anchorTop;
+	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
+	{
+		anchorTarget = go; anchorLeft = left; anchorBottom = bottom; anchorRight = right; anchorTop = top;
+	}
+}
+
+public class UISprite : UIWidget
+{
+	public string spriteName;
+	public bool applyGradient;
+	private float fill = 1f;
+	public float fillAmount { get { return fill; } set { fill = Math.Clamp(value, 0f, 1f); } }
+}
+
+public class UITexture : UIWidget
+{
+	public Texture mainTexture;
+	public override void MakePixelPerfect()
+	{
+		if (mainTexture != null) { width = mainTexture.width; height = mainTexture.height; }
+	}
+}
+
+public class UIInput : MonoBehaviour { public string value = ""; }
+
+public class UIToggle : MonoBehaviour { public bool value; }
+
+public class UISlider : MonoBehaviour
+{
+	private float v;
+	public float value { get { return v; } set { v = Math.Clamp(value, 0f, 1f); } }
+}
+
+public class UIPopupList : MonoBehaviour { public string value; }
+
+public class UIButton : MonoBehaviour { }
+
+// Lines are kept, not drawn.
+public class UITextList : MonoBehaviour
+{
+	public readonly List<string> lines = new List<string>();
+	public void Add(string text) { lines.Add(text); }
+	public void Clear() { lines.Clear(); }
+}
+
+// Nothing is drawn, so there is no thumb to refresh.
+public class UIScrollBar : MonoBehaviour { public void ForceUpdate() { } }
+
+// Lays out its active children in cells when enabled (the next frame), then switches itself off.
+public class UIGrid : MonoBehaviour
+{
+	public float cellWidth = 200f, cellHeight = 200f;
+	public int maxPerLine;
+	public bool vertical = true;
+	protected void Update() { Reposition(); enabled = false; }
+	public void Reposition()
+	{
+		int i = 0;
+		for (int c = 0; c < transform.childCount; c++) {
+			Transform t = transform.GetChild(c);
+			if (!t.gameObject.activeSelf) continue;
+			int line = maxPerLine > 0 ? i / maxPerLine : 0, cell = maxPerLine > 0 ? i % maxPerLine : i;
+			float x = (vertical ? line : cell) * cellWidth, y = -(vertical ? cell : line) * cellHeight;
+			t.localPosition = new Vector3(x, y, t.localPosition.z);
+			i++;
+		}
+	}
+}
