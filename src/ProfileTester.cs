@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.client.messageHandler;
 using com.dalneVex.valvaNix.client.messageHandler.accountSystem;

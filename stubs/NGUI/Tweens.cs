@@ -42,7 +42,7 @@ public class TweenPosition : UITweener
 	public Vector3 from, to;
 	protected override void Sample(float f)
 	{
-		transform.localPosition = new Vector3(from.x + (to.x - from.x) * f, from.y + (to.y - from.y) * f, from.z + (to.z - from.z) * f);
+		transform.localPosition = from + (to - from) * f;
 	}
 }
 

@@ -44,7 +44,7 @@ namespace Sfs2X.Entities
 
 		public int Id { get { return su.Id; } }
 		public string Name { get { return su.Name; } }
-		public bool IsItMe { get { return sfs.user == su; } }
+		public bool IsItMe { get { return sfs.me == su; } }
 		public UserManager UserManager { get { return sfs.UserManager; } }
 		// Player/spectator state in the client's last joined room.
 		public int PlayerId { get { return GetPlayerId(sfs.LastJoinedRoom); } }

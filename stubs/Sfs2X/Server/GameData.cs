@@ -19,6 +19,8 @@ namespace Sfs2X.Server
 		public Dictionary<string, object> Data;
 		public List<Dictionary<string, object>> Users = new List<Dictionary<string, object>>();
 		public int GuestCount;
+		public Dictionary<ServerRoom, object> RoomTournaments = new Dictionary<ServerRoom, object>();
+		public Dictionary<int, byte[]> Avatars = new Dictionary<int, byte[]>();
 
 		// The data of the current server; a fresh server (SfsServer.Reset) gets freshly loaded data.
 		public static GameData Get()

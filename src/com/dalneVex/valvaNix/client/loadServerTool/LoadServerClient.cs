@@ -178,10 +178,10 @@ namespace com.dalneVex.valvaNix.client.loadServerTool
                 SFSObject objOut = SFSObject.NewInstance();
                 objOut.PutInt("seatId", seatId);
                 objOut.PutUtfString("currency", "chip");
-                objOut.PutInt("stack", LoadServerTool.maxBuyIn);
+                objOut.PutInt("stack", LoadServerTool.minBuyIn);
                 objOut.PutBool("autoRebuy", false);
                 objOut.PutBool("isBuyIn", false);
-                objOut.PutInt("rebuy", LoadServerTool.maxBuyIn);
+                objOut.PutInt("rebuy", LoadServerTool.minBuyIn);
                 logMgr.logOutgoingInfo("LoadServerClient.sitDown " + username + " seatId=" + seatId);
                 smartFox.Send(new ExtensionRequest("sitDown", objOut, room));
             }

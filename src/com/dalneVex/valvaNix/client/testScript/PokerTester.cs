@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.client.messageHandler;
 using com.dalneVex.valvaNix.client.messageHandler.accountSystem;

@@ -32,8 +32,8 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
 		private OnLeaveRoomRs onLeaveRoomRs = null;
 
         /// <summary>
-        /// Filled in by parseRoomFindResult only when no onRoomFindResult callback is set; it must
-        /// be assigned before such a search result arrives.
+        /// Filled in by parseRoomFindResult only when no onRoomFindResult callback is set; a
+        /// tournament screen may put its own instance here.
         /// </summary>
         public TournamentListProperties activeTournament = new TournamentListProperties(); //for checking if there is any tournament available
 
