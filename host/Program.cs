@@ -22,21 +22,26 @@ static class Program
 			if (line.Length == 0) continue;
 			Console.WriteLine("> " + line);
 			string[] w = line.Split(' ', 2);
-			string rest = w.Length > 1 ? w[1].Trim() : "";
-			switch (w[0]) {
-				case "scene": run(() => SceneRuntime.loadScene(rest)); frame(); break;
-				case "frames": for (int i = int.Parse(rest); i > 0; i--) frame(); break;
-				case "wait": for (int i = (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * 30 - 1e-3); i > 0; i--) frame(); break;
-				case "set": run(() => set(rest)); frame(); break;
-				case "click": run(() => click(rest)); frame(); break;
-				case "show": foreach (GameObject go in SceneRuntime.rootObjects()) show(go, ""); frame(); break;
-				case "pref": { string[] kv = rest.Split(' ', 2); PlayerPrefs.SetString(kv[0], kv.Length > 1 ? kv[1] : ""); frame(); break; }
-				case "server": run(() => server(rest)); frame(); break;
-				case "quit": quit(); break;
-				default: Console.WriteLine("[Host] unknown command: " + w[0]); break;
-			}
+			try { execute(w[0], w.Length > 1 ? w[1].Trim() : ""); } catch (Exception e) { SceneRuntime.report(e); }
 		}
 		quit();
+	}
+
+	static void execute(string command, string rest)
+	{
+		switch (command) {
+			case "scene": SceneRuntime.loadScene(rest); break;
+			case "frames": for (int i = int.Parse(rest); i > 0; i--) frame(); return;
+			case "wait": for (int i = (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * 30 - 1e-3); i > 0; i--) frame(); return;
+			case "set": set(rest); break;
+			case "click": click(rest); break;
+			case "show": foreach (GameObject go in SceneRuntime.rootObjects()) show(go, ""); break;
+			case "pref": { string[] kv = rest.Split(' ', 2); PlayerPrefs.SetString(kv[0], kv.Length > 1 ? kv[1] : ""); break; }
+			case "server": server(rest); break;
+			case "quit": quit(); break;
+			default: Console.WriteLine("[Host] unknown command: " + command); return;
+		}
+		frame();
 	}
 
 	static void frame()

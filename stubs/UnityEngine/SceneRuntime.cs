@@ -304,12 +304,14 @@ namespace UnityEngine
 			return g;
 		}
 
-		// Field values are copied; references into the copied hierarchy (also inside arrays and lists) are remapped.
+		// Field values are copied (delegates are not); references into the copied hierarchy (also inside arrays and
+		// lists) are remapped.
 		private static void copyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
 				if (t == typeof(MonoBehaviour)) continue;
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					object v = f.GetValue(from);
 					if (v is Object o && map.TryGetValue(o, out Object m)) v = m;
 					else if (v is Array a) {
