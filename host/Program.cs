@@ -22,26 +22,29 @@ static class Program
 			if (line.Length == 0) continue;
 			Console.WriteLine("> " + line);
 			string[] w = line.Split(' ', 2);
-			try { execute(w[0], w.Length > 1 ? w[1].Trim() : ""); } catch (Exception e) { SceneRuntime.report(e); }
+			bool oneFrame = true;
+			try { oneFrame = execute(w[0], w.Length > 1 ? w[1].Trim() : ""); } catch (Exception e) { SceneRuntime.report(e); }
+			if (oneFrame) frame();
 		}
 		quit();
 	}
 
-	static void execute(string command, string rest)
+	// Returns whether one frame should follow.
+	static bool execute(string command, string rest)
 	{
 		switch (command) {
 			case "scene": SceneRuntime.loadScene(rest); break;
-			case "frames": for (int i = int.Parse(rest); i > 0; i--) frame(); return;
-			case "wait": for (int i = (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * 30 - 1e-3); i > 0; i--) frame(); return;
+			case "frames": for (int i = int.Parse(rest); i > 0; i--) frame(); return false;
+			case "wait": for (int i = (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * 30 - 1e-3); i > 0; i--) frame(); return false;
 			case "set": set(rest); break;
 			case "click": click(rest); break;
 			case "show": foreach (GameObject go in SceneRuntime.rootObjects()) show(go, ""); break;
 			case "pref": { string[] kv = rest.Split(' ', 2); PlayerPrefs.SetString(kv[0], kv.Length > 1 ? kv[1] : ""); break; }
 			case "server": server(rest); break;
 			case "quit": quit(); break;
-			default: Console.WriteLine("[Host] unknown command: " + command); return;
+			default: Console.WriteLine("[Host] unknown command: " + command); return false;
 		}
-		frame();
+		return true;
 	}
 
 	static void frame()

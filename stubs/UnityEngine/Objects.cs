@@ -42,7 +42,8 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool active = true, inScene, isPlaceholder, keepOnLoad;
+		internal bool active = true, inScene, isPlaceholder, keepOnLoad, cloned;
+		internal Component standsFor;
 		private readonly Transform tr;
 
 		public GameObject() : this("New Game Object") { }

@@ -31,7 +31,7 @@ namespace UnityEngine
 		private static readonly List<Component> roots = new List<Component>();
 		private static readonly List<Object> toDestroy = new List<Object>();
 		private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		private static readonly Assembly engine = typeof(GameObject).Assembly;
+		private static readonly Assembly stubs = typeof(GameObject).Assembly;
 		internal static string pendingScene;
 		private static int levelFrame;
 		public static string activeScene = "";
@@ -128,10 +128,21 @@ namespace UnityEngine
 
 		// ---- placeholders: scene objects the engine would have wired ----
 
+		// A game component that was only guessed onto a field's placeholder moves here, where code says it lives.
 		internal static Component addForPlaceholder(GameObject go, Type type)
 		{
 			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
-			return addComponent(go, type, true);
+			Component guessed = go.cloned ? null : all.Where(g => !g.destroyed && g.standsFor != null && g != go && g.standsFor.GetType() == type)
+				.Select(g => g.standsFor).FirstOrDefault();
+			if (guessed == null) return addComponent(go, type, true);
+			GameObject old = guessed.gameObject;
+			old.standsFor = null;
+			old.components.Remove(guessed);
+			guessed.go = go;
+			go.components.Add(guessed);
+			foreach (Transform child in old.transform.children.ToArray()) child.SetParent(go.transform, false);
+			destroyNow(old);
+			return guessed;
 		}
 
 		private static GameObject placeholder(string name, GameObject parent)
@@ -142,20 +153,24 @@ namespace UnityEngine
 			return p;
 		}
 
-		// Fills the null public GameObject/component fields of a game component: with the scene's own instance of a
+		// Fills the null public GameObject/component fields of a game component (stand-in classes keep theirs): with the scene's own instance of a
 		// game class when there is one (a root first), else with a placeholder child named after the field.
 		public static void fillPlaceholders(Component c)
 		{
-			if (c.GetType().Assembly == engine) return;
+			if (c.GetType().Assembly == stubs) return;
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
 				Type ft = f.FieldType;
 				if ((object)f.GetValue(c) != null) continue;
 				if (ft == typeof(GameObject)) f.SetValue(c, placeholder(f.Name, c.gameObject));
 				else if (ft == typeof(Transform)) f.SetValue(c, placeholder(f.Name, c.gameObject).transform);
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) {
-					Component own = ft.Assembly == engine ? null : roots.Concat(all.Where(g => !g.destroyed).SelectMany(g => g.components))
+					Component own = ft.Assembly == stubs ? null : roots.Concat(all.Where(g => !g.destroyed).SelectMany(g => g.components))
 						.FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed);
-					f.SetValue(c, own ?? addComponent(placeholder(f.Name, c.gameObject), ft, true));
+					if (own == null) {
+						GameObject p = placeholder(f.Name, c.gameObject);
+						own = p.standsFor = addComponent(p, ft, true);
+					}
+					f.SetValue(c, own);
 				}
 			}
 		}
@@ -285,6 +300,7 @@ namespace UnityEngine
 			GameObject g = new GameObject(src.name, false);
 			g.active = src.active;
 			g.isPlaceholder = src.isPlaceholder;
+			g.cloned = true;
 			g.transform.localPosition = src.transform.localPosition;
 			g.transform.localScale = src.transform.localScale;
 			map[src] = g;

@@ -56,6 +56,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
             accountLtn.setOnAccRegisterRs(onAccRegisterRs);
             accountLtn.setOnPreZoneLogin(onPreZoneLogin);
             accountLtn.setOnLogout(onLogoutRs);
+            accountLtn.setOnAccChangePwdRs(onChangePasswordRs);
 
             commonLtn.setOnConnection(onConnection);
             commonLtn.setOnConnectionLost(onConnectionLost);
