@@ -158,7 +158,7 @@ static class Program
 		object target = root(path[0]);
 		for (int i = 1; i < path.Length; i++) target = member(target, path[i]);
 		string name = w[0].Substring(dot + 1);
-		string[] args = w.Skip(1).ToArray();
+		string[] args = w.Skip(1).Select(a => a == "\"\"" ? "" : a).ToArray();
 		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
 		if (m == null) throw new ArgumentException(target.GetType().Name + " has no public method " + name + " with " + args.Length + " argument(s)");

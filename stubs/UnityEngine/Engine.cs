@@ -49,8 +49,8 @@ namespace UnityEngine
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 	}
 
-	// Reads the game's Resources folder: text files become TextAssets, ".prefab" files (one component class a line)
-	// become template objects outside the scene.
+	// Reads the game's Resources folder: text files become TextAssets, ".prefab" files (one component class a line,
+	// or "child: Class" for a named child) become template objects outside the scene.
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -83,9 +83,13 @@ namespace UnityEngine
 			if (file.EndsWith(".prefab")) {
 				GameObject go = new GameObject(name, false);
 				foreach (string line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))) {
-					Type t = SceneRuntime.findType(line);
+					// "child: Class" puts the component on a child of that name.
+					string[] part = line.Split(':');
+					GameObject target = go;
+					if (part.Length == 2) { target = new GameObject(part[0].Trim(), false); target.transform.SetParent(go.transform, false); }
+					Type t = SceneRuntime.findType(part[part.Length - 1].Trim());
 					if (t == null) Debug.LogError("Prefab " + path + ": no class " + line);
-					else SceneRuntime.addComponent(go, t, false);
+					else SceneRuntime.addComponent(target, t, false);
 				}
 				asset = go;
 			} else asset = new TextAsset { name = name, bytes = File.ReadAllBytes(file) };

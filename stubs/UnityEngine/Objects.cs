@@ -42,7 +42,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool active = true, inScene, isPlaceholder, keepOnLoad, cloned;
+		internal bool active = true, inScene, isPlaceholder, keepOnLoad, cloned, pendingActivation;
 		internal Component standsFor;
 		private readonly Transform tr;
 
@@ -65,6 +65,7 @@ namespace UnityEngine
 
 		public void SetActive(bool value)
 		{
+			pendingActivation = false;
 			if (active == value) return;
 			SceneRuntime.changeActivation(this, () => active = value);
 		}

@@ -132,6 +132,7 @@ namespace UnityEngine
 		internal static Component addForPlaceholder(GameObject go, Type type)
 		{
 			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
+			if (type.Assembly == stubs) return addComponent(go, type, true);
 			Component guessed = go.cloned ? null : all.Where(g => !g.destroyed && g.standsFor != null && g != go && g.standsFor.GetType() == type)
 				.Select(g => g.standsFor).FirstOrDefault();
 			if (guessed == null) return addComponent(go, type, true);
@@ -153,7 +154,8 @@ namespace UnityEngine
 			return p;
 		}
 
-		// Fills the null public GameObject/component fields of a game component (stand-in classes keep theirs): with the scene's own instance of a
+		// Fills the null public GameObject/component fields of a game component (stand-in classes keep theirs): a GameObject
+		// field with the Resources prefab of the field's name if one ships; else with the scene's own instance of a
 		// game class when there is one (a root first), else with a placeholder child named after the field.
 		public static void fillPlaceholders(Component c)
 		{
@@ -161,7 +163,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
 				Type ft = f.FieldType;
 				if ((object)f.GetValue(c) != null) continue;
-				if (ft == typeof(GameObject)) f.SetValue(c, placeholder(f.Name, c.gameObject));
+				if (ft == typeof(GameObject)) f.SetValue(c, Resources.Load(f.Name) as GameObject ?? placeholder(f.Name, c.gameObject));
 				else if (ft == typeof(Transform)) f.SetValue(c, placeholder(f.Name, c.gameObject).transform);
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) {
 					Component own = ft.Assembly == stubs ? null : roots.Concat(all.Where(g => !g.destroyed).SelectMany(g => g.components))
@@ -207,7 +209,9 @@ namespace UnityEngine
 				made.Add(go);
 			}
 			foreach (Component c in roots.ToList()) fillPlaceholders(c);
-			foreach (GameObject go in made) go.SetActive(true);
+			// As in a loaded scene, a root that an earlier root's Awake switched off stays off.
+			foreach (GameObject go in made) go.pendingActivation = true;
+			foreach (GameObject go in made) if (go.pendingActivation) go.SetActive(true);
 		}
 
 		public static List<GameObject> rootObjects() { return all.Where(g => g.transform.parent == null && !g.destroyed).ToList(); }

@@ -27,6 +27,13 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi {
 		private RoomSystemHandler roomHdl;
 		private FinancialSystemHandler financialHdl;
 
+		/// <summary>
+		/// The lobby stays closed until a room group is subscribed.
+		/// </summary>
+		void Awake () {
+			NGUITools.SetActive(lobbyUiController.gameObject, false);
+		}
+
 		void Start () {
 			nwMgr = NetworkManager.getSingleton();
 			nwMgr.initialize();
@@ -101,6 +108,7 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi {
 		}
 
 		private void onRoomGroupSubscribe(string groupId, List<Room> newRooms) {
+			NGUITools.SetActive(lobbyUiController.gameObject, true);
 			lobbyUiController.onRoomGroupSubscribe(newRooms);
 		}
 
