@@ -102,6 +102,9 @@ public class FinancialTests : SceneTest
 		Assert.Contains("buyItemWithCash itemId=103,receiptId=RCPT-9", log);
 		Assert.Contains("onBuyItemWithCashRs result success.", log);
 		Assert.Contains("currentGem=155", log);
+		shop.onBuyItemWithCashButtonClick();
+		frames();
+		Assert.Contains("invalidReceipt", log);
 	}
 
 	[Fact]

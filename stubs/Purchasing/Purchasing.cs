@@ -141,6 +141,9 @@ namespace UnityEngine.Purchasing
 		// No purchases were ever paid here, so there is nothing to restore.
 		public void RestoreTransactions(Action<bool> callback) { callback?.Invoke(false); }
 
+		// Receipts of paid purchases; the server stand-in takes each once (nothing else makes one).
+		internal static readonly HashSet<string> paidReceipts = new HashSet<string>();
+
 		// TEST-ONLY: marks a purchase of productId on the last initialised store as paid with this receipt and
 		// delivers it to the listener's ProcessPurchase. Nothing in src or host may call it.
 		public static bool completePurchaseForTest(string productId, string receipt)
@@ -148,6 +151,7 @@ namespace UnityEngine.Purchasing
 			Product p = last?.collection.WithID(productId);
 			if (p == null) return false;
 			p.receipt = receipt;
+			paidReceipts.Add(receipt);
 			p.transactionID = "T" + (++last.transactions);
 			last.listener.ProcessPurchase(new PurchaseEventArgs(p));
 			return true;
