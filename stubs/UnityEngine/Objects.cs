@@ -90,9 +90,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			T[] found = GetComponentsInChildren<T>(includeInactive);
+			// As in the engine, the object itself is searched even when inactive; only children are filtered.
+			T[] found = GetComponents<T>();
+			if (found.Length == 0) found = GetComponentsInChildren<T>(includeInactive);
 			if (found.Length > 0) return found[0];
-			return isPlaceholder && (includeInactive || activeInHierarchy) ? (T)(object)SceneRuntime.addForPlaceholder(this, typeof(T)) : default(T);
+			return isPlaceholder ? (T)(object)SceneRuntime.addForPlaceholder(this, typeof(T)) : default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }

@@ -21,7 +21,8 @@ namespace com.dalneVex.valvaNix.client.EditProfile
         public GameObject mainGroup;
         public UILabel nameLabel, sexLabel, birthDateLabel, countryLabel, resultLabel;
         public UIInput nameInput, sexInput, birthDateInput, countryInput;
-        public Color[] resultColor;
+        // Success, then failure; the scene may set its own.
+        public Color[] resultColor = { new Color(0f, 1f, 0f), new Color(1f, 0f, 0f) };
         public bool hasChangePic;
         public UITexture newUploadImageObject;
         public SendImageToServerController sendImageControl;

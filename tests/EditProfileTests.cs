@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using com.dalneVex.valvaNix.client;
+using com.dalneVex.valvaNix.client.EditProfile;
+using com.dalneVex.valvaNix.client.GetProfile;
+using com.dalneVex.valvaNix.client.GetStatistic;
+using com.dalneVex.valvaNix.client.ImageBrowser;
+using com.dalneVex.valvaNix.client.masterMenu;
+using Sfs2X.Server;
+using UnityEngine;
+using Xunit;
+
+public class EditProfileTests : SceneTest
+{
+	static void until(Func<bool> done)
+	{
+		for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(10)) frames();
+		Assert.True(done());
+	}
+
+	static EditProfileController popup()
+	{
+		MainMenuTests.mainMenu();
+		EditProfileController ep = EditProfileController.current;
+		return ep;
+	}
+
+	[Fact]
+	public void savesTheNameAndTheChangedPictureIsServedBack()
+	{
+		EditProfileController ep = popup();
+		UITexture preview = ep.imageBrowserControl.previewObject.GetComponent<UITexture>();
+		ep.ShowPopUp();
+		Assert.True(ep.mainGroup.activeSelf);
+		until(() => preview.mainTexture != null);
+		ep.nameLabel.text = "Davey";
+		ep.birthDateLabel.text = "1990-05-21";
+		string file = Path.GetTempFileName();
+		byte[] png = new byte[40];
+		png[0] = 0x89;
+		png[1] = (byte)'P';
+		File.WriteAllBytes(file, png);
+		((ImageBrowserController)ep.imageBrowserControl).OpenImage(file);
+		ep.SendProfileData();
+		frames();
+		Assert.Equal("Success", ep.resultLabel.text);
+		Assert.Equal("Davey", MasterMenuController.current.nameLabel.text);
+		Assert.Equal("Davey", UserProfileManager.getSingleton().getLocalUserData().getDisplayName());
+		Assert.Equal("1990-05-21", GameData.Get().FindUser("username", "dave")["birthDate"]);
+		int id = UserProfileManager.getSingleton().getLocalUserData().getUserId();
+		until(() => GameData.Get().Avatars.ContainsKey(id));
+		Assert.Equal(png, GameData.Get().Avatars[id]);
+		ep.ShowPopUp();
+		Assert.Null(preview.mainTexture);
+		until(() => preview.mainTexture != null);
+		Assert.Equal(png, ((Texture2D)preview.mainTexture).EncodeToPNG());
+	}
+
+	[Theory]
+	[InlineData("19900521", "1990-05-21")]
+	[InlineData("1990-5-1", "")]
+	public void dateFieldTakesEightDigits(string typed, string shown)
+	{
+		EditProfileController ep = popup();
+		ep.ParseToDateTime(typed, ep.birthDateLabel, ep.birthDateInput);
+		Assert.Equal(shown, ep.birthDateLabel.text);
+		Assert.Equal(shown, ep.birthDateInput.value);
+	}
+
+	[Fact]
+	public void profileAndStatisticsRepliesArePrinted()
+	{
+		MainMenuTests.mainMenu();
+		((GetProfileController)SceneRuntime.findComponent("GetProfileController")).RequestProfileData(1);
+		GetStatisticController st = (GetStatisticController)SceneRuntime.findComponent("GetStatisticController");
+		st.RequestStatisticData();
+		frames();
+		Assert.Contains("46 : True :  alice", log);
+		Assert.Contains("userId : 6", log);
+		Assert.DoesNotContain("bestHand No.", log);
+		st.profileNum = 1;
+		st.RequestStatisticData();
+		frames();
+		Assert.Contains("handPlayed : 120", log);
+		Assert.Contains("raisePercent : 18.5", log);
+		Assert.Contains("bestHand No.0 / RANK IS : A / SUIT IS   Spade", log);
+		Assert.Contains("bestHand No.4 / RANK IS : 10 / SUIT IS   Spade", log);
+	}
+}

@@ -1,0 +1,363 @@
+using System.Linq;
+using com.dalneVex.valvaNix.client;
+using com.dalneVex.valvaNix.client.gameSettings;
+using com.dalneVex.valvaNix.client.masterMenu;
+using com.dalneVex.valvaNix.client.testScript;
+using com.dalneVex.valvaNix.gameCore.gameUi;
+using com.dalneVex.valvaNix.gameCore.mainGame;
+using Sfs2X.Server;
+using UnityEngine;
+using Xunit;
+
+public class GamePlayTests : SceneTest
+{
+	MainGameInterface mgi;
+	PlayerUi me { get { return mgi.playerWidget.GetComponent<PlayerUi>(); } }
+	TableUi table { get { return mgi.tableWidGet.GetComponent<TableUi>(); } }
+	SitDialog sit { get { return mgi.sitDialogWidget.GetComponent<SitDialog>(); } }
+	string chat { get { return string.Join("\n", mgi.chatBoxUi.chatTextList.lines); } }
+	static ServerUser alice { get { return AccountTesterTests.game.GetUserByName("alice"); } }
+
+	static void server(string line) { ServerConsole.execute(line); frames(); }
+
+	// Scene children that PlayerUi and SeatUi find by name.
+	static void named(GameObject w, params string[] names)
+	{
+		foreach (string n in names) {
+			GameObject b = new GameObject(n);
+			b.transform.SetParent(w.transform, false);
+			b.AddComponent<UISprite>(); b.AddComponent<UILabel>(); b.AddComponent<TweenPosition>();
+		}
+	}
+
+	// accountTester login → roomList: subscribe, create, join → gamePlay.
+	void join(string group = "cash", string minBuyIn = "200", string maxBuyIn = "2000")
+	{
+		AccountTester a = AccountTesterTests.connected("alice");
+		a.onLoginButtonClicked();
+		a.onRoomListButtonClicked();
+		frames(2);
+		RoomList r = (RoomList)SceneRuntime.findComponent("RoomList");
+		r.roomGroupLabel.text = r.createRoomRoomGroupLabel.text = group;
+		r.onSubScribeRoomGroupButton();
+		r.createRoomNameLabel.text = r.joinRoomRoomNameLabel.text = "t1";
+		r.createRoomMaxUserLabel.text = "5";
+		r.createRoomStakeLabel.text = "20";
+		r.createRoomMinBuyInLabel.text = minBuyIn;
+		r.createRoomMaxBuyInLabel.text = maxBuyIn;
+		r.createRoomCurrencyLabel.text = group == "club" ? "credit" : "chip";
+		r.createRoomFastPlayLabel.text = "fast";
+		r.onCreateRoomButtonClicked();
+		r.onJoinRoomButtonClicked();
+		frames();
+		mgi = (MainGameInterface)SceneRuntime.findComponent("MainGameInterface");
+		named(me.actionWidget, bubbles);
+		named(me.callButton, "callValueLabel", "callLabel");
+		named(table.seatWidgetPrefabs.GetComponent<SeatUi>().actionWidget, bubbles);
+		frames();
+	}
+
+	static readonly string[] bubbles = { "call", "check", "fold", "raise" };
+
+	void sitAt(string seat)
+	{
+		mgi.onShowSitDialogButtonClicked(seat);
+		frames();
+		sit.onSitButtonClicked();
+		frames(2);
+	}
+
+	[Fact]
+	public void joinShowsTheTableWithTheGroupAndUserSetOnLogin()
+	{
+		join("club", "200", "2000");
+		Assert.Equal("club", GameManager.getSingleton().getSubscribeRoomGroup());
+		Assert.Equal("Alice", UserProfileManager.getSingleton().getLocalUserData().getDisplayName());
+		Assert.Equal("[i]Alice[/i]", mgi.displayNameLabel.text);
+		Assert.Equal("Alice", MasterMenuController.current.nameLabel.text);
+		Assert.True(MasterMenuController.current.vipLogo.activeSelf);
+		Assert.Equal(5, table.getAllSeat().Count);
+		Assert.DoesNotContain("[Exception]", log);
+	}
+
+	[Fact]
+	public void sitDialogBuysInAndTheSeatShowsNameAndStack()
+	{
+		join();
+		mgi.onShowSitDialogButtonClicked("2");
+		frames();
+		sit.slideBarAdjustBuyIn.value = 0.5f;
+		sit.onSlideBarAdjustBuyInValueChange();
+		Assert.Equal("$1,100", sit.stakeLabel.text);
+		sit.onMaxBuyInButtonClicked();
+		sit.onAutoRebuyButtonClicked();
+		sit.onSitButtonClicked();
+		frames(2);
+		Assert.Equal(2, alice.Variables["seatId"].GetIntValue());
+		Assert.Equal(2000, alice.Variables["stack"].GetIntValue());
+		Assert.True(alice.Variables["autoRebuy"].GetBoolValue());
+		Assert.Contains("parseSitDownRs params=[result=success", log);
+		SeatUi seat = table.getSeatBuyId(2).GetComponent<SeatUi>();
+		Assert.Equal("[i]Alice[/i]", seat.nameLabel.text);
+		Assert.Equal("2000", seat.stackLabel.text);
+		Assert.Equal("$2,000", mgi.stackLabel.text);
+		Assert.True(mgi.tipTheDealerButton.activeSelf);
+	}
+
+	[Fact]
+	public void buyInAboveTheBalanceShowsNotEnoughStackAndSendsNothing()
+	{
+		join("cash", "60000", "90000");
+		sitAt("1");
+		Assert.Equal("notEnoughStack", mgi.messageDialog.alertMessageLabel.text);
+		Assert.False(alice.Variables.ContainsKey("seatId"));
+	}
+
+	[Fact]
+	public void standUpAndLeaveAskFirstThenLeaveGoesThroughLoadingToMainMenu()
+	{
+		join();
+		sitAt("3");
+		mgi.onStandUpButtonClicked();
+		Assert.Equal("confirmStandUp", mgi.messageDialog.alertMessageLabel.text);
+		mgi.messageDialog.onYesButtonClicked();
+		frames(2);
+		Assert.Contains("parseStandUpRs", log);
+		Assert.Empty(SfsServer.Instance.GetZone("OnlinePokerGame").GetRoomByName("t1").Players);
+		mgi.settingsPanelPreFab.SetActive(false);
+		mgi.onLeaveRoomButtonClicked();
+		mgi.messageDialog.onNoButtonClicked();
+		frames();
+		Assert.Single(alice.JoinedRooms);
+		mgi.onLeaveRoomButtonClicked();
+		mgi.messageDialog.onYesButtonClicked();
+		frames(3);
+				Assert.Empty(alice.JoinedRooms);
+		Assert.Equal("mainMenu", SceneRuntime.activeScene);
+	}
+
+	[Fact]
+	public void roomAndUserVariablesDriveTheTable()
+	{
+		join();
+		sitAt("2");
+		server("roomvar currentBet 20");
+		server("roomvar dealer 2");
+		server("roomvar state \"started\"");
+		server("uservar alice holdCards [{\"$class\":\"Card\",\"rank\":14,\"suit\":4},{\"$class\":\"Card\",\"rank\":13,\"suit\":4}]");
+		Assert.Equal("SpadeA", me.showCard1.spriteName);
+		server("roomvar activeSeat 3");
+		server("roomvar state \"preflop\"");
+		server("uservar alice bet 20");
+		server("uservar alice action \"call\"");
+		Assert.Contains("Alice called20.", chat);
+		server("uservar alice stack 1980");
+		Assert.Equal("$1,980", mgi.stackLabel.text);
+		server("roomvar pots [{\"$class\":\"Pot\",\"potAmount\":40,\"seats\":[2],\"rake\":0}]");
+		server("roomvar cards [{\"$class\":\"Card\",\"rank\":12,\"suit\":4},{\"$class\":\"Card\",\"rank\":11,\"suit\":4},{\"$class\":\"Card\",\"rank\":2,\"suit\":1}]");
+		Assert.Equal(".596", mgi.handStrenghtLabel.text);
+		Assert.DoesNotContain("[Exception]", log);
+	}
+
+	const string aceKing = "[{\"$class\":\"Card\",\"rank\":14,\"suit\":4},{\"$class\":\"Card\",\"rank\":13,\"suit\":4}]";
+
+	void myTurn(string state = "preflop")
+	{
+		server("roomvar currentBet 20");
+		server("roomvar dealer 2");
+		server("roomvar activeSeat 3");
+		server("roomvar pots []");
+		server("uservar alice status \"playing\"");
+		server("roomvar state \"" + state + "\"");
+		server("uservar alice holdCards " + aceKing);
+	}
+
+	int sent(string cmd) { return log.Split("=> GameSystemHandler." + cmd).Length - 1; }
+
+	[Fact]
+	public void preFoldIsSentOnceWhenThePreflopTurnArrives()
+	{
+		join();
+		sitAt("2");
+		myTurn();
+		me.onPreActiveFoldButtonClicked();
+		server("roomvar activeSeat 2");
+		Assert.Equal(1, sent("fold"));
+	}
+
+	[Fact]
+	public void aPreCallIsDroppedWhenTheBetRises()
+	{
+		join();
+		sitAt("2");
+		myTurn();
+		me.onPreActiveCallButtonClicked();
+		server("roomvar currentBet 40");
+		server("roomvar activeSeat 2");
+		Assert.Equal(0, sent("call"));
+	}
+
+	[Fact]
+	public void actionButtonsSendCallCheckFoldBetRaiseAndAllIn()
+	{
+		join();
+		sitAt("2");
+		myTurn();
+		server("roomvar activeSeat 2");
+		Assert.Equal("raise", me.riseButton.GetComponentInChildren<UILabel>().text);
+		me.onCallButtonClicked();
+		me.onCheckButtonClicked();
+		me.onFoldButtonClicked();
+		me.onRaiseButtonClicked();
+		me.onAllInButtonClicked();
+		me.onRaiseSlideValueChange();
+		me.onConfirmRaiseButtonClicked();
+		server("roomvar currentBet 0");
+		server("roomvar activeSeat 2");
+		Assert.Equal("BET", me.riseButton.GetComponentInChildren<UILabel>().text);
+		me.onRaiseButtonClicked();
+		me.onConfirmRaiseButtonClicked();
+		frames();
+		Assert.Equal(new[] { 1, 1, 1, 1, 1 }, new[] { "call", "check", "fold", "raise", "bet" }.Select(sent));
+	}
+
+	[Fact]
+	public void clubCallAnyGoesAllInAndARaiseIsAnnouncedAsRaised()
+	{
+		join("club", "200", "2000");
+		sitAt("2");
+		myTurn();
+		server("roomvar currentBet 5000");
+		me.onPreActiveCallAnyButtonClicked();
+		server("roomvar activeSeat 2");
+		Assert.Equal(1, sent("raise"));
+		server("uservar alice bet 150");
+		server("uservar alice action \"raise\"");
+		Assert.Contains("Alice raised$1.5.", chat);
+	}
+
+	[Fact]
+	public void aCheckBubbleIsClearedOnTheCheckLabel()
+	{
+		join();
+		sitAt("2");
+		SeatUi seat = table.getSeatBuyId(4).GetComponent<SeatUi>();
+		seat.setCompetitorSeat("bob", 500);
+		UILabel check = seat.actionWidget.transform.GetChild(1).GetComponent<UILabel>();
+		seat.setAction("check", 0);
+		Assert.Equal("check", check.text);
+		seat.setAction("call", 20);
+		Assert.Equal("$0", check.text);
+	}
+
+	[Fact]
+	public void showdownShowsTheWinnerThenRestarts()
+	{
+		join();
+		sitAt("2");
+		myTurn("river");
+		server("roomvar cards [{\"$class\":\"Card\",\"rank\":12,\"suit\":4},{\"$class\":\"Card\",\"rank\":11,\"suit\":4},{\"$class\":\"Card\",\"rank\":10,\"suit\":4},{\"$class\":\"Card\",\"rank\":2,\"suit\":1},{\"$class\":\"Card\",\"rank\":3,\"suit\":1}]");
+		server("send showdownBc {\"result\":\"success\",\"description\":\"\",\"backBet\":0,\"potWinners\":[{\"$class\":\"PotWinner\",\"potAmount\":40,\"rake\":0,\"rakeBack\":0,\"winners\":[{\"$class\":\"Winner\",\"seatId\":2,\"handRank\":\"Royal Flush\",\"reward\":40,\"winCards\":" + aceKing + "}]}]}");
+		server("roomvar state \"ended\"");
+		SceneRuntime.runFor(3);
+		Assert.Equal("Royal Flush AS KS ", mgi.resultWinCardLabel.text);
+		Assert.Contains("wonPot40 with Royal Flush: AS KS .", chat);
+		SceneRuntime.runFor(10);
+		Assert.False(mgi.resultWidget.activeSelf);
+		Assert.Equal(GameManager.GAMESTATE.NONE, GameManager.getSingleton().getCurrentGameState());
+	}
+
+	[Fact]
+	public void chatIsSentAndReceivedUnlessItHasAForbiddenWord()
+	{
+		join();
+		mgi.chatBoxUi.inputTextLabel.text = "hello";
+		mgi.onSendPublicChatButtonClick();
+		frames();
+		Assert.Contains("Alice : hello", chat);
+		GameSettingsManager.getSingleton().getForbiiddenWordList().Add("darn");
+		mgi.chatBoxUi.inputTextLabel.text = "oh darn";
+		mgi.onSendPublicChatButtonClick();
+		frames();
+		Assert.DoesNotContain("oh darn", chat);
+		Assert.Equal("", mgi.chatBoxUi.inputTextLabel.text);
+		mgi.messageDialog.onOkButtonClicked();
+		frames(3);
+		Assert.Equal("login", SceneRuntime.activeScene);
+	}
+
+	[Fact]
+	public void tipTheDealerReachesTheRoom()
+	{
+		join();
+		sitAt("2");
+		me.onTipTheDealerButton();
+		frames();
+		Assert.Contains("Alice tip10", chat);
+	}
+
+	[Fact]
+	public void connectionLostReconnectsThreeTimesThenAsks()
+	{
+		join();
+		((com.dalneVex.valvaNix.client.messageHandler.commonSystem.CommonSystemHandler)NetworkManager.getSingleton()
+			.getSystemHandler(com.dalneVex.valvaNix.client.messageHandler.SystemHandlerType.COMMON_SYSTEM_HANDLER))._killConnection();
+		frames();
+		Assert.Contains("reconnect attemp=1", log);
+		SceneRuntime.runFor(4);
+		for (int i = 0; i < 3; i++) mgi.onConnectionLost("");
+		Assert.Equal("connectFailedReconnect", mgi.messageDialog.alertMessageLabel.text);
+		mgi.messageDialog.onNoButtonClicked();
+		frames(3);
+		Assert.Equal("login", SceneRuntime.activeScene);
+	}
+
+	[Theory]
+	[InlineData("kick")]
+	[InlineData("ban")]
+	public void kickOrBanShowsItsDialogThenLogin(string reason)
+	{
+		join();
+		SfsServer.Instance.Kick(alice, reason);
+		frames(2);
+		Assert.Equal(reason, mgi.messageDialog.alertMessageLabel.text);
+		mgi.messageDialog.onOkButtonClicked();
+		frames(3);
+		Assert.Equal("login", SceneRuntime.activeScene);
+	}
+
+	[Fact]
+	public void addOnRebuySitsAgainAndTheAddOnButtonHidesAfterItsTime()
+	{
+		join();
+		sitAt("2");
+		mgi.requestAddOnLanding();
+		frames(2);
+		SceneRuntime.runFor(3);
+		Assert.Contains("parseRequestAddOnRs", log);
+		Assert.Equal(2, log.Split("=> GameSystemHandler.sitDown").Length - 1);
+		mgi.addOnButton.SetActive(true);
+		mgi.StartCoroutine(mgi.disableAddOnBtn(1f));
+		SceneRuntime.runFor(1.5f);
+		Assert.False(mgi.addOnButton.activeSelf);
+	}
+
+	[Fact]
+	public void rewardReplyOpensTheRankingPopup()
+	{
+		join();
+		server("send requestRewardRs {\"result\":\"success\",\"description\":\"\",\"rewardChip\":500,\"rewardGem\":2,\"rewardCredit\":7,\"rank\":1}");
+		Assert.True(mgi.rankingWindow.activeSelf);
+		Assert.Contains("YOU GOT : 1", chat);
+	}
+
+	[Fact]
+	public void aFailedLoginDialogLeadsToItsNextScene()
+	{
+		join();
+		mgi.showInfoDialog("loginFailed", "login");
+		mgi.messageDialog.onOkButtonClicked();
+		frames(3);
+		Assert.Equal("login", SceneRuntime.activeScene);
+	}
+}

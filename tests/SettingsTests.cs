@@ -1,0 +1,53 @@
+using System.Reflection;
+using com.dalneVex.valvaNix.client.gameSettings;
+using com.dalneVex.valvaNix.client.tutorial;
+using UnityEngine;
+using Xunit;
+
+public class SettingsTests : SceneTest
+{
+	static GameSettingsManager restarted()
+	{
+		typeof(GameSettingsManager).GetField("gameSettingsMgr", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		return GameSettingsManager.getSingleton();
+	}
+
+	[Fact]
+	public void rememberedUsernameAndPasswordComeBackAfterARestart()
+	{
+		GameSettingsManager s = GameSettingsManager.getSingleton();
+		s.setUsername("amy");
+		s.saveUsername();
+		s.setPassword("s3cret");
+		s.saveMemPassword(true);
+		s.savePassword();
+		Assert.DoesNotContain("s3cret", PlayerPrefs.GetString("psw"));
+		s = restarted();
+		s.loadUsername();
+		s.loadPassword();
+		Assert.Equal("amy", s.getUsername());
+		Assert.Equal("s3cret", s.getPassword());
+		s.saveMemPassword(false);
+		s.savePassword();
+		Assert.Equal("", PlayerPrefs.GetString("psw"));
+		s = restarted();
+		s.loadPassword();
+		Assert.Null(s.getPassword());
+	}
+
+	[Fact]
+	public void passingAStepTurnsTheTutorialOffAndResetKeepsItOff()
+	{
+		TutorialManager t = TutorialManager.getSingleton();
+		Assert.True(t.getEnableTutorialStep());
+		t.setPassTutorialStep(TutorialManager.TUTORIALSTEP.LOBBY);
+		Assert.True(t.isPassTutorialStep(TutorialManager.TUTORIALSTEP.LOBBY));
+		Assert.False(t.isPassTutorialStep(TutorialManager.TUTORIALSTEP.SIT_DIALOG));
+		Assert.False(t.getEnableTutorialStep());
+		t.resetTutorial();
+		Assert.False(t.isPassTutorialStep(TutorialManager.TUTORIALSTEP.LOBBY));
+		Assert.False(t.getEnableTutorialStep());
+		t.setEnableTutorialStep(true);
+		Assert.True(t.getEnableTutorialStep());
+	}
+}
