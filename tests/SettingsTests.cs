@@ -50,4 +50,27 @@ public class SettingsTests : SceneTest
 		t.setEnableTutorialStep(true);
 		Assert.True(t.getEnableTutorialStep());
 	}
+	[Fact]
+	public void soundAndVibrationSwitchesAreKeptAndSilenceWhatTheyTurnOff()
+	{
+		GameSettingsManager s = GameSettingsManager.getSingleton();
+		SoundManager.getSingleton().playSoundEffect("chipSfx");
+		VibrationManager.getSingleton().vibrate(1.5f, 0.7f);
+		Assert.Equal(new[] { "oneShot:chipSfx" }, AudioSource.played);
+		Assert.Equal(3, Handheld.vibrateCount);
+		s.setSoundEffect(false);
+		s.setVibration(false);
+		s.saveSettingsData();
+		typeof(SoundManager).GetField("soundMgr", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		typeof(VibrationManager).GetField("vibrationMgr", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+		s = restarted();
+		s.loadSettingsData();
+		Assert.False(s.getSoundEffect());
+		Assert.True(s.getBackgroundMusic());
+		SoundManager.getSingleton().playSoundEffect("chipSfx");
+		SoundManager.getSingleton().playBackgroundMusic("mainBgm");
+		VibrationManager.getSingleton().vibrate(0.5f);
+		Assert.Equal(new[] { "oneShot:chipSfx", "play:mainBgm" }, AudioSource.played);
+		Assert.Equal(3, Handheld.vibrateCount);
+	}
 }
