@@ -50,6 +50,7 @@ public class SettingsTests : SceneTest
 		t.setEnableTutorialStep(true);
 		Assert.True(t.getEnableTutorialStep());
 	}
+
 	[Fact]
 	public void soundAndVibrationSwitchesAreKeptAndSilenceWhatTheyTurnOff()
 	{
