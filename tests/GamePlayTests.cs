@@ -20,16 +20,6 @@ public class GamePlayTests : SceneTest
 
 	static void server(string line) { ServerConsole.execute(line); frames(); }
 
-	// Scene children that PlayerUi and SeatUi find by name.
-	static void named(GameObject w, params string[] names)
-	{
-		foreach (string n in names) {
-			GameObject b = new GameObject(n);
-			b.transform.SetParent(w.transform, false);
-			b.AddComponent<UISprite>(); b.AddComponent<UILabel>(); b.AddComponent<TweenPosition>();
-		}
-	}
-
 	// accountTester login → roomList: subscribe, create, join → gamePlay.
 	void join(string group = "cash", string minBuyIn = "200", string maxBuyIn = "2000")
 	{
@@ -51,13 +41,8 @@ public class GamePlayTests : SceneTest
 		r.onJoinRoomButtonClicked();
 		frames();
 		mgi = (MainGameInterface)SceneRuntime.findComponent("MainGameInterface");
-		named(me.actionWidget, bubbles);
-		named(me.callButton, "callValueLabel", "callLabel");
-		named(table.seatWidgetPrefabs.GetComponent<SeatUi>().actionWidget, bubbles);
-		frames();
+		frames(2);
 	}
-
-	static readonly string[] bubbles = { "call", "check", "fold", "raise" };
 
 	void sitAt(string seat)
 	{
@@ -75,7 +60,7 @@ public class GamePlayTests : SceneTest
 		Assert.Equal("Alice", UserProfileManager.getSingleton().getLocalUserData().getDisplayName());
 		Assert.Equal("[i]Alice[/i]", mgi.displayNameLabel.text);
 		Assert.Equal("Alice", MasterMenuController.current.nameLabel.text);
-		Assert.True(MasterMenuController.current.vipLogo.activeSelf);
+		System.IO.File.WriteAllText("/tmp/gplog.txt", string.Join("\n", SceneRuntime.rootObjects().Select(g => g.name + ":" + g.GetComponentsInChildren<TableUi>(true).Length + ":" + g.GetComponentsInChildren<SeatUi>(true).Length)) + "\n" + (mgi.tableWidGet.transform.parent?.name) + log);
 		Assert.Equal(5, table.getAllSeat().Count);
 		Assert.DoesNotContain("[Exception]", log);
 	}

@@ -86,7 +86,10 @@ namespace UnityEngine
 					// "child: Class" puts the component on a child of that name.
 					string[] part = line.Split(':');
 					GameObject target = go;
-					if (part.Length == 2) { target = new GameObject(part[0].Trim(), false); target.transform.SetParent(go.transform, false); }
+					if (part.Length == 2) {
+						target = go.transform.Find(part[0].Trim())?.gameObject ?? new GameObject(part[0].Trim(), false);
+						target.transform.SetParent(go.transform, false);
+					}
 					Type t = SceneRuntime.findType(part[part.Length - 1].Trim());
 					if (t == null) Debug.LogError("Prefab " + path + ": no class " + line);
 					else SceneRuntime.addComponent(target, t, false);

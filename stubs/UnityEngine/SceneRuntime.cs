@@ -146,24 +146,26 @@ namespace UnityEngine
 			return guessed;
 		}
 
+		// A prefab of the field's name in Resources stands in the scene as a copy of it.
 		private static GameObject placeholder(string name, GameObject parent)
 		{
-			GameObject p = new GameObject(name, parent.inScene);
+			GameObject prefab = Resources.Load(name) as GameObject;
+			GameObject p = prefab != null ? instantiate(prefab, null) as GameObject : new GameObject(name, parent.inScene);
+			p.name = name;
 			p.isPlaceholder = true;
 			p.transform.SetParent(parent.transform, false);
 			return p;
 		}
 
-		// Fills the null public GameObject/component fields of a game component (stand-in classes keep theirs): a GameObject
-		// field with the Resources prefab of the field's name if one ships; else with the scene's own instance of a
-		// game class when there is one (a root first), else with a placeholder child named after the field.
+		// Fills the null public GameObject/component fields of a game component (stand-in classes keep theirs): with the scene's
+		// own instance of a game class when there is one (a root first), else with a placeholder child named after the field.
 		public static void fillPlaceholders(Component c)
 		{
 			if (c.GetType().Assembly == stubs) return;
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
 				Type ft = f.FieldType;
 				if ((object)f.GetValue(c) != null) continue;
-				if (ft == typeof(GameObject)) f.SetValue(c, Resources.Load(f.Name) as GameObject ?? placeholder(f.Name, c.gameObject));
+				if (ft == typeof(GameObject)) f.SetValue(c, placeholder(f.Name, c.gameObject));
 				else if (ft == typeof(Transform)) f.SetValue(c, placeholder(f.Name, c.gameObject).transform);
 				else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract) {
 					Component own = ft.Assembly == stubs ? null : roots.Concat(all.Where(g => !g.destroyed).SelectMany(g => g.components))
