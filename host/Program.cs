@@ -47,9 +47,12 @@ static class Program
 		return true;
 	}
 
+	static string shownScene;
+
 	static void frame()
 	{
 		SceneRuntime.runFrame();
+		if (shownScene != SceneRuntime.activeScene) Console.WriteLine("[Host] scene " + (shownScene = SceneRuntime.activeScene));
 		if (SceneRuntime.quitRequested) quit();
 	}
 

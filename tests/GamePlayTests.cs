@@ -117,7 +117,7 @@ public class GamePlayTests : SceneTest
 		mgi.onLeaveRoomButtonClicked();
 		mgi.messageDialog.onYesButtonClicked();
 		frames(3);
-				Assert.Empty(alice.JoinedRooms);
+		Assert.Empty(alice.JoinedRooms);
 		Assert.Equal("mainMenu", SceneRuntime.activeScene);
 	}
 
