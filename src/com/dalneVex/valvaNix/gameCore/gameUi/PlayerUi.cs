@@ -398,8 +398,15 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                             }
                             else
                             {
-                                // findMaxRaise already counts in server units, club rooms included.
-                                GameManager.getSingleton().getPlayer().raise(Mathf.RoundToInt(this.findMaxRaise()));
+                                // findMaxRaise already counts in server units, in club rooms too.
+                                if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
+                                { 
+                                    GameManager.getSingleton().getPlayer().raise(Mathf.RoundToInt(this.findMaxRaise()));
+                                }
+                                else
+                                {
+                                    GameManager.getSingleton().getPlayer().raise(Mathf.RoundToInt(this.findMaxRaise()));
+                                }
                             }
                             break;
                     }
