@@ -22,10 +22,6 @@ namespace com.dalneVex.valvaNix.client
         public static int LUCKY_SPIN_TIME = 1*60*60*4; // 4 hrs
         public static ArrayList LUCK_SPIN_REWARDS = new ArrayList { 1, 10, 5, 30, 3, 2, 100};
 
-        // Store pages the rate-app dialog opens (placeholders: the real addresses are not in the repo).
-        public static string ANDROID_APP_LINK = "https://example.com/store/android";
-        public static string IOS_APP_LINK = "https://example.com/store/ios";
-
         #endregion
     }
 }
