@@ -60,7 +60,7 @@ public class GamePlayTests : SceneTest
 		Assert.Equal("Alice", UserProfileManager.getSingleton().getLocalUserData().getDisplayName());
 		Assert.Equal("[i]Alice[/i]", mgi.displayNameLabel.text);
 		Assert.Equal("Alice", MasterMenuController.current.nameLabel.text);
-		System.IO.File.WriteAllText("/tmp/gplog.txt", string.Join("\n", SceneRuntime.rootObjects().Select(g => g.name + ":" + g.GetComponentsInChildren<TableUi>(true).Length + ":" + g.GetComponentsInChildren<SeatUi>(true).Length)) + "\n" + (mgi.tableWidGet.transform.parent?.name) + log);
+		Assert.True(MasterMenuController.current.vipLogo.activeSelf);
 		Assert.Equal(5, table.getAllSeat().Count);
 		Assert.DoesNotContain("[Exception]", log);
 	}
@@ -87,6 +87,20 @@ public class GamePlayTests : SceneTest
 		Assert.Equal("2000", seat.stackLabel.text);
 		Assert.Equal("$2,000", mgi.stackLabel.text);
 		Assert.True(mgi.tipTheDealerButton.activeSelf);
+	}
+
+	[Fact]
+	public void sittingRotatesTheRingSoThePlayersSeatEndsOnSlotThreeAndPlayerUiTakesOver()
+	{
+		join();
+		sitAt("1");
+		SceneRuntime.runFor(1);
+		foreach (int s in Enumerable.Range(1, 5)) {
+			int[] slot = TableUi.getSeatPosition((s + 1) % 5 + 1);
+			Assert.Equal(new Vector3(slot[0], slot[1]), table.getSeatBuyId(s).transform.localPosition);
+		}
+		Assert.False(table.getSeatBuyId(1).GetComponent<SeatUi>().nameLabel.gameObject.activeSelf);
+		Assert.Equal("waitOtherPlayers", me.waitingTextWidget.GetComponentInChildren<UILabel>().text);
 	}
 
 	[Fact]

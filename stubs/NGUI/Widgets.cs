@@ -7,8 +7,16 @@ public class EventDelegate
 {
 	public delegate void Callback();
 	public Callback callback;
+	public readonly MonoBehaviour target;
+	public readonly string methodName;
 	public EventDelegate(Callback callback) { this.callback = callback; }
-	public void Execute() { if (callback != null) callback(); }
+	// A public method of a behaviour, called by name (as a scene's inspector wires it).
+	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+	public void Execute()
+	{
+		if (callback != null) callback();
+		else if (target != null) target.GetType().GetMethod(methodName).Invoke(target, null);
+	}
 }
 
 public static class NGUITools

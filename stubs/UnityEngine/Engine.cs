@@ -50,7 +50,7 @@ namespace UnityEngine
 	}
 
 	// Reads the game's Resources folder: text files become TextAssets, ".prefab" files (one component class a line,
-	// or "child: Class" for a named child) become template objects outside the scene.
+	// "child: Class" for a named child, or "Tween.list: Behaviour.method") become template objects outside the scene.
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -85,6 +85,16 @@ namespace UnityEngine
 				foreach (string line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))) {
 					// "child: Class" puts the component on a child of that name.
 					string[] part = line.Split(':');
+					// "Tween.list: Behaviour.method" adds a call of that method (both on the root) to the tween's list, e.g. onFinished.
+					string[] from = part[0].Split('.'), to = part[part.Length - 1].Trim().Split('.');
+					if (part.Length == 2 && from.Length == 2) {
+						Component tw = go.components.FirstOrDefault(c => c.GetType().Name == from[0].Trim());
+						MonoBehaviour mb = go.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == to[0]);
+						if (tw?.GetType().GetField(from[1].Trim())?.GetValue(tw) is List<EventDelegate> list && mb != null && to.Length == 2)
+							list.Add(new EventDelegate(mb, to[1]));
+						else Debug.LogError("Prefab " + path + ": can't wire " + line);
+						continue;
+					}
 					GameObject target = go;
 					if (part.Length == 2) {
 						target = go.transform.Find(part[0].Trim())?.gameObject ?? new GameObject(part[0].Trim(), false);

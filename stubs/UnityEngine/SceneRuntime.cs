@@ -154,6 +154,7 @@ namespace UnityEngine
 			p.name = name;
 			p.isPlaceholder = true;
 			p.transform.SetParent(parent.transform, false);
+			if (prefab != null) foreach (GameObject g in subtree(p).ToList()) foreach (Component c in g.components.ToArray()) fillPlaceholders(c);
 			return p;
 		}
 
@@ -327,7 +328,7 @@ namespace UnityEngine
 		}
 
 		// Field values are copied (delegates are not); references into the copied hierarchy (also inside arrays and
-		// lists) are remapped.
+		// lists, and the targets of EventDelegates in lists) are remapped.
 		private static void copyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
@@ -342,7 +343,9 @@ namespace UnityEngine
 						v = na;
 					} else if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>)) {
 						IList nl = (IList)Activator.CreateInstance(v.GetType());
-						foreach (object e in l) nl.Add(e is Object eo && map.TryGetValue(eo, out Object me) ? me : e);
+						foreach (object e in l)
+							nl.Add(e is Object eo && map.TryGetValue(eo, out Object me) ? me
+								: e is EventDelegate d && (object)d.target != null && map.TryGetValue(d.target, out Object mt) ? new EventDelegate((MonoBehaviour)mt, d.methodName) : e);
 						v = nl;
 					} else if (f.IsInitOnly && v != null && !f.FieldType.IsValueType) continue;
 					f.SetValue(to, v);
