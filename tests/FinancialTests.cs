@@ -102,6 +102,8 @@ public class FinancialTests : SceneTest
 		Assert.Contains("buyItemWithCash itemId=103,receiptId=RCPT-9", log);
 		Assert.Contains("onBuyItemWithCashRs result success.", log);
 		Assert.Contains("currentGem=155", log);
+		Assert.True(StoreController.completePurchaseForTest("product101", "RCPT-10"));
+		shop.buyItemWithCashItemIdLabel.text = "104";
 		shop.onBuyItemWithCashButtonClick();
 		frames();
 		Assert.Contains("invalidReceipt", log);

@@ -138,20 +138,20 @@ namespace UnityEngine.Purchasing
 
 		public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
 
-		// No purchases were ever paid here, so there is nothing to restore.
+		// Nothing here keeps past purchases, so there is nothing to restore.
 		public void RestoreTransactions(Action<bool> callback) { callback?.Invoke(false); }
 
-		// Receipts of paid purchases; the server stand-in takes each once (nothing else makes one).
-		internal static readonly HashSet<string> paidReceipts = new HashSet<string>();
+		// Receipts of paid purchases and their product ids; the server stand-in takes each once for that product.
+		internal static readonly Dictionary<string, string> paidReceipts = new Dictionary<string, string>();
 
-		// TEST-ONLY: marks a purchase of productId on the last initialised store as paid with this receipt and
-		// delivers it to the listener's ProcessPurchase. Nothing in src or host may call it.
-		public static bool completePurchaseForTest(string productId, string receipt)
+		// TEST-ONLY (internal, visible to the tests alone): marks a purchase of productId on the last initialised
+		// store as paid with this receipt and delivers it to the listener's ProcessPurchase.
+		internal static bool completePurchaseForTest(string productId, string receipt)
 		{
 			Product p = last?.collection.WithID(productId);
 			if (p == null) return false;
 			p.receipt = receipt;
-			paidReceipts.Add(receipt);
+			paidReceipts[receipt] = productId;
 			p.transactionID = "T" + (++last.transactions);
 			last.listener.ProcessPurchase(new PurchaseEventArgs(p));
 			return true;

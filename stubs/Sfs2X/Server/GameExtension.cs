@@ -158,7 +158,8 @@ namespace Sfs2X.Server
 		{
 			Dictionary<string, object> it = Item(c);
 			if (it == null || Num(it, "cashPrice") <= 0) return Fail("itemNotFound");
-			if (!UnityEngine.Purchasing.StoreController.paidReceipts.Remove(S(c, "receiptId"))) return Fail("invalidReceipt");
+			if (!UnityEngine.Purchasing.StoreController.paidReceipts.Remove(S(c, "receiptId"), out string product) || product != (string)it["productId"])
+				return Fail("invalidReceipt");
 			AddNum(c.Rec, "gem", Num(it, "gemReceive"));
 			AddNum(c.Rec, "chip", Num(it, "chipReceive"));
 			return Ok("itemId", I(c, "itemId"), "currentGem", Num(c.Rec, "gem"));
