@@ -16,6 +16,8 @@ static class Program
 	{
 		if (args.Length > 0) run(() => SceneRuntime.loadScene(args[0]));
 		frame();
+		// As at an application's start, the first scene gets the focus.
+		SceneRuntime.applicationFocus(true);
 		string line;
 		while ((line = Console.ReadLine()) != null) {
 			line = stripComment(line).Trim();
@@ -188,8 +190,6 @@ static class Program
 
 	static void server(string rest)
 	{
-		Type console = Type.GetType("Sfs2X.Server.ServerConsole, Stubs");
-		if (console == null) { Console.WriteLine("[Host] the server console is not available"); return; }
-		Console.WriteLine(console.GetMethod("execute").Invoke(null, new object[] { rest }));
+		Console.WriteLine(Sfs2X.Server.ServerConsole.execute(rest));
 	}
 }

@@ -53,11 +53,12 @@ namespace com.dalneVex.valvaNix.client.gameSettings
 		}
 
 		/// <summary>
-		/// A pattern: pulses for the whole duration, one every interval.
+		/// A pattern: one pulse for every interval that the duration starts.
 		/// </summary>
 		public void vibrate(float duration, float interval)
 		{
-			for (float t = 0; t < duration; t += interval)
+			int pulses = interval > 0 ? Mathf.CeilToInt(duration / interval) : 1;
+			for (int i = 0; i < pulses; i++)
 			{
 				vibrate(duration);
 			}

@@ -4,6 +4,7 @@ using Sfs2X.Entities.Match;
 using Sfs2X.Entities.Variables;
 using com.dalneVex.valvaNix.common.networkObject;
 using com.dalneVex.valvaNix.client.utility.logger;
+using com.dalneVex.valvaNix.gameCore.mainGame;
 
 
 namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
@@ -16,7 +17,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
 		public bool subscribeRoomGroup(string groupId)
 		{
 			if(isDebugMode()) logMgr.logOutgoingInfo("RoomSystemHandler.subscribeRoomGroup groupId=" + groupId);
-			com.dalneVex.valvaNix.gameCore.mainGame.GameManager.getSingleton().setSubscribeRoomGroup(groupId);
+			GameManager.getSingleton().setSubscribeRoomGroup(groupId);
 			return sendMessage(new SubscribeRoomGroupRequest(groupId));
 		}
 
