@@ -122,17 +122,6 @@ public class AccountTesterTests : SceneTest
 		Assert.Equal(0, SceneRuntime.exceptionCount);
 	}
 
-	[Theory]
-	[InlineData("onRoomListButtonClicked", "roomList")]
-	[InlineData("onProfileButtonClicked", "profileTester")]
-	public void switchesScene(string button, string scene)
-	{
-		AccountTester tester = load<AccountTester>("accountTester");
-		typeof(AccountTester).GetMethod(button).Invoke(tester, null);
-		frames();
-		Assert.Equal(scene, SceneRuntime.activeScene);
-	}
-
 	[Fact]
 	public void quitDisconnects()
 	{

@@ -1,10 +1,8 @@
 using System;
-using System.IO;
 using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.client.EditProfile;
 using com.dalneVex.valvaNix.client.GetProfile;
 using com.dalneVex.valvaNix.client.GetStatistic;
-using com.dalneVex.valvaNix.client.ImageBrowser;
 using com.dalneVex.valvaNix.client.masterMenu;
 using Sfs2X.Server;
 using UnityEngine;
@@ -12,7 +10,8 @@ using Xunit;
 
 public class EditProfileTests : SceneTest
 {
-	static void until(Func<bool> done)
+	// Real-time wait: the avatar goes through the loopback HTTP server stand-in (port 8087).
+	static void untilHttpServed(Func<bool> done)
 	{
 		for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(10)) frames();
 		Assert.True(done());
@@ -32,15 +31,16 @@ public class EditProfileTests : SceneTest
 		UITexture preview = ep.imageBrowserControl.previewObject.GetComponent<UITexture>();
 		ep.ShowPopUp();
 		Assert.True(ep.mainGroup.activeSelf);
-		until(() => preview.mainTexture != null);
+		untilHttpServed(() => preview.mainTexture != null);
 		ep.nameLabel.text = "Davey";
 		ep.birthDateLabel.text = "1990-05-21";
-		string file = Path.GetTempFileName();
 		byte[] png = new byte[40];
 		png[0] = 0x89;
 		png[1] = (byte)'P';
-		File.WriteAllBytes(file, png);
-		((ImageBrowserController)ep.imageBrowserControl).OpenImage(file);
+		Texture2D pic = new Texture2D(2, 2);
+		pic.LoadImage(png);
+		ep.newUploadImageObject.mainTexture = pic;
+		ep.toggleChangePic();
 		ep.SendProfileData();
 		frames();
 		Assert.Equal("Success", ep.resultLabel.text);
@@ -48,11 +48,11 @@ public class EditProfileTests : SceneTest
 		Assert.Equal("Davey", UserProfileManager.getSingleton().getLocalUserData().getDisplayName());
 		Assert.Equal("1990-05-21", GameData.Get().FindUser("username", "dave")["birthDate"]);
 		int id = UserProfileManager.getSingleton().getLocalUserData().getUserId();
-		until(() => GameData.Get().Avatars.ContainsKey(id));
+		untilHttpServed(() => GameData.Get().Avatars.ContainsKey(id));
 		Assert.Equal(png, GameData.Get().Avatars[id]);
 		ep.ShowPopUp();
 		Assert.Null(preview.mainTexture);
-		until(() => preview.mainTexture != null);
+		untilHttpServed(() => preview.mainTexture != null);
 		Assert.Equal(png, ((Texture2D)preview.mainTexture).EncodeToPNG());
 	}
 

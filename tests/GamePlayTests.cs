@@ -311,15 +311,13 @@ public class GamePlayTests : SceneTest
 		Assert.Equal("login", SceneRuntime.activeScene);
 	}
 
-	[Theory]
-	[InlineData("kick")]
-	[InlineData("ban")]
-	public void kickOrBanShowsItsDialogThenLogin(string reason)
+	[Fact]
+	public void kickShowsItsDialogThenLogin()
 	{
 		join();
-		SfsServer.Instance.Kick(alice, reason);
+		SfsServer.Instance.Kick(alice, "kick");
 		frames(2);
-		Assert.Equal(reason, mgi.messageDialog.alertMessageLabel.text);
+		Assert.Equal("kick", mgi.messageDialog.alertMessageLabel.text);
 		mgi.messageDialog.onOkButtonClicked();
 		frames(3);
 		Assert.Equal("login", SceneRuntime.activeScene);

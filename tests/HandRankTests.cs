@@ -53,6 +53,7 @@ public class HandRankTests
 	public void strengthCountsEachDrawAsHalfAWin()
 	{
 		Assert.Equal(0.5f, HandRank.calcurateHandStrenght(cards("2C 3D"), cards("AS KS QS JS 10S")));
+		Assert.Equal(1224.5f / 1225, HandRank.calcurateHandStrenght(cards("2S 2H"), new List<Card>()));
 		Assert.Equal(1f, HandRank.calcurateHandStrenght(cards("AS KS"), cards("QS JS 10S 2C 3D")));
 		Assert.Equal(0f, HandRank.calcurateHandStrenght(new List<Card>(), new List<Card>()));
 	}

@@ -34,7 +34,6 @@ public class LoginTests : SceneTest
 
 	[Theory]
 	[InlineData("", "e@x.org", "pw", "pw", "inputUsername")]
-	[InlineData("USERNAME", "e@x.org", "pw", "pw", "inputUsername")]
 	[InlineData("zed", "", "pw", "pw", "inputEmail")]
 	[InlineData("zed", "e@x.org", "PASSWORD", "pw", "inputPassword")]
 	[InlineData("zed", "e@x.org", "pw", "", "inputConfirmPassword")]

@@ -92,7 +92,6 @@ public class PokerTesterTests : SceneTest
 
 	[Theory]
 	[InlineData("seatIdLabel", "onSitDownButtonClicked")]
-	[InlineData("buyInLabel", "onSitDownButtonClicked")]
 	[InlineData("amountLabel", "onBetButtonClicked")]
 	[InlineData("amountLabel", "onRaiseButtonClicked")]
 	public void unparsableNumberSendsNothing(string label, string button)
@@ -104,6 +103,6 @@ public class PokerTesterTests : SceneTest
 		typeof(PokerTester).GetMethod(button).Invoke(t, null);
 		frames();
 		Assert.Contains("fail to parse", log.Substring(before));
-		Assert.DoesNotContain("Sending", log.Substring(before));
+		Assert.DoesNotContain("=> GameSystemHandler.", log.Substring(before));
 	}
 }

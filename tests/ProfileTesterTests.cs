@@ -7,11 +7,7 @@ public class ProfileTesterTests : SceneTest
 	[Fact]
 	public void getProfileAfterLoginThenBack()
 	{
-		AccountTester account = load<AccountTester>("accountTester");
-		account.onConnectButtonClicked();
-		frames(2);
-		account.usernameLabel.text = "bob";
-		account.clientVersionLabel.text = "40";
+		AccountTester account = AccountTesterTests.connected("bob");
 		account.onLoginButtonClicked();
 		account.onProfileButtonClicked();
 		frames(2);

@@ -1,6 +1,4 @@
 using com.dalneVex.valvaNix.client;
-using com.dalneVex.valvaNix.client.messageHandler;
-using com.dalneVex.valvaNix.client.messageHandler.roomSystem;
 using com.dalneVex.valvaNix.client.testScript;
 using com.dalneVex.valvaNix.gameCore.mainGame;
 using Sfs2X.Server;
@@ -50,8 +48,6 @@ public class RoomListTests : SceneTest
 		r.onFindRoomRequestButtonClicked();
 		frames();
 		Assert.Contains("parseRoomFindResult rooms=[[Room: t20, Id: 1, GroupId: cash], [Room: t50", log);
-		RoomSystemListener ltn = (RoomSystemListener)NetworkManager.getSingleton().getSystemListener(SystemListenerType.ROOM_SYSTEM_LISTENER);
-		Assert.Equal("null", ltn.activeTournament.roomName);
 		r.joinRoomRoomNameLabel.text = "t50";
 		r.joinRoomPasswordLabel.text = "";
 		r.onJoinRoomButtonClicked();

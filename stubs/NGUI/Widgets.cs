@@ -46,12 +46,8 @@ public class UIWidget : MonoBehaviour
 public class UILabel : UIWidget
 {
 	public string text = "";
-	public GameObject anchorTarget;
-	public int anchorLeft, anchorBottom, anchorRight, anchorTop;
-	public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
-	{
-		anchorTarget = go; anchorLeft = left; anchorBottom = bottom; anchorRight = right; anchorTop = top;
-	}
+	// Nothing is drawn, so anchors are not kept.
+	public void SetAnchor(GameObject go, int left, int bottom, int right, int top) { }
 }
 
 public class UISprite : UIWidget
@@ -96,23 +92,5 @@ public class UITextList : MonoBehaviour
 // Nothing is drawn, so there is no thumb to refresh.
 public class UIScrollBar : MonoBehaviour { public void ForceUpdate() { } }
 
-// Lays out its active children in cells when enabled (the next frame), then switches itself off.
-public class UIGrid : MonoBehaviour
-{
-	public float cellWidth = 200f, cellHeight = 200f;
-	public int maxPerLine;
-	public bool vertical = true;
-	protected void Update() { Reposition(); enabled = false; }
-	public void Reposition()
-	{
-		int i = 0;
-		for (int c = 0; c < transform.childCount; c++) {
-			Transform t = transform.GetChild(c);
-			if (!t.gameObject.activeSelf) continue;
-			int line = maxPerLine > 0 ? i / maxPerLine : 0, cell = maxPerLine > 0 ? i % maxPerLine : i;
-			float x = (vertical ? line : cell) * cellWidth, y = -(vertical ? cell : line) * cellHeight;
-			t.localPosition = new Vector3(x, y, t.localPosition.z);
-			i++;
-		}
-	}
-}
+// Nothing is drawn, so there is no layout: the rows' parent only.
+public class UIGrid : MonoBehaviour { }

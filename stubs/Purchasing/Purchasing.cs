@@ -94,10 +94,10 @@ namespace UnityEngine.Purchasing
 			definitions.Add(new ProductDefinition(id, specific, type));
 			return this;
 		}
+		// Receipts are not verified here, so the key is not kept.
 		private class GoogleConfig : IGooglePlayConfiguration
 		{
-			public string publicKey;
-			public void SetPublicKey(string key) { publicKey = key; }
+			public void SetPublicKey(string key) { }
 		}
 	}
 

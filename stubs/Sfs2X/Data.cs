@@ -86,27 +86,18 @@ namespace Sfs2X.Entities.Data
 		bool IsNull(string key);
 		string[] GetKeys();
 		int Size();
-		void RemoveElement(string key);
 		SFSDataWrapper GetData(string key);
 		void Put(string key, SFSDataWrapper val);
 		void PutNull(string key);
 		void PutBool(string key, bool val);
-		void PutByte(string key, byte val);
 		void PutShort(string key, short val);
 		void PutInt(string key, int val);
 		void PutLong(string key, long val);
 		void PutFloat(string key, float val);
 		void PutDouble(string key, double val);
 		void PutUtfString(string key, string val);
-		void PutText(string key, string val);
-		void PutBoolArray(string key, bool[] val);
 		void PutByteArray(string key, ByteArray val);
-		void PutShortArray(string key, short[] val);
 		void PutIntArray(string key, int[] val);
-		void PutLongArray(string key, long[] val);
-		void PutFloatArray(string key, float[] val);
-		void PutDoubleArray(string key, double[] val);
-		void PutUtfStringArray(string key, string[] val);
 		void PutSFSArray(string key, ISFSArray val);
 		void PutSFSObject(string key, ISFSObject val);
 		void PutClass(string key, object val);
@@ -141,29 +132,20 @@ namespace Sfs2X.Entities.Data
 		public bool IsNull(string key) { SFSDataWrapper w = GetData(key); return w == null || w.Data == null; }
 		public string[] GetKeys() { return data.Keys.ToArray(); }
 		public int Size() { return data.Count; }
-		public void RemoveElement(string key) { data.Remove(key); }
 		public SFSDataWrapper GetData(string key) { SFSDataWrapper w; return key != null && data.TryGetValue(key, out w) ? w : null; }
 		public void Put(string key, SFSDataWrapper val) { data[key] = val; }
 		private void P(string key, SFSDataType t, object v) { data[key] = new SFSDataWrapper(t, v); }
 
 		public void PutNull(string key) { P(key, SFSDataType.NULL, null); }
 		public void PutBool(string key, bool val) { P(key, SFSDataType.BOOL, val); }
-		public void PutByte(string key, byte val) { P(key, SFSDataType.BYTE, val); }
 		public void PutShort(string key, short val) { P(key, SFSDataType.SHORT, val); }
 		public void PutInt(string key, int val) { P(key, SFSDataType.INT, val); }
 		public void PutLong(string key, long val) { P(key, SFSDataType.LONG, val); }
 		public void PutFloat(string key, float val) { P(key, SFSDataType.FLOAT, val); }
 		public void PutDouble(string key, double val) { P(key, SFSDataType.DOUBLE, val); }
 		public void PutUtfString(string key, string val) { P(key, SFSDataType.UTF_STRING, val); }
-		public void PutText(string key, string val) { P(key, SFSDataType.TEXT, val); }
-		public void PutBoolArray(string key, bool[] val) { P(key, SFSDataType.BOOL_ARRAY, val); }
 		public void PutByteArray(string key, ByteArray val) { P(key, SFSDataType.BYTE_ARRAY, val); }
-		public void PutShortArray(string key, short[] val) { P(key, SFSDataType.SHORT_ARRAY, val); }
 		public void PutIntArray(string key, int[] val) { P(key, SFSDataType.INT_ARRAY, val); }
-		public void PutLongArray(string key, long[] val) { P(key, SFSDataType.LONG_ARRAY, val); }
-		public void PutFloatArray(string key, float[] val) { P(key, SFSDataType.FLOAT_ARRAY, val); }
-		public void PutDoubleArray(string key, double[] val) { P(key, SFSDataType.DOUBLE_ARRAY, val); }
-		public void PutUtfStringArray(string key, string[] val) { P(key, SFSDataType.UTF_STRING_ARRAY, val); }
 		public void PutSFSArray(string key, ISFSArray val) { P(key, SFSDataType.SFS_ARRAY, val); }
 		public void PutSFSObject(string key, ISFSObject val) { P(key, SFSDataType.SFS_OBJECT, val); }
 		public void PutClass(string key, object val) { P(key, SFSDataType.CLASS, val); }
@@ -199,22 +181,10 @@ namespace Sfs2X.Entities.Data
 		void Add(SFSDataWrapper val);
 		void AddNull();
 		void AddBool(bool val);
-		void AddByte(byte val);
-		void AddShort(short val);
 		void AddInt(int val);
 		void AddLong(long val);
-		void AddFloat(float val);
 		void AddDouble(double val);
 		void AddUtfString(string val);
-		void AddText(string val);
-		void AddBoolArray(bool[] val);
-		void AddByteArray(ByteArray val);
-		void AddShortArray(short[] val);
-		void AddIntArray(int[] val);
-		void AddLongArray(long[] val);
-		void AddFloatArray(float[] val);
-		void AddDoubleArray(double[] val);
-		void AddUtfStringArray(string[] val);
 		void AddSFSArray(ISFSArray val);
 		void AddSFSObject(ISFSObject val);
 		void AddClass(object val);
@@ -254,22 +224,10 @@ namespace Sfs2X.Entities.Data
 
 		public void AddNull() { A(SFSDataType.NULL, null); }
 		public void AddBool(bool val) { A(SFSDataType.BOOL, val); }
-		public void AddByte(byte val) { A(SFSDataType.BYTE, val); }
-		public void AddShort(short val) { A(SFSDataType.SHORT, val); }
 		public void AddInt(int val) { A(SFSDataType.INT, val); }
 		public void AddLong(long val) { A(SFSDataType.LONG, val); }
-		public void AddFloat(float val) { A(SFSDataType.FLOAT, val); }
 		public void AddDouble(double val) { A(SFSDataType.DOUBLE, val); }
 		public void AddUtfString(string val) { A(SFSDataType.UTF_STRING, val); }
-		public void AddText(string val) { A(SFSDataType.TEXT, val); }
-		public void AddBoolArray(bool[] val) { A(SFSDataType.BOOL_ARRAY, val); }
-		public void AddByteArray(ByteArray val) { A(SFSDataType.BYTE_ARRAY, val); }
-		public void AddShortArray(short[] val) { A(SFSDataType.SHORT_ARRAY, val); }
-		public void AddIntArray(int[] val) { A(SFSDataType.INT_ARRAY, val); }
-		public void AddLongArray(long[] val) { A(SFSDataType.LONG_ARRAY, val); }
-		public void AddFloatArray(float[] val) { A(SFSDataType.FLOAT_ARRAY, val); }
-		public void AddDoubleArray(double[] val) { A(SFSDataType.DOUBLE_ARRAY, val); }
-		public void AddUtfStringArray(string[] val) { A(SFSDataType.UTF_STRING_ARRAY, val); }
 		public void AddSFSArray(ISFSArray val) { A(SFSDataType.SFS_ARRAY, val); }
 		public void AddSFSObject(ISFSObject val) { A(SFSDataType.SFS_OBJECT, val); }
 		public void AddClass(object val) { A(SFSDataType.CLASS, val); }

@@ -21,18 +21,14 @@ namespace Sfs2X.Entities
 		public string GroupId { get { return sr.GroupId; } }
 		public bool IsGame { get { return sr.IsGame; } }
 		public bool IsPasswordProtected { get { return !string.IsNullOrEmpty(sr.Password); } }
-		public bool IsJoined { get { return sfs.user != null && sr.Users.Contains(sfs.user); } }
 		public int MaxUsers { get { return sr.MaxUsers; } }
-		public int MaxSpectators { get { return sr.MaxSpectators; } }
 		public int UserCount { get { return sr.IsGame ? sr.Players.Count : sr.Users.Count; } }
-		public int SpectatorCount { get { return sr.Spectators.Count; } }
 		public List<User> UserList { get { return sr.Users.Select(sfs.UserFor).ToList(); } }
 		public List<User> PlayerList { get { return sr.Players.Select(sfs.UserFor).ToList(); } }
 		public List<User> SpectatorList { get { return sr.Spectators.Select(sfs.UserFor).ToList(); } }
 		public User GetUserByName(string name) { return UserList.FirstOrDefault(u => u.Name == name); }
 		public RoomVariable GetVariable(string name) { RoomVariable v; return sr.Variables.TryGetValue(name, out v) ? v : null; }
 		public bool ContainsVariable(string name) { return sr.Variables.ContainsKey(name); }
-		public List<RoomVariable> GetVariables() { return sr.Variables.Values.ToList(); }
 		public override string ToString() { return "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]"; }
 	}
 
@@ -47,7 +43,6 @@ namespace Sfs2X.Entities
 		public bool IsItMe { get { return sfs.me == su; } }
 		public UserManager UserManager { get { return sfs.UserManager; } }
 		// Player/spectator state in the client's last joined room.
-		public int PlayerId { get { return GetPlayerId(sfs.LastJoinedRoom); } }
 		public bool IsPlayer { get { return IsPlayerInRoom(sfs.LastJoinedRoom); } }
 		public bool IsSpectator { get { return IsSpectatorInRoom(sfs.LastJoinedRoom); } }
 		public int GetPlayerId(Room room) { return room == null ? 0 : su.GetPlayerId(room.sr); }
@@ -56,7 +51,6 @@ namespace Sfs2X.Entities
 		public bool IsJoinedInRoom(Room room) { return room != null && room.sr.Users.Contains(su); }
 		public UserVariable GetVariable(string name) { UserVariable v; return su.Variables.TryGetValue(name, out v) ? v : null; }
 		public bool ContainsVariable(string name) { return su.Variables.ContainsKey(name); }
-		public List<UserVariable> GetVariables() { return su.Variables.Values.ToList(); }
 		public override string ToString() { return "[User: " + Name + ", Id: " + Id + ", isMe: " + IsItMe + "]"; }
 	}
 
@@ -140,9 +134,7 @@ namespace Sfs2X.Entities.Match
 
 	public class NumberMatch : IMatcher
 	{
-		public static readonly NumberMatch EQUALS = new NumberMatch("=="), NOT_EQUALS = new NumberMatch("!="),
-			GREATER_THAN = new NumberMatch(">"), GREATER_OR_EQUAL_THAN = new NumberMatch(">="),
-			LESS_THAN = new NumberMatch("<"), LESS_OR_EQUAL_THAN = new NumberMatch("<=");
+		public static readonly NumberMatch EQUALS = new NumberMatch("=="), GREATER_OR_EQUAL_THAN = new NumberMatch(">="), LESS_OR_EQUAL_THAN = new NumberMatch("<=");
 		private NumberMatch(string s) { Symbol = s; }
 		public string Symbol { get; private set; }
 		public int Type { get { return 1; } }
@@ -150,8 +142,7 @@ namespace Sfs2X.Entities.Match
 
 	public class StringMatch : IMatcher
 	{
-		public static readonly StringMatch EQUALS = new StringMatch("=="), NOT_EQUALS = new StringMatch("!="),
-			CONTAINS = new StringMatch("contains"), STARTS_WITH = new StringMatch("startsWith"), ENDS_WITH = new StringMatch("endsWith");
+		public static readonly StringMatch EQUALS = new StringMatch("==");
 		private StringMatch(string s) { Symbol = s; }
 		public string Symbol { get; private set; }
 		public int Type { get { return 2; } }
@@ -180,7 +171,6 @@ namespace Sfs2X.Entities.Match
 			terms.Add(new Term { Logic = logic, VarName = varName, Condition = condition, Value = value });
 		}
 		public MatchExpression And(string varName, IMatcher condition, object value) { return new MatchExpression(this, "AND", varName, condition, value); }
-		public MatchExpression Or(string varName, IMatcher condition, object value) { return new MatchExpression(this, "OR", varName, condition, value); }
 
 		public override string ToString()
 		{
@@ -188,16 +178,10 @@ namespace Sfs2X.Entities.Match
 				+ (t.Value is string ? "'" + t.Value + "'" : Convert.ToString(t.Value, CultureInfo.InvariantCulture)) + ")"));
 		}
 
-		// Evaluated left to right; `lookup` gives a property or variable value (null when missing).
+		// All terms must hold; `lookup` gives a property or variable value (null when missing).
 		internal bool Matches(Func<string, object> lookup)
 		{
-			bool result = false;
-			foreach (Term t in terms)
-			{
-				bool r = Test(t, lookup(t.VarName));
-				result = t.Logic == null ? r : t.Logic == "AND" ? result && r : result || r;
-			}
-			return result;
+			return terms.All(t => Test(t, lookup(t.VarName)));
 		}
 
 		private static bool Test(Term t, object actual)
@@ -212,25 +196,9 @@ namespace Sfs2X.Entities.Match
 			if (t.Condition.Type == 1)
 			{
 				int c = Convert.ToDouble(actual, CultureInfo.InvariantCulture).CompareTo(Convert.ToDouble(t.Value, CultureInfo.InvariantCulture));
-				switch (s)
-				{
-					case "==": return c == 0;
-					case "!=": return c != 0;
-					case ">": return c > 0;
-					case ">=": return c >= 0;
-					case "<": return c < 0;
-					default: return c <= 0;
-				}
+				return s == "==" ? c == 0 : s == ">=" ? c >= 0 : c <= 0;
 			}
-			string a = Convert.ToString(actual, CultureInfo.InvariantCulture), v = t.Value as string;
-			switch (s)
-			{
-				case "==": return a == v;
-				case "!=": return a != v;
-				case "contains": return v != null && a.Contains(v);
-				case "startsWith": return v != null && a.StartsWith(v);
-				default: return v != null && a.EndsWith(v);
-			}
+			return Convert.ToString(actual, CultureInfo.InvariantCulture) == t.Value as string;
 		}
 	}
 }

@@ -121,13 +121,6 @@ namespace Sfs2X.Requests
 		}
 	}
 
-	public class SetUserVariablesRequest : BaseRequest
-	{
-		private readonly List<UserVariable> vars;
-		public SetUserVariablesRequest(List<UserVariable> userVariables) { vars = userVariables; }
-		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user) { server.SetUserVariables(user, vars); }
-	}
-
 	public class PlayerToSpectatorRequest : BaseRequest
 	{
 		private readonly Room room;
@@ -137,13 +130,6 @@ namespace Sfs2X.Requests
 			ServerRoom r = room?.sr ?? user.LastJoinedRoom;
 			if (server.PlayerToSpectator(user, r)) GameExtension.onPlayerToSpectator(user, r);
 		}
-	}
-
-	public class SpectatorToPlayerRequest : BaseRequest
-	{
-		private readonly Room room;
-		public SpectatorToPlayerRequest(Room targetRoom = null) { room = targetRoom; }
-		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user) { server.SpectatorToPlayer(user, room?.sr ?? user.LastJoinedRoom); }
 	}
 }
 

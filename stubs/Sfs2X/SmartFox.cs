@@ -64,8 +64,7 @@ namespace Sfs2X
 		private readonly Dictionary<ServerUser, User> users = new Dictionary<ServerUser, User>();
 		internal SfsServer server;
 		internal ServerUser user, me; // me: the last user this client logged in as (kept after logout for queued events)
-		internal byte[] cryptoKey, cryptoIV;
-
+		
 		public SmartFox() : this(false) { }
 		public SmartFox(bool debug)
 		{
@@ -80,10 +79,10 @@ namespace Sfs2X
 		public bool Debug { get; set; }
 		public ConfigData Config { get; private set; }
 		public bool IsConnected { get; private set; }
-		public string SessionToken { get; private set; }
+		internal string SessionToken { get; private set; }
 		public UserManager UserManager { get; private set; }
 		public string CurrentIp { get { return IsConnected ? "127.0.0.1" : null; } }
-		public string HttpUploadURI { get { return SessionToken == null ? null : "http://127.0.0.1:8087/BlueBox/SFS2XFileUpload?sessHashId=" + SessionToken; } }
+		public string HttpUploadURI { get { return SessionToken == null ? null : HttpStandIn.Address + "BlueBox/SFS2XFileUpload?sessHashId=" + SessionToken; } }
 		public string CurrentZone { get { return user?.Zone.Name; } }
 		public User MySelf { get { return UserFor(user); } }
 		public Room LastJoinedRoom { get { return RoomFor(user?.LastJoinedRoom); } }
@@ -100,22 +99,11 @@ namespace Sfs2X
 			listeners.TryGetValue(eventType, out d);
 			listeners[eventType] = d + listener;
 		}
-		public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-		{
-			EventListenerDelegate d;
-			if (listeners.TryGetValue(eventType, out d)) listeners[eventType] = d - listener;
-		}
-		public void RemoveAllEventListeners() { listeners.Clear(); logListeners.Clear(); }
 		public void AddLogListener(LogLevel level, EventListenerDelegate listener)
 		{
 			EventListenerDelegate d;
 			logListeners.TryGetValue(level, out d);
 			logListeners[level] = d + listener;
-		}
-		public void RemoveLogListener(LogLevel level, EventListenerDelegate listener)
-		{
-			EventListenerDelegate d;
-			if (logListeners.TryGetValue(level, out d)) logListeners[level] = d - listener;
 		}
 
 		// Log messages go straight to the log listeners; DEBUG ones only when Debug is on.
@@ -136,7 +124,6 @@ namespace Sfs2X
 			server = SfsServer.Instance;
 			rooms.Clear();
 			users.Clear();
-			cryptoKey = cryptoIV = null;
 			SessionToken = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 			IsConnected = true;
 			LastCreated = this;
@@ -144,24 +131,21 @@ namespace Sfs2X
 			Enqueue(SFSEvent.CONNECTION, "success", true);
 		}
 
-		// Key exchange with the server: both sides derive the same AES key from an EC Diffie-Hellman exchange; the server picks the IV.
+		// Key exchange with the server: both sides derive the same AES key from an EC Diffie-Hellman exchange.
 		public void InitCrypto()
 		{
 			if (!IsConnected) { Enqueue(SFSEvent.CRYPTO_INIT, "success", false, "errorMessage", "Not connected"); return; }
+			byte[] cryptoKey;
 			using (ECDiffieHellman ecdh = ECDiffieHellman.Create())
 			using (ECDiffieHellman peer = ECDiffieHellman.Create())
 			{
-				byte[] iv;
-				byte[] serverPublic = server.ExchangeKeys(this, ecdh.PublicKey.ExportSubjectPublicKeyInfo(), out iv);
-				peer.ImportSubjectPublicKeyInfo(serverPublic, out _);
+				peer.ImportSubjectPublicKeyInfo(server.ExchangeKeys(this, ecdh.PublicKey.ExportSubjectPublicKeyInfo()), out _);
 				cryptoKey = ecdh.DeriveKeyFromHash(peer.PublicKey, HashAlgorithmName.SHA256);
-				cryptoIV = iv;
 			}
 			bool ok = server.CheckKey(this, cryptoKey);
 			Log(LogLevel.DEBUG, "Crypto key exchange " + (ok ? "done" : "failed"));
 			Enqueue(SFSEvent.CRYPTO_INIT, "success", ok, "errorMessage", ok ? null : "Key mismatch");
 		}
-		public bool IsEncrypted { get { return IsConnected && cryptoKey != null; } }
 
 		public void Disconnect() { if (IsConnected) server.Drop(this, "manual"); }
 		public void KillConnection() { if (IsConnected) server.Drop(this, "unknown"); }
@@ -172,7 +156,6 @@ namespace Sfs2X
 			IsConnected = false;
 			user = null;
 			SessionToken = null;
-			cryptoKey = cryptoIV = null;
 			Enqueue(SFSEvent.CONNECTION_LOST, "reason", reason);
 		}
 

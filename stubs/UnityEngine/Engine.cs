@@ -130,7 +130,6 @@ namespace UnityEngine
 	{
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
-		public static void Quit() { SceneRuntime.quitRequested = true; }
 	}
 
 	public static class SystemInfo
@@ -164,7 +163,6 @@ namespace UnityEngine
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-		public static float value { get { return (float)rng.NextDouble(); } }
 	}
 
 	public static class Mathf
@@ -216,7 +214,6 @@ namespace UnityEngine
 		public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public string currentState;
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void Play(string stateName) { currentState = stateName; }
@@ -276,7 +273,7 @@ namespace UnityEngine
 		{
 			Task.Run(async () => {
 				try {
-					HttpResponseMessage r = form == null ? await http.GetAsync(url) : await http.PostAsync(url, form.content);
+					using HttpResponseMessage r = form == null ? await http.GetAsync(url) : await http.PostAsync(url, form.content);
 					data = await r.Content.ReadAsByteArrayAsync();
 					if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
 				} catch (Exception e) { err = e.Message; }
@@ -307,9 +304,8 @@ namespace UnityEngine
 		public static readonly List<string> played = new List<string>();
 		public AudioClip clip;
 		public bool loop;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; played.Add("play:" + clip?.name); }
-		public void Stop() { isPlaying = false; }
+		public void Play() { played.Add("play:" + clip?.name); }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip clip) { played.Add("oneShot:" + clip?.name); }
 	}
 

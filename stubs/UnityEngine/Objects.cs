@@ -222,7 +222,6 @@ namespace UnityEngine
 			SceneRuntime.step(this, c);
 			return c;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
 		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; coroutines.Clear(); }
 
 		public static void print(object message) { Debug.Log(message); }

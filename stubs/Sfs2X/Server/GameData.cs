@@ -19,10 +19,9 @@ namespace Sfs2X.Server
 		public Dictionary<string, object> Data;
 		public List<Dictionary<string, object>> Users = new List<Dictionary<string, object>>();
 		public int GuestCount;
-		public Dictionary<ServerRoom, object> RoomTournaments = new Dictionary<ServerRoom, object>();
 		public Dictionary<int, byte[]> Avatars = new Dictionary<int, byte[]>();
 
-		// The data of the current server; a fresh server (SfsServer.Reset) gets freshly loaded data.
+		// The data of the current server; a fresh server (SfsServer.Reset) gets freshly loaded data (and the HTTP side its avatars).
 		public static GameData Get()
 		{
 			SfsServer s = SfsServer.Instance;
@@ -33,6 +32,7 @@ namespace Sfs2X.Server
 					d.Users.Add(d.Fresh((Dictionary<string, object>)u));
 				}
 				current = d;
+				HttpStandIn.useAvatars(d.Avatars);
 			}
 			return current;
 		}

@@ -18,8 +18,10 @@ namespace Sfs2X.Server
 			public ServerUser User;
 			public ISFSObject P;
 			public ServerRoom Room;
-			public Dictionary<string, object> Rec;
 			public GameData D;
+			Dictionary<string, object> rec;
+			// The user's record, fetched only by the commands that read it.
+			public Dictionary<string, object> Rec { get { return rec ?? (rec = GameExtension.Rec(User)); } }
 		}
 
 		static readonly string[] seatVars = { "seatId", "stack", "bet", "action", "status", "holdCards", "currency", "autoRebuy", "rebuy" };
@@ -55,12 +57,12 @@ namespace Sfs2X.Server
 			{ "tipTheDealer", TipTheDealer },
 			{ "sendPublicChatMessage", Chat },
 			{ "requestAddOn", AddOn },
-			{ "requestReward", Reward },
-			{ "getMyGlobalRank", c => Ranks(c, true) },
-			{ "getTopGlobalRank", c => Ranks(c, false) },
+			{ "requestReward", c => Ok("rewardChip", 0, "rewardGem", 0, "rewardCredit", 0, "rank", (int)Num(c.Rec, "rank")) },
+			{ "getMyGlobalRank", c => Ranks(new[] { c.Rec }) },
+			{ "getTopGlobalRank", c => Ranks(c.D.Users.Take(10)) },
 			{ "getTournament", c => Ok("tournamentData", c.D.ListOf("tournaments").Select(t => GameData.MakeClass("Tournament", (Dictionary<string, object>)t)).ToList()) },
-			{ "startTournament", c => PayTournament(c, true) },
-			{ "checkBuyInRequirement", c => PayTournament(c, false) },
+			{ "startTournament", StartTournament },
+			{ "checkBuyInRequirement", c => Ok("payResult", true) },
 			{ "sendBroadcastMessage", c => { c.Server.SendToZone(c.User.Zone, "broadcastMessageBc", Obj("message", S(c, "message"))); return Ok(); } },
 			{ "sendResetBroadcastMessage", c => Ok() },
 			{ "sendNotiMessage", c => Ok() },
@@ -87,6 +89,7 @@ namespace Sfs2X.Server
 			if (user.Zone.Name != "OnlinePokerGame") return;
 			Dictionary<string, object> r = Rec(user);
 			user.Variables["displayName"] = new SFSUserVariable("displayName", (string)r["displayName"]);
+			HttpStandIn.signIn(user.Client.SessionToken, Convert.ToInt32(r["userId"]));
 		}
 
 		public static void handleRequest(SfsServer server, ServerUser user, string cmd, ISFSObject parameters, ServerRoom room)
@@ -96,20 +99,20 @@ namespace Sfs2X.Server
 				return;
 			}
 			GameData d = GameData.Get();
-			Ctx c = new Ctx { Server = server, User = user, P = parameters ?? SFSObject.NewInstance(), Room = room ?? user.LastJoinedRoom, Rec = Rec(user), D = d };
+			Ctx c = new Ctx { Server = server, User = user, P = parameters ?? SFSObject.NewInstance(), Room = room ?? user.LastJoinedRoom, D = d };
 			ISFSObject rs = f(c);
 			if (rs != null) server.SendExtensionResponse(user, replyNames.TryGetValue(cmd, out string n) ? n : cmd + "Rs", rs, room);
 		}
 
 		public static void onUserLeftRoom(ServerUser user, ServerRoom room, bool byRequest)
 		{
-			CashOut(SfsServer.Instance, user, room, false);
+			ClearSeat(SfsServer.Instance, user, room, false);
 			if (byRequest) SfsServer.Instance.SendExtensionResponse(user, "leaveRoomRs", Ok("amount", Num(Rec(user), Currency(room))), room);
 		}
 
 		public static void onPlayerToSpectator(ServerUser user, ServerRoom room)
 		{
-			CashOut(SfsServer.Instance, user, room, true);
+			ClearSeat(SfsServer.Instance, user, room, true);
 			SfsServer.Instance.SendExtensionResponse(user, "standUpRs", Ok("amount", Num(Rec(user), Currency(room))), room);
 		}
 
@@ -144,11 +147,11 @@ namespace Sfs2X.Server
 			return (Dictionary<string, object>)c.D.ListOf("items").FirstOrDefault(i => Convert.ToInt32(((Dictionary<string, object>)i)["itemId"]) == I(c, "itemId"));
 		}
 
+		// Purchases and spins credit the record with what the data file gives (the game's balance rules are not rebuilt).
 		static ISFSObject BuyWithGem(Ctx c)
 		{
 			Dictionary<string, object> it = Item(c);
-			if (it == null || Num(it, "gemPrice") <= 0) return Fail("itemNotFound");
-			if (Num(c.Rec, "gem") < Num(it, "gemPrice")) return Fail("notEnoughGem");
+			if (it == null) return Fail("itemNotFound");
 			AddNum(c.Rec, "gem", -Num(it, "gemPrice"));
 			AddNum(c.Rec, "chip", Num(it, "chipReceive"));
 			return Ok("currentGem", Num(c.Rec, "gem"), "currentChip", Num(c.Rec, "chip"));
@@ -157,40 +160,32 @@ namespace Sfs2X.Server
 		static ISFSObject BuyWithCash(Ctx c)
 		{
 			Dictionary<string, object> it = Item(c);
-			if (it == null || Num(it, "cashPrice") <= 0) return Fail("itemNotFound");
-			if (!UnityEngine.Purchasing.StoreController.paidReceipts.Remove(S(c, "receiptId"), out string product) || product != (string)it["productId"])
+			if (it == null || !UnityEngine.Purchasing.StoreController.paidReceipts.Remove(S(c, "receiptId"), out string product) || product != (string)it["productId"])
 				return Fail("invalidReceipt");
 			AddNum(c.Rec, "gem", Num(it, "gemReceive"));
 			AddNum(c.Rec, "chip", Num(it, "chipReceive"));
 			return Ok("itemId", I(c, "itemId"), "currentGem", Num(c.Rec, "gem"));
 		}
 
-		static int Spin(Ctx c)
+		static ISFSObject Spin(Ctx c, long gemCost, params object[] more)
 		{
 			Dictionary<string, object> spin = (Dictionary<string, object>)c.D.Data["spin"];
 			List<object> rewards = (List<object>)spin["rewards"];
 			int i = Random.Shared.Next(rewards.Count);
+			AddNum(c.Rec, "gem", -gemCost);
 			AddNum(c.Rec, "chip", Convert.ToInt64(rewards[i]) * Num(spin, "chipUnit"));
-			return i;
+			return Ok(new object[] { "rewardIndex", i, "currentGem", Num(c.Rec, "gem"), "currentChip", Num(c.Rec, "chip") }.Concat(more).ToArray());
 		}
 
 		static ISFSObject FreeSpin(Ctx c)
 		{
-			string last = (string)c.Rec["lastFreeSpinTime"];
-			long wait = Num((Dictionary<string, object>)c.D.Data["spin"], "freeIntervalSeconds");
-			if (last != "" && (DateTime.Now - DateTime.ParseExact(last, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture)).TotalSeconds < wait) return Fail("freeSpinNotReady");
-			int i = Spin(c);
 			c.Rec["lastFreeSpinTime"] = Now();
-			return Ok("rewardIndex", i, "currentGem", Num(c.Rec, "gem"), "currentChip", Num(c.Rec, "chip"), "lastFreeSpinTime", Now());
+			return Spin(c, 0, "lastFreeSpinTime", c.Rec["lastFreeSpinTime"]);
 		}
 
 		static ISFSObject LuckySpin(Ctx c)
 		{
-			long cost = Num((Dictionary<string, object>)c.D.Data["spin"], "gemCost");
-			if (Num(c.Rec, "gem") < cost) return Fail("notEnoughGem");
-			AddNum(c.Rec, "gem", -cost);
-			int i = Spin(c);
-			return Ok("rewardIndex", i, "currentGem", Num(c.Rec, "gem"), "currentChip", Num(c.Rec, "chip"));
+			return Spin(c, Num((Dictionary<string, object>)c.D.Data["spin"], "gemCost"));
 		}
 
 		// No reply command: the client hears ROOM_ADD (or ROOM_CREATION_ERROR) from the server core.
@@ -201,32 +196,23 @@ namespace Sfs2X.Server
 				new SFSRoomVariable("stake", I(c, "stake")), new SFSRoomVariable("minBuyIn", I(c, "minBuyIn")),
 				new SFSRoomVariable("maxBuyIn", I(c, "maxBuyIn")), new SFSRoomVariable("currency", S(c, "currency")),
 				new SFSRoomVariable("fastPlay", B(c, "fastPlay")) };
-			bool tournament = c.P.ContainsKey("tournamentData") || group.StartsWith("tournament");
-			if (tournament) vars.Add(new SFSRoomVariable("isGameStarted", false));
+			// A tournament table's screen reads isGameStarted.
+			if (c.P.ContainsKey("tournamentData") || group.StartsWith("tournament")) vars.Add(new SFSRoomVariable("isGameStarted", false));
 			int seats = c.P.ContainsKey("maxSeat") ? c.P.GetShort("maxSeat") : 0;
-			ServerRoom room = c.Server.CreateRoom(c.User.Zone, c.User, S(c, "name"), group, S(c, "password"), seats, (int)Num(c.D.Data, "maxSpectators"), true, vars);
-			if (room != null && c.P.ContainsKey("tournamentData")) c.D.RoomTournaments[room] = c.P.GetClass("tournamentData");
+			c.Server.CreateRoom(c.User.Zone, c.User, S(c, "name"), group, S(c, "password"), seats, (int)Num(c.D.Data, "maxSpectators"), true, vars);
 			return null;
 		}
 
+		// Seats the user as a player with the seat user variables; amount is the record's balance in the table's currency.
 		static ISFSObject SitDown(Ctx c)
 		{
 			int seat = I(c, "seatId");
-			int stack = I(c, "stack");
 			if (c.Room == null) return Fail("notInRoom", "amount", 0L, "seatId", seat);
 			string cur = Currency(c.Room, S(c, "currency"));
-			CashOut(c.Server, c.User, c.Room, false);
-			long balance = Num(c.Rec, cur);
-			if (c.Room.Players.Any(u => u != c.User && SeatOf(u) == seat)) return Fail("alreadyOccupied", "amount", balance, "seatId", seat);
-			// isBuyIn marks a tournament seat: its stack comes from the tournament, not from the balance.
-			bool paid = !B(c, "isBuyIn");
-			if (paid && stack > balance) return Fail("notEnoughMoney", "amount", balance, "seatId", seat);
-			if (!c.User.IsPlayerIn(c.Room) && !c.Server.SpectatorToPlayer(c.User, c.Room)) return Fail("tableFull", "amount", balance, "seatId", seat);
-			if (paid) c.Rec[cur] = balance - stack;
+			if (!c.User.IsPlayerIn(c.Room) && !c.Server.SpectatorToPlayer(c.User, c.Room)) return Fail("tableFull", "amount", Num(c.Rec, cur), "seatId", seat);
 			c.User.Properties["seat"] = c.Room;
-			c.User.Properties["seatCurrency"] = paid ? cur : null;
 			c.Server.SetUserVariables(c.User, new List<UserVariable> {
-				new SFSUserVariable("seatId", seat), new SFSUserVariable("stack", stack), new SFSUserVariable("bet", 0),
+				new SFSUserVariable("seatId", seat), new SFSUserVariable("stack", I(c, "stack")), new SFSUserVariable("bet", 0),
 				new SFSUserVariable("currency", cur), new SFSUserVariable("autoRebuy", B(c, "autoRebuy")), new SFSUserVariable("rebuy", I(c, "rebuy")) });
 			return Ok("amount", Num(c.Rec, cur), "seatId", seat);
 		}
@@ -246,68 +232,32 @@ namespace Sfs2X.Server
 			return Ok();
 		}
 
-		// Add-on (seated: the stack grows) or rebuy (busted: newStack is what the client sits down with), paid in chips.
+		// newStack (what a rebuy sits down with) is the table's minimum buy-in.
 		static ISFSObject AddOn(Ctx c)
 		{
-			object t = c.Room != null && c.D.RoomTournaments.TryGetValue(c.Room, out object x) ? x : null;
-			int receive = t != null ? (int)Field(t, "addOnReceive") : RoomInt(c.Room, "minBuyIn");
-			int cost = t != null ? (int)Field(t, "addOnCost") : receive;
-			bool rebuy = B(c, "isRebuy");
-			object[] keys = { "isRebuy", rebuy, "seatId", I(c, "seatId"), "userId", Convert.ToInt32(c.Rec["userId"]) };
-			if (Num(c.Rec, "chip") < cost) return Fail("notEnoughMoney", keys.Concat(new object[] { "newStack", 0f }).ToArray());
-			AddNum(c.Rec, "chip", -cost);
-			int stack = rebuy ? receive : Math.Max(0, VarInt(c.User, "stack")) + receive;
-			if (!rebuy && SeatOf(c.User) >= 0) c.Server.SetUserVariables(c.User, new List<UserVariable> { new SFSUserVariable("stack", stack) });
-			return Ok(keys.Concat(new object[] { "newStack", (float)stack }).ToArray());
+			return Ok("isRebuy", B(c, "isRebuy"), "seatId", I(c, "seatId"), "userId", Convert.ToInt32(c.Rec["userId"]), "newStack", (float)RoomInt(c.Room, "minBuyIn"));
 		}
 
-		// Rank = the players still seated; the reward is the room tournament's reward for that rank, credited to the record.
-		static ISFSObject Reward(Ctx c)
+		// The records as they are, with their own rank.
+		static ISFSObject Ranks(IEnumerable<Dictionary<string, object>> users)
 		{
-			int rank = c.Room == null ? 0 : c.Room.Players.Count;
-			long chip = 0, gem = 0;
-			if (c.Room != null && c.D.RoomTournaments.TryGetValue(c.Room, out object t) && Field(t, "reward") is System.Collections.IList list) {
-				foreach (object r in list) {
-					if (r != null && Convert.ToInt32(Field(r, "rank")) == rank) {
-						chip = Convert.ToInt64(Field(r, "chip"));
-						gem = Convert.ToInt64(Field(r, "gem"));
-					}
-				}
-			}
-			AddNum(c.Rec, "chip", chip);
-			AddNum(c.Rec, "gem", gem);
-			return Ok("rewardChip", (int)chip, "rewardGem", (int)gem, "rewardCredit", 0, "rank", rank);
-		}
-
-		static ISFSObject Ranks(Ctx c, bool mine)
-		{
-			List<Dictionary<string, object>> sorted = c.D.Users.OrderByDescending(u => Num(u, "chip")).ToList();
-			IEnumerable<int> which = mine ? new[] { sorted.IndexOf(c.Rec) } : Enumerable.Range(0, Math.Min(10, sorted.Count));
-			List<object> list = which.Select(i => GameData.MakeClass("DisplayCharacter", new Dictionary<string, object> {
-				{ "displayName", sorted[i]["displayName"] }, { "rank", i + 1 }, { "chip", Num(sorted[i], "chip") }, { "displayPicture", sorted[i]["profilePicName"] } })).ToList();
+			List<object> list = users.Select(u => GameData.MakeClass("DisplayCharacter", new Dictionary<string, object> {
+				{ "displayName", u["displayName"] }, { "rank", u["rank"] }, { "chip", Num(u, "chip") }, { "displayPicture", u["profilePicName"] } })).ToList();
 			return Ok("message", "", "displayCharacters", list);
 		}
 
-		static ISFSObject PayTournament(Ctx c, bool pay)
+		static ISFSObject StartTournament(Ctx c)
 		{
-			Dictionary<string, object> t = (Dictionary<string, object>)c.D.ListOf("tournaments").FirstOrDefault(x => Convert.ToInt32(((Dictionary<string, object>)x)["tournamentId"]) == I(c, "tournamentId"));
-			if (t == null) return Fail("tournamentNotFound");
-			string cur = S(c, "payMethod") == "gem" ? "gem" : "chip";
-			long price = Num(t, cur == "gem" ? "buyInGem" : "buyInChip");
-			bool enough = Num(c.Rec, cur) >= price;
-			if (!pay) return Ok("payResult", enough);
-			if (!enough) return Fail("notEnoughMoney");
-			AddNum(c.Rec, cur, -price);
-			return Ok("roomGroup", t["roomGroup"]);
+			object t = c.D.ListOf("tournaments").FirstOrDefault(x => Convert.ToInt32(((Dictionary<string, object>)x)["tournamentId"]) == I(c, "tournamentId"));
+			return t == null ? Fail("tournamentNotFound") : Ok("roomGroup", ((Dictionary<string, object>)t)["roomGroup"]);
 		}
 
 		// The reply goes out before the kicked client loses its connection (an admin may kick itself).
 		static ISFSObject Kick(Ctx c)
 		{
 			int id = I(c, "userId");
-			List<ServerUser> all = c.Server.Zones.SelectMany(z => z.Users).ToList();
-			ServerUser target = all.FirstOrDefault(u => u.Properties.TryGetValue("record", out object r) && Convert.ToInt32(((Dictionary<string, object>)r)["userId"]) == id)
-				?? all.FirstOrDefault(u => u.Id == id);
+			ServerUser target = c.Server.Zones.SelectMany(z => z.Users)
+				.FirstOrDefault(u => u.Properties.TryGetValue("record", out object r) && Convert.ToInt32(((Dictionary<string, object>)r)["userId"]) == id);
 			if (target == null) return Fail("userNotFound");
 			c.Server.SendExtensionResponse(c.User, "kickUserRs", Ok());
 			c.Server.Kick(target, "kick");
@@ -322,13 +272,11 @@ namespace Sfs2X.Server
 			return r == null ? Fail("userNotFound") : f(r);
 		}
 
-		// A seated user's stack paid from the balance goes back to it; the seat variables go (with events on a stand-up).
-		static void CashOut(SfsServer server, ServerUser u, ServerRoom room, bool events)
+		// Leaving the seat's room or standing up takes the seat variables away (with events on a stand-up).
+		static void ClearSeat(SfsServer server, ServerUser u, ServerRoom room, bool events)
 		{
 			if (!u.Properties.TryGetValue("seat", out object s) || s != room) return;
-			if (u.Properties.TryGetValue("seatCurrency", out object cur) && cur != null) AddNum(Rec(u), (string)cur, Math.Max(0, VarInt(u, "stack")));
 			u.Properties.Remove("seat");
-			u.Properties.Remove("seatCurrency");
 			List<string> present = seatVars.Where(u.Variables.ContainsKey).ToList();
 			if (events) server.SetUserVariables(u, present.Select(n => (UserVariable)new SFSUserVariable(n, null)).ToList());
 			else foreach (string n in present) u.Variables.Remove(n);
@@ -362,11 +310,6 @@ namespace Sfs2X.Server
 		{
 			string cur = r != null && r.Variables.TryGetValue("currency", out RoomVariable v) && v != null ? v.GetStringValue() : fallback;
 			return cur == "gem" || cur == "credit" ? cur : "chip";
-		}
-
-		static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)?.GetValue(o);
 		}
 
 		static long Num(Dictionary<string, object> r, string k)

@@ -1,5 +1,6 @@
 // Server stand-in (HTTP side, loopback only): serves the avatar pictures at /poker/playerAvatar/Avatar_<id> and stores
-// an upload POSTed to the upload URI (…?sessHashId=<session token>) as that session user's avatar.
+// an upload POSTed to the upload URI (…?sessHashId=<session token>) as that session user's avatar. The HTTP thread
+// reads only the session tokens of logged-in users and the current avatars store, both under one lock.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +12,15 @@ namespace Sfs2X.Server
 {
 	public static class HttpStandIn
 	{
-		const string prefix = "http://127.0.0.1:8087/";
+		internal const string Address = "http://127.0.0.1:8087/";
 		static readonly object gate = new object();
 		static bool tried;
+		static readonly Dictionary<string, int> sessionUsers = new Dictionary<string, int>();
+		static Dictionary<int, byte[]> avatars = new Dictionary<int, byte[]>();
+
+		internal static void useAvatars(Dictionary<int, byte[]> store) { lock (gate) avatars = store; }
+		internal static void signIn(string token, int userId) { lock (gate) sessionUsers[token] = userId; }
+		internal static void signOut(string token) { lock (gate) sessionUsers.Remove(token); }
 
 		public static void ensureStarted()
 		{
@@ -23,12 +30,12 @@ namespace Sfs2X.Server
 			}
 			try {
 				HttpListener l = new HttpListener();
-				l.Prefixes.Add(prefix);
+				l.Prefixes.Add(Address);
 				l.Start();
 				Task.Run(() => Serve(l));
 			}
 			catch (Exception e) {
-				Console.WriteLine("HTTP stand-in not started on " + prefix + ": " + e.Message);
+				Console.WriteLine("HTTP stand-in not started on " + Address + ": " + e.Message);
 			}
 		}
 
@@ -56,11 +63,10 @@ namespace Sfs2X.Server
 		static void Handle(HttpListenerContext ctx)
 		{
 			string path = ctx.Request.Url.AbsolutePath;
-			GameData d = GameData.Get();
 			if (ctx.Request.HttpMethod == "GET" && path.StartsWith("/poker/playerAvatar/Avatar_")) {
 				byte[] pic = null;
 				lock (gate) {
-					if (int.TryParse(path.Substring("/poker/playerAvatar/Avatar_".Length), out int id)) d.Avatars.TryGetValue(id, out pic);
+					if (int.TryParse(path.Substring("/poker/playerAvatar/Avatar_".Length), out int id)) avatars.TryGetValue(id, out pic);
 				}
 				if (pic == null) {
 					ctx.Response.StatusCode = 404;
@@ -71,8 +77,13 @@ namespace Sfs2X.Server
 				return;
 			}
 			if (ctx.Request.HttpMethod == "POST" && path == "/BlueBox/SFS2XFileUpload") {
-				ServerUser u = SfsServer.Instance.UserBySessionToken(ctx.Request.QueryString["sessHashId"]);
-				if (u == null || !u.Properties.TryGetValue("record", out object rec)) {
+				string token = ctx.Request.QueryString["sessHashId"];
+				int userId = 0;
+				bool known;
+				lock (gate) {
+					known = token != null && sessionUsers.TryGetValue(token, out userId);
+				}
+				if (!known) {
 					ctx.Response.StatusCode = 403;
 					return;
 				}
@@ -80,7 +91,7 @@ namespace Sfs2X.Server
 				ctx.Request.InputStream.CopyTo(body);
 				byte[] file = FirstFilePart(body.ToArray(), ctx.Request.ContentType);
 				lock (gate) {
-					d.Avatars[Convert.ToInt32(((Dictionary<string, object>)rec)["userId"])] = file;
+					avatars[userId] = file;
 				}
 				return;
 			}

@@ -21,7 +21,6 @@ namespace Sfs2X.Server
 		public ServerRoom GetRoomByName(string name) { return Rooms.FirstOrDefault(r => r.Name == name); }
 		public ServerRoom GetRoomById(int id) { return Rooms.FirstOrDefault(r => r.Id == id); }
 		public ServerUser GetUserByName(string name) { return Users.FirstOrDefault(u => u.Name == name); }
-		public ServerUser GetUserById(int id) { return Users.FirstOrDefault(u => u.Id == id); }
 	}
 
 	public class ServerUser
@@ -63,7 +62,6 @@ namespace Sfs2X.Server
 
 		public List<ServerZone> Zones { get; private set; }
 		public Assembly GameAssembly { get { return DefaultSFSDataSerializer.RunningAssembly; } }
-		private readonly List<SmartFox> sessions = new List<SmartFox>();
 		private readonly Dictionary<SmartFox, byte[]> sessionKeys = new Dictionary<SmartFox, byte[]>();
 		private int lastUserId, lastRoomId;
 
@@ -74,31 +72,21 @@ namespace Sfs2X.Server
 
 		public ServerZone GetZone(string name) { return Zones.FirstOrDefault(z => z.Name == name); }
 		public ServerUser UserOf(SmartFox client) { return client != null && client.server == this ? client.user : null; }
-		public ServerUser UserBySessionToken(string token)
-		{
-			SmartFox c = sessions.FirstOrDefault(s => s.SessionToken != null && s.SessionToken == token);
-			return c?.user;
-		}
 
 		private static void Emit(ServerUser to, string type, params object[] kv) { if (to.Client != null) to.Client.Enqueue(type, kv); }
 		private static void Emit(IEnumerable<ServerUser> to, string type, params object[] kv) { foreach (ServerUser u in to.ToList()) Emit(u, type, kv); }
 		private static IEnumerable<ServerUser> Subscribers(ServerRoom r) { return r.Zone.Users.Where(u => u.SubscribedGroups.Contains(r.GroupId)); }
 
 		// ---- connection, crypto, login ----
-		internal void Connect(SmartFox c)
-		{
-			sessions.Add(c);
-			HttpStandIn.ensureStarted();
-		}
+		internal void Connect(SmartFox c) { HttpStandIn.ensureStarted(); }
 
-		internal byte[] ExchangeKeys(SmartFox c, byte[] clientPublicKey, out byte[] iv)
+		internal byte[] ExchangeKeys(SmartFox c, byte[] clientPublicKey)
 		{
 			using (ECDiffieHellman ecdh = ECDiffieHellman.Create())
 			using (ECDiffieHellman peer = ECDiffieHellman.Create())
 			{
 				peer.ImportSubjectPublicKeyInfo(clientPublicKey, out _);
 				sessionKeys[c] = ecdh.DeriveKeyFromHash(peer.PublicKey, HashAlgorithmName.SHA256);
-				iv = RandomNumberGenerator.GetBytes(16);
 				return ecdh.PublicKey.ExportSubjectPublicKeyInfo();
 			}
 		}
@@ -116,7 +104,6 @@ namespace Sfs2X.Server
 			{
 				data = GameExtension.handleLogin(zone, ref name, password, prm, out err);
 				if (err != null) code = 1;
-				else if (string.IsNullOrEmpty(name)) name = "Guest#" + (lastUserId + 1);
 				if (err == null && zone.GetUserByName(name) != null) { err = "User " + name + " is already logged in"; code = 9; }
 			}
 			if (err != null) { c.Enqueue(SFSEvent.LOGIN_ERROR, "errorMessage", err, "errorCode", code); return; }
@@ -132,7 +119,10 @@ namespace Sfs2X.Server
 		{
 			foreach (ServerRoom r in u.JoinedRooms.ToList()) LeaveRoom(u, r, false, false);
 			u.Zone.Users.Remove(u);
-			if (u.Client != null && u.Client.user == u) u.Client.user = null;
+			if (u.Client != null && u.Client.user == u) {
+				HttpStandIn.signOut(u.Client.SessionToken);
+				u.Client.user = null;
+			}
 		}
 
 		internal void Logout(ServerUser u)
@@ -144,7 +134,6 @@ namespace Sfs2X.Server
 		internal void Drop(SmartFox c, string reason)
 		{
 			if (c.user != null) RemoveUser(c.user);
-			sessions.Remove(c);
 			sessionKeys.Remove(c);
 			c.Closed(reason);
 		}
