@@ -1,4 +1,5 @@
-// SmartFox client API replacement: Room/User (each client's own view of the in-process server's state), variables, match expressions.
+// SmartFox client API replacement: Room/User (each client's own objects, reading the in-process server's state live, so a
+// change shows before its queued event is delivered), variables, match expressions.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
