@@ -293,6 +293,10 @@ public class GamePlayTests : SceneTest
 		me.onTipTheDealerButton();
 		frames();
 		Assert.Contains("Alice tip10", chat);
+		Assert.True(table.tipChipDealer.activeSelf);
+		SceneRuntime.runFor(2);
+		Assert.False(table.tipChipDealer.activeSelf);
+		Assert.True(table.dealer.thankyouPic.activeSelf);
 	}
 
 	[Fact]

@@ -9,6 +9,7 @@ public class EventDelegate
 	public Callback callback;
 	public readonly MonoBehaviour target;
 	public readonly string methodName;
+	internal string targetClass;
 	public EventDelegate(Callback callback) { this.callback = callback; }
 	// A public method of a behaviour, called by name (as a scene's inspector wires it).
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }

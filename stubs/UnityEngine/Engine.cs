@@ -85,13 +85,14 @@ namespace UnityEngine
 				foreach (string line in File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))) {
 					// "child: Class" puts the component on a child of that name.
 					string[] part = line.Split(':');
-					// "Tween.list: Behaviour.method" adds a call of that method (both on the root) to the tween's list, e.g. onFinished.
+					// "Tween.list: Behaviour.method" adds a call of that method to the tween's list, e.g. onFinished: the
+					// behaviour on the root, or else the one on the nearest parent once a copy stands in a scene.
 					string[] from = part[0].Split('.'), to = part[part.Length - 1].Trim().Split('.');
 					if (part.Length == 2 && from.Length == 2) {
 						Component tw = go.components.FirstOrDefault(c => c.GetType().Name == from[0].Trim());
 						MonoBehaviour mb = go.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == to[0]);
-						if (tw?.GetType().GetField(from[1].Trim())?.GetValue(tw) is List<EventDelegate> list && mb != null && to.Length == 2)
-							list.Add(new EventDelegate(mb, to[1]));
+						if (tw?.GetType().GetField(from[1].Trim())?.GetValue(tw) is List<EventDelegate> list && to.Length == 2)
+							list.Add(mb != null ? new EventDelegate(mb, to[1]) : new EventDelegate(null, to[1]) { targetClass = to[0] });
 						else Debug.LogError("Prefab " + path + ": can't wire " + line);
 						continue;
 					}

@@ -155,6 +155,15 @@ namespace UnityEngine
 			p.isPlaceholder = true;
 			p.transform.SetParent(parent.transform, false);
 			if (prefab != null) foreach (GameObject g in subtree(p).ToList()) foreach (Component c in g.components.ToArray()) fillPlaceholders(c);
+			// A finished call wired to a behaviour outside the prefab goes to the nearest parent that has one.
+			foreach (UITweener tw in p.GetComponents<UITweener>())
+				for (int i = 0; i < tw.onFinished.Count; i++) {
+					EventDelegate d = tw.onFinished[i];
+					MonoBehaviour mb = null;
+					for (Transform t = parent.transform; d.targetClass != null && mb == null && t != null; t = t.parent)
+						mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == d.targetClass);
+					if (mb != null) tw.onFinished[i] = new EventDelegate(mb, d.methodName);
+				}
 			return p;
 		}
 
