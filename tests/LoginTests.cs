@@ -1,4 +1,9 @@
+using com.dalneVex.valvaNix.client.gameSettings;
 using com.dalneVex.valvaNix.client.gameUiController.loginUi;
+using com.dalneVex.valvaNix.client.masterMenu;
+using Sfs2X;
+using Sfs2X.Requests;
+using Sfs2X.Util;
 using UnityEngine;
 using Xunit;
 
@@ -20,16 +25,68 @@ public class LoginTests : SceneTest
 
 	static string dialog(RegisterUiController r) { return r.alertMessageDialogPrefab.GetComponent<AlertMessageDialogUi>().alertMessageLabel.text; }
 
+	static LoginSceneUiController scene()
+	{
+		LoginSceneUiController login = load<LoginSceneUiController>("login");
+		frames(2);
+		return login;
+	}
+
+	// The loading scene passes on to mainMenu, whose top bar shows the logged-in user.
+	static string mainMenuName()
+	{
+		frames(4);
+		Assert.Equal("mainMenu", SceneRuntime.activeScene);
+		return MasterMenuController.current.nameLabel.text;
+	}
+
 	[Fact]
-	public void fullFormRegistersThenNameIsTaken()
+	public void registerLogsOutOfThePreZoneAndLogsTheNewAccountIn()
 	{
 		RegisterUiController r = form("zed", "zed@example.com", "secret1", "secret1");
 		Assert.Equal("registerSuccess", dialog(r));
 		Assert.False(r.loadingDialogPanel.activeSelf);
-		Assert.NotNull(Sfs2X.Server.GameData.Get().FindUser("username", "zed"));
-		r.onOkButtonClicked();
-		frames();
+		Assert.Equal("zed", mainMenuName());
+		Assert.Equal("secret1", GameSettingsManager.getSingleton().getPassword());
+	}
+
+	[Fact]
+	public void takenNameShowsItsErrorAndLogsNothingIn()
+	{
+		RegisterUiController r = form("alice", "a@example.com", "secret1", "secret1");
 		Assert.Equal("usernameExists", dialog(r));
+		frames(3);
+		Assert.Equal("login", SceneRuntime.activeScene);
+	}
+
+	[Fact]
+	public void accountLoginIsStoredForReconnecting()
+	{
+		scene().login("alice", "pw");
+		Assert.Equal("Alice", mainMenuName());
+		Assert.Equal("account", GameSettingsManager.getSingleton().getLoginType());
+		Assert.Equal("alice", GameSettingsManager.getSingleton().getUsername());
+	}
+
+	[Fact]
+	public void guestLoginSendsTheDeviceIdAndIsStored()
+	{
+		scene().guestLogin();
+		Assert.Equal(SystemInfo.deviceUniqueIdentifier, mainMenuName());
+		Assert.Equal("guest", GameSettingsManager.getSingleton().getLoginType());
+	}
+
+	[Fact]
+	public void failedLoginShowsTheReplyAndTheFormStays()
+	{
+		SmartFox other = new SmartFox();
+		other.Connect(new ConfigData());
+		other.Send(new LoginRequest("alice", "", "OnlinePokerGame"));
+		LoginSceneUiController login = scene();
+		login.login("alice", "pw");
+		frames(3);
+		Assert.Equal("User alice is already logged in", dialog(login.registerUiController));
+		Assert.Equal("login", SceneRuntime.activeScene);
 	}
 
 	[Theory]
