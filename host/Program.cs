@@ -185,6 +185,7 @@ static class Program
 					break;
 				}
 		Console.WriteLine(line);
+		foreach (UITextList list in go.GetComponents<UITextList>()) foreach (string l in list.lines) Console.WriteLine(indent + "  | " + l);
 		for (int i = 0; i < go.transform.childCount; i++) show(go.transform.GetChild(i).gameObject, indent + "  ");
 	}
 

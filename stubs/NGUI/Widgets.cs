@@ -72,10 +72,21 @@ public class UIInput : MonoBehaviour { public string value = ""; }
 
 public class UIToggle : MonoBehaviour { public bool value; }
 
+// A change of value calls onChange, as a drag does.
 public class UISlider : MonoBehaviour
 {
 	private float v;
-	public float value { get { return v; } set { v = Math.Clamp(value, 0f, 1f); } }
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public float value
+	{
+		get { return v; }
+		set {
+			float n = Math.Clamp(value, 0f, 1f);
+			if (n == v) return;
+			v = n;
+			foreach (EventDelegate d in onChange.ToArray()) d.Execute();
+		}
+	}
 }
 
 public class UIPopupList : MonoBehaviour { public string value; }

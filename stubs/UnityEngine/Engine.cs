@@ -50,7 +50,8 @@ namespace UnityEngine
 	}
 
 	// Reads the game's Resources folder: text files become TextAssets, ".prefab" files (one component class a line,
-	// "child: Class" for a named child, or "Tween.list: Behaviour.method") become template objects outside the scene.
+	// "child: Class" for a named child, "Tween.list: Behaviour.method", or "Component.list: text" for a list of text)
+	// become template objects outside the scene.
 	public static class Resources
 	{
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -91,8 +92,10 @@ namespace UnityEngine
 					if (part.Length == 2 && from.Length == 2) {
 						Component tw = go.components.FirstOrDefault(c => c.GetType().Name == from[0].Trim());
 						MonoBehaviour mb = go.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == to[0]);
-						if (tw?.GetType().GetField(from[1].Trim())?.GetValue(tw) is List<EventDelegate> list && to.Length == 2)
+						object field = tw?.GetType().GetField(from[1].Trim())?.GetValue(tw);
+						if (field is List<EventDelegate> list && to.Length == 2)
 							list.Add(mb != null ? new EventDelegate(mb, to[1]) : new EventDelegate(null, to[1]) { targetClass = to[0] });
+						else if (field is List<string> texts) texts.Add(part[1].Trim());
 						else Debug.LogError("Prefab " + path + ": can't wire " + line);
 						continue;
 					}
@@ -209,15 +212,43 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-	// Keeps its parameters and the last state played.
+	// Keeps its parameters and the last state played. Its clips (prefab lines "Animator.clips: <int parameter>=<n> or
+	// !=<n> <seconds> once|loop <Behaviour>.<method>") stand in for the controller's states: the first clip whose condition
+	// holds plays, from its start whenever the parameter changes; at its end the method of that behaviour, on this object
+	// or its nearest parent, is called (an animation event), and a looping clip plays again.
 	public class Animator : Behaviour
 	{
 		public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public string currentState;
+		public List<string> clips = new List<string>();
+		private string playing;
+		private object playingValue;
+		private float clipTime;
 		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void Play(string stateName) { currentState = stateName; }
+
+		internal void tick(float deltaTime)
+		{
+			foreach (string clip in clips) {
+				string[] w = clip.Split(' ', StringSplitOptions.RemoveEmptyEntries), condition = w[0].Split(new[] { "!=", "=" }, StringSplitOptions.None);
+				if (!parameters.TryGetValue(condition[0], out object value) || (value.ToString() == condition[1]) == w[0].Contains("!=")) continue;
+				if (clip != playing || !value.Equals(playingValue)) { playing = clip; playingValue = value; clipTime = 0f; }
+				float length = float.Parse(w[1], System.Globalization.CultureInfo.InvariantCulture);
+				if (clipTime >= length) return;
+				clipTime += deltaTime;
+				if (clipTime + 1e-4f < length) return;
+				if (w[2] == "loop") clipTime = 0f;
+				string[] call = w[w.Length - 1].Split('.');
+				for (Transform t = transform; t != null; t = t.parent) {
+					MonoBehaviour mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == call[0]);
+					if (mb != null) { SceneRuntime.send(mb, call[1]); break; }
+				}
+				return;
+			}
+			playing = null;
+		}
 	}
 
 	public class Collider : Component { public bool enabled = true; }

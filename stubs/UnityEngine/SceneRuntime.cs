@@ -135,7 +135,7 @@ namespace UnityEngine
 			if (type.Assembly == stubs) return addComponent(go, type, true);
 			Component guessed = go.cloned ? null : all.Where(g => !g.destroyed && g.standsFor != null && g != go && g.standsFor.GetType() == type)
 				.Select(g => g.standsFor).FirstOrDefault();
-			if (guessed == null) return addComponent(go, type, true);
+			if (guessed == null) return startOnceRunning(addComponent(go, type, true));
 			GameObject old = guessed.gameObject;
 			old.standsFor = null;
 			old.components.Remove(guessed);
@@ -144,6 +144,14 @@ namespace UnityEngine
 			foreach (Transform child in old.transform.children.ToArray()) child.SetParent(go.transform, false);
 			destroyNow(old);
 			return guessed;
+		}
+
+		// A behaviour that a placeholder adds once the scene runs stands for one the scene held from its load, which would have
+		// started already: it starts at once.
+		private static Component startOnceRunning(Component c)
+		{
+			if (Time.frameCount > levelFrame && c is MonoBehaviour mb && mb.isActiveAndEnabled) { mb.started = true; send(mb, "Start"); }
+			return c;
 		}
 
 		// A prefab of the field's name in Resources stands in the scene as a copy of it.
@@ -155,15 +163,17 @@ namespace UnityEngine
 			p.isPlaceholder = true;
 			p.transform.SetParent(parent.transform, false);
 			if (prefab != null) foreach (GameObject g in subtree(p).ToList()) foreach (Component c in g.components.ToArray()) fillPlaceholders(c);
-			// A finished call wired to a behaviour outside the prefab goes to the nearest parent that has one.
-			foreach (UITweener tw in p.GetComponents<UITweener>())
-				for (int i = 0; i < tw.onFinished.Count; i++) {
-					EventDelegate d = tw.onFinished[i];
-					MonoBehaviour mb = null;
-					for (Transform t = parent.transform; d.targetClass != null && mb == null && t != null; t = t.parent)
-						mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == d.targetClass);
-					if (mb != null) tw.onFinished[i] = new EventDelegate(mb, d.methodName);
-				}
+			// A call (a tween's onFinished, a slider's onChange) wired to a behaviour outside the prefab goes to the nearest
+			// parent that has one.
+			foreach (Component comp in p.components)
+				foreach (List<EventDelegate> calls in comp.GetType().GetFields().Select(f => f.GetValue(comp)).OfType<List<EventDelegate>>())
+					for (int i = 0; i < calls.Count; i++) {
+						EventDelegate d = calls[i];
+						MonoBehaviour mb = null;
+						for (Transform t = parent.transform; d.targetClass != null && mb == null && t != null; t = t.parent)
+							mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == d.targetClass);
+						if (mb != null) calls[i] = new EventDelegate(mb, d.methodName);
+					}
 			return p;
 		}
 
@@ -182,7 +192,7 @@ namespace UnityEngine
 						.FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed);
 					if (own == null) {
 						GameObject p = placeholder(f.Name, c.gameObject);
-						own = p.standsFor = addComponent(p, ft, true);
+						own = p.components.FirstOrDefault(ft.IsInstanceOfType) ?? (p.standsFor = addComponent(p, ft, true));
 					}
 					f.SetValue(c, own);
 				}
@@ -251,6 +261,8 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in list)
 				if (!mb.started && mb.isActiveAndEnabled && !mb.destroyed) { mb.started = true; send(mb, "Start"); }
 			foreach (MonoBehaviour mb in list) if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) send(mb, "Update");
+			foreach (Animator a in all.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components).OfType<Animator>().ToList())
+				if (a.enabled && !a.destroyed) a.tick(Time.deltaTime);
 			foreach (MonoBehaviour mb in list) if (mb.started && mb.isActiveAndEnabled && !mb.destroyed) send(mb, "LateUpdate");
 			foreach (MonoBehaviour mb in behaviours())
 				foreach (Coroutine c in mb.coroutines.ToArray())
@@ -329,6 +341,8 @@ namespace UnityEngine
 				map[c] = n;
 			}
 			foreach (Transform child in src.transform.children) {
+				// A placeholder that stands for a scene object of a game class is that one object: copies refer to it.
+				if (child.gameObject.standsFor != null && child.gameObject.standsFor.GetType().Assembly != stubs) continue;
 				GameObject cg = copyTree(child.gameObject, map);
 				cg.transform.parentTr = g.transform;
 				g.transform.children.Add(cg.transform);

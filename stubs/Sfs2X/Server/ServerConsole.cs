@@ -1,5 +1,5 @@
 // Server stand-in (operator commands): the host's "server …" lines play the game server's part (variables, replies)
-// for the most recently connected client, and list the rooms and users.
+// for the most recently connected client, drop a user's connection with a reason, and list the rooms and users.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,7 +12,7 @@ namespace Sfs2X.Server
 {
 	public static class ServerConsole
 	{
-		const string usage = "server roomvar <name> <json> | uservar <user> <name> <json> | send <cmd> <json> | rooms | users";
+		const string usage = "server roomvar <name> <json> | uservar <user> <name> <json> | send <cmd> <json> | disconnect <user> <reason> | rooms | users";
 
 		public static string execute(string line)
 		{
@@ -42,6 +42,13 @@ namespace Sfs2X.Server
 						if (!(GameData.ToSfs(Parse(a[1])) is ISFSObject o)) return "the parameters must be a JSON object";
 						server.SendExtensionResponse(me, a[0], o, me.LastJoinedRoom);
 						return "sent " + a[0] + " to " + me.Name;
+					}
+					case "disconnect": {
+						string[] a = Args(rest, 2);
+						ServerUser u = server.Zones.SelectMany(z => z.Users).FirstOrDefault(x => x.Name == a[0]);
+						if (u == null) return "no user " + a[0];
+						server.Kick(u, a[1]);
+						return "user " + u.Name + " disconnected: " + a[1];
 					}
 					case "rooms": {
 						StringBuilder sb = new StringBuilder();
