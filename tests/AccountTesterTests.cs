@@ -102,7 +102,7 @@ public class AccountTesterTests : SceneTest
 		tester.newPassword.text = "secret2";
 		tester.onChangePasswordButtonClicked();
 		frames();
-		Assert.Contains("parseAccChangePwdRs result=True", log);
+		Assert.Contains("onChangePasswordRs result=True, description=", log);
 		tester.onChangePasswordBackToLoginButtonClicked();
 		Assert.True(tester.loginWidget.activeSelf);
 		Assert.False(tester.changePasswordWidget.activeSelf);

@@ -57,7 +57,7 @@ public class AdminToolTests : SceneTest
 		admin.onChangePasswordButtonClicked();
 		admin.onLogoutButtonClicked();
 		frames();
-		Assert.Contains("parseAccChangePwdRs result=True", log);
+		Assert.Contains("onChangePasswordRs result=True, description=", log);
 		Assert.Contains("onLogoutRs result=True", log);
 		admin.onGuestLoginButtonClicked();
 		frames();

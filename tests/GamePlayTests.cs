@@ -226,10 +226,13 @@ public class GamePlayTests : SceneTest
 		join("club", "200", "2000");
 		sitAt("2");
 		myTurn();
+		MainMenuTests.joinAs("bob", "t1");
+		foreach (string v in new[] { "seatId 4", "status \"playing\"", "stack 3000", "bet 0" }) server("uservar bob " + v);
+		server("uservar alice stack 1500");
 		server("roomvar currentBet 5000");
 		me.onPreActiveCallAnyButtonClicked();
 		server("roomvar activeSeat 2");
-		Assert.Equal(1, sent("raise"));
+		Assert.Matches(@"Sending ExtensionRequest raise amount=1500\b", log);
 		server("uservar alice bet 150");
 		server("uservar alice action \"raise\"");
 		Assert.Contains("Alice raised$1.5.", chat);

@@ -32,7 +32,7 @@ public class LobbyTests : SceneTest
 		l.onSortByPlayerButtonClicked();
 		l.onSortByPlayerButtonClicked();
 		Assert.StartsWith("Charlie", MainMenuTests.names(l));
-		Assert.Equal("Bravo", MainMenuTests.rows(l).Find(r => r.transform.parent.gameObject.GetComponentsInChildren<UISprite>(true)[0].gameObject.activeSelf).text);
+		Assert.Equal("Bravo", MainMenuTests.rows(l).Find(r => r.transform.parent.Find("lockIcon").gameObject.activeSelf).text);
 	}
 
 	[Theory]

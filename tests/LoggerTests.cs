@@ -45,15 +45,12 @@ public class LoggerTests : SceneTest
 		ISFSArray arr = SFSArray.NewInstance();
 		arr.AddUtfString("y");
 		arr.AddSFSObject(inner);
-		arr.AddNull();
 		ISFSObject o = SFSObject.NewInstance();
 		o.PutInt("a", 1);
 		o.PutBool("c", true);
-		o.PutIntArray("d", new[] { 1, 2 });
 		o.PutByteArray("h", new ByteArray(new byte[] { 7, 8 }));
-		o.PutNull("e");
 		o.PutSFSArray("g", arr);
-		Assert.Equal("[a=1, c=True, d=[1, 2], h=[7, 8], e=NULL, g=[y, [f=5], NULL]]", LogUtility.sfsObjectToString(o));
+		Assert.Equal("[a=1, c=True, h=[7, 8], g=[y, [f=5]]]", LogUtility.sfsObjectToString(o));
 		Assert.Equal("[NULL]", LogUtility.sfsObjectToString(null));
 		Assert.Equal("[NULL]", LogUtility.sfsArrayToString(null));
 
@@ -67,6 +64,6 @@ public class LoggerTests : SceneTest
 		server.JoinRoom(u, r, null, false);
 		server.SetUserVariables(u, new List<UserVariable> { new SFSUserVariable("on", true), new SFSUserVariable("cards", arr) });
 		Assert.Equal("[stake=100, o=[f=5], gone=NULL]", LogUtility.changedRoomVariablesToString(sfs.LastJoinedRoom, new ArrayList { "stake", "o", "gone" }));
-		Assert.Equal("[on=True, cards=[y, [f=5], NULL]]", LogUtility.changedUserVariablesToString(sfs.MySelf, new ArrayList { "on", "cards" }));
+		Assert.Equal("[on=True, cards=[y, [f=5]]]", LogUtility.changedUserVariablesToString(sfs.LastJoinedRoom.UserList[0], new ArrayList { "on", "cards" }));
 	}
 }

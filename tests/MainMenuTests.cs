@@ -33,14 +33,14 @@ public class MainMenuTests : SceneTest
 		SmartFox other = new SmartFox();
 		other.Connect(new ConfigData());
 		other.Send(new LoginRequest(user, "", "OnlinePokerGame"));
-		other.Send(new JoinRoomRequest(room));
+		other.Send(new JoinRoomRequest(room, null, null, false));
 		frames();
 	}
 
 	internal static List<UILabel> rows(LobbyUiController lobby, string label = "roomNameLabel")
 	{
 		frames();
-		return lobby.grid.GetComponentsInChildren<UILabel>(true).Where(l => l.name == label).ToList();
+		return lobby.grid.transform.Cast<Transform>().Select(r => r.Find(label)?.GetComponent<UILabel>()).Where(l => l != null).ToList();
 	}
 
 	internal static string names(LobbyUiController lobby) { return string.Join(",", rows(lobby).Select(l => l.text)); }

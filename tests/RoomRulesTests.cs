@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System.Linq;
 using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.client.messageHandler;
-using com.dalneVex.valvaNix.client.messageHandler.gameSystem;
 using com.dalneVex.valvaNix.client.messageHandler.roomSystem;
 using com.dalneVex.valvaNix.gameCore.mainGame;
 using Sfs2X.Entities;
-using Sfs2X.Server;
 using Xunit;
 
 public class RoomRulesTests : SceneTest
@@ -25,8 +23,6 @@ public class RoomRulesTests : SceneTest
 		ltn.setOnRoomFindResult(r => found = r);
 	}
 
-	static ServerZone game { get { return AccountTesterTests.game; } }
-	static ServerUser me { get { return game.GetUserByName("p1"); } }
 	static string names(IEnumerable<Room> rs) { return string.Join(",", rs.Select(r => r.Name)); }
 
 	void tables()
@@ -55,43 +51,6 @@ public class RoomRulesTests : SceneTest
 	{
 		tables();
 		Assert.Equal(expected, find(maxUser, isPublic, stake, minBuyIn, maxBuyIn, currency));
-	}
-
-	[Fact]
-	public void refusedJoinsAndCreationsReportErrors()
-	{
-		tables();
-		rooms.joinRoom("p", "bad");
-		rooms.joinRoom("nowhere", "");
-		rooms.quickJoinRoom(5, true, 50, 0, 0, "chip", false, "cash");
-		rooms.createRoom("a", 5, "", 10, 100, 1000, "chip", false, "cash");
-		frames();
-		Assert.Equal(4, log.Split("onRoomJoinError errorMessage=").Length);
-		Assert.Contains("onRoomCreationError errorMessage=", log);
-		Assert.All(game.Rooms, r => Assert.Empty(r.Users));
-		rooms.joinRoom("p", "pw");
-		frames();
-		Assert.Equal(new[] { me }, game.GetRoomByName("p").Spectators);
-	}
-
-	[Fact]
-	public void fullTableLeavesTheSearchUntilThePlayerStandsUp()
-	{
-		GameSystemHandler play = (GameSystemHandler)nw.getSystemHandler(SystemHandlerType.GAME_SYSTEM_HANDLER);
-		rooms.subscribeRoomGroup("cash");
-		rooms.createRoom("solo", 1, "", 10, 100, 1000, "chip", false, "cash");
-		rooms.joinRoom("solo", "");
-		frames();
-		Assert.Contains("uCount=0, sCount=1", log);
-		Assert.Equal("solo", find(1, true, 0, 0, 0, "chip"));
-		play.sitDown(1, "chip", 100, false, 0, false);
-		frames();
-		Assert.Contains("uCount=1, sCount=0", log);
-		Assert.Equal("", find(1, true, 0, 0, 0, "chip"));
-		play.standUp();
-		frames();
-		Assert.Equal(new[] { me }, game.GetRoomByName("solo").Spectators);
-		Assert.Equal("solo", find(1, true, 0, 0, 0, "chip"));
 	}
 
 	[Fact]

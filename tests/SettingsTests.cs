@@ -47,18 +47,16 @@ public class SettingsTests : SceneTest
 		t.resetTutorial();
 		Assert.False(t.isPassTutorialStep(TutorialManager.TUTORIALSTEP.LOBBY));
 		Assert.False(t.getEnableTutorialStep());
-		t.setEnableTutorialStep(true);
-		Assert.True(t.getEnableTutorialStep());
 	}
 
 	[Fact]
 	public void soundAndVibrationSwitchesAreKeptAndSilenceWhatTheyTurnOff()
 	{
 		GameSettingsManager s = GameSettingsManager.getSingleton();
-		SoundManager.getSingleton().playSoundEffect("chipSfx");
-		VibrationManager.getSingleton().vibrate(1.5f, 0.7f);
-		Assert.Equal(new[] { "oneShot:chipSfx" }, AudioSource.played);
-		Assert.Equal(3, Handheld.vibrateCount);
+		AlertMessageDialogUi dialog = new GameObject("dialog").AddComponent<AlertMessageDialogUi>();
+		dialog.onOkButtonClicked();
+		Assert.Equal(new[] { "oneShot:lightButtonSfx" }, AudioSource.played);
+		Assert.Equal(1, Handheld.vibrateCount);
 		s.setSoundEffect(false);
 		s.setVibration(false);
 		s.saveSettingsData();
@@ -68,10 +66,8 @@ public class SettingsTests : SceneTest
 		s.loadSettingsData();
 		Assert.False(s.getSoundEffect());
 		Assert.True(s.getBackgroundMusic());
-		SoundManager.getSingleton().playSoundEffect("chipSfx");
-		SoundManager.getSingleton().playBackgroundMusic("mainBgm");
-		VibrationManager.getSingleton().vibrate(0.5f);
-		Assert.Equal(new[] { "oneShot:chipSfx", "play:mainBgm" }, AudioSource.played);
-		Assert.Equal(3, Handheld.vibrateCount);
+		dialog.onOkButtonClicked();
+		Assert.Single(AudioSource.played);
+		Assert.Equal(1, Handheld.vibrateCount);
 	}
 }

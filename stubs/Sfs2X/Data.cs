@@ -21,10 +21,8 @@ namespace Sfs2X.Util
 {
 	public class ByteArray
 	{
-		public ByteArray() { Bytes = new byte[0]; }
 		public ByteArray(byte[] buf) { Bytes = buf ?? new byte[0]; }
 		public byte[] Bytes { get; set; }
-		public int Length { get { return Bytes.Length; } }
 	}
 
 	public class ConfigData
@@ -51,8 +49,7 @@ namespace Sfs2X.Entities.Data
 
 	public class SFSDataWrapper
 	{
-		public SFSDataWrapper(int type, object data) { Type = type; Data = data; }
-		public SFSDataWrapper(SFSDataType type, object data) : this((int)type, data) { }
+		public SFSDataWrapper(SFSDataType type, object data) { Type = (int)type; Data = data; }
 		public int Type { get; private set; }
 		public object Data { get; private set; }
 	}
@@ -83,12 +80,9 @@ namespace Sfs2X.Entities.Data
 	public interface ISFSObject
 	{
 		bool ContainsKey(string key);
-		bool IsNull(string key);
 		string[] GetKeys();
 		int Size();
 		SFSDataWrapper GetData(string key);
-		void Put(string key, SFSDataWrapper val);
-		void PutNull(string key);
 		void PutBool(string key, bool val);
 		void PutShort(string key, short val);
 		void PutInt(string key, int val);
@@ -97,7 +91,6 @@ namespace Sfs2X.Entities.Data
 		void PutDouble(string key, double val);
 		void PutUtfString(string key, string val);
 		void PutByteArray(string key, ByteArray val);
-		void PutIntArray(string key, int[] val);
 		void PutSFSArray(string key, ISFSArray val);
 		void PutSFSObject(string key, ISFSObject val);
 		void PutClass(string key, object val);
@@ -129,14 +122,11 @@ namespace Sfs2X.Entities.Data
 		public static SFSObject NewInstance() { return new SFSObject(); }
 
 		public bool ContainsKey(string key) { return data.ContainsKey(key); }
-		public bool IsNull(string key) { SFSDataWrapper w = GetData(key); return w == null || w.Data == null; }
 		public string[] GetKeys() { return data.Keys.ToArray(); }
 		public int Size() { return data.Count; }
 		public SFSDataWrapper GetData(string key) { SFSDataWrapper w; return key != null && data.TryGetValue(key, out w) ? w : null; }
-		public void Put(string key, SFSDataWrapper val) { data[key] = val; }
 		private void P(string key, SFSDataType t, object v) { data[key] = new SFSDataWrapper(t, v); }
 
-		public void PutNull(string key) { P(key, SFSDataType.NULL, null); }
 		public void PutBool(string key, bool val) { P(key, SFSDataType.BOOL, val); }
 		public void PutShort(string key, short val) { P(key, SFSDataType.SHORT, val); }
 		public void PutInt(string key, int val) { P(key, SFSDataType.INT, val); }
@@ -145,7 +135,6 @@ namespace Sfs2X.Entities.Data
 		public void PutDouble(string key, double val) { P(key, SFSDataType.DOUBLE, val); }
 		public void PutUtfString(string key, string val) { P(key, SFSDataType.UTF_STRING, val); }
 		public void PutByteArray(string key, ByteArray val) { P(key, SFSDataType.BYTE_ARRAY, val); }
-		public void PutIntArray(string key, int[] val) { P(key, SFSDataType.INT_ARRAY, val); }
 		public void PutSFSArray(string key, ISFSArray val) { P(key, SFSDataType.SFS_ARRAY, val); }
 		public void PutSFSObject(string key, ISFSObject val) { P(key, SFSDataType.SFS_OBJECT, val); }
 		public void PutClass(string key, object val) { P(key, SFSDataType.CLASS, val); }
@@ -177,9 +166,6 @@ namespace Sfs2X.Entities.Data
 		int Size();
 		object GetElementAt(int index);
 		SFSDataWrapper GetWrappedElementAt(int index);
-		bool IsNull(int index);
-		void Add(SFSDataWrapper val);
-		void AddNull();
 		void AddBool(bool val);
 		void AddInt(int val);
 		void AddLong(long val);
@@ -218,11 +204,8 @@ namespace Sfs2X.Entities.Data
 		public int Size() { return items.Count; }
 		public object GetElementAt(int index) { return items[index].Data; }
 		public SFSDataWrapper GetWrappedElementAt(int index) { return items[index]; }
-		public bool IsNull(int index) { return items[index].Data == null; }
-		public void Add(SFSDataWrapper val) { items.Add(val); }
 		private void A(SFSDataType t, object v) { items.Add(new SFSDataWrapper(t, v)); }
 
-		public void AddNull() { A(SFSDataType.NULL, null); }
 		public void AddBool(bool val) { A(SFSDataType.BOOL, val); }
 		public void AddInt(int val) { A(SFSDataType.INT, val); }
 		public void AddLong(long val) { A(SFSDataType.LONG, val); }

@@ -17,20 +17,17 @@ namespace Sfs2X.Entities
 		private readonly SmartFox sfs;
 		internal Room(ServerRoom sr, SmartFox sfs) { this.sr = sr; this.sfs = sfs; }
 
-		public int Id { get { return sr.Id; } }
 		public string Name { get { return sr.Name; } }
 		public string GroupId { get { return sr.GroupId; } }
-		public bool IsGame { get { return sr.IsGame; } }
 		public bool IsPasswordProtected { get { return !string.IsNullOrEmpty(sr.Password); } }
 		public int MaxUsers { get { return sr.MaxUsers; } }
 		public int UserCount { get { return sr.IsGame ? sr.Players.Count : sr.Users.Count; } }
 		public List<User> UserList { get { return sr.Users.Select(sfs.UserFor).ToList(); } }
 		public List<User> PlayerList { get { return sr.Players.Select(sfs.UserFor).ToList(); } }
 		public List<User> SpectatorList { get { return sr.Spectators.Select(sfs.UserFor).ToList(); } }
-		public User GetUserByName(string name) { return UserList.FirstOrDefault(u => u.Name == name); }
 		public RoomVariable GetVariable(string name) { RoomVariable v; return sr.Variables.TryGetValue(name, out v) ? v : null; }
 		public bool ContainsVariable(string name) { return sr.Variables.ContainsKey(name); }
-		public override string ToString() { return "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]"; }
+		public override string ToString() { return "[Room: " + Name + ", Id: " + sr.Id + ", GroupId: " + GroupId + "]"; }
 	}
 
 	public class User
@@ -39,20 +36,16 @@ namespace Sfs2X.Entities
 		private readonly SmartFox sfs;
 		internal User(ServerUser su, SmartFox sfs) { this.su = su; this.sfs = sfs; }
 
-		public int Id { get { return su.Id; } }
 		public string Name { get { return su.Name; } }
 		public bool IsItMe { get { return sfs.me == su; } }
 		public UserManager UserManager { get { return sfs.UserManager; } }
 		// Player/spectator state in the client's last joined room.
-		public bool IsPlayer { get { return IsPlayerInRoom(sfs.LastJoinedRoom); } }
-		public bool IsSpectator { get { return IsSpectatorInRoom(sfs.LastJoinedRoom); } }
-		public int GetPlayerId(Room room) { return room == null ? 0 : su.GetPlayerId(room.sr); }
-		public bool IsPlayerInRoom(Room room) { return GetPlayerId(room) > 0; }
-		public bool IsSpectatorInRoom(Room room) { return room != null && room.IsGame && IsJoinedInRoom(room) && !IsPlayerInRoom(room); }
+		public bool IsPlayer { get { return su.IsPlayerIn(sfs.LastJoinedRoom?.sr); } }
+		public bool IsSpectator { get { Room r = sfs.LastJoinedRoom; return r != null && r.sr.IsGame && IsJoinedInRoom(r) && !IsPlayer; } }
 		public bool IsJoinedInRoom(Room room) { return room != null && room.sr.Users.Contains(su); }
 		public UserVariable GetVariable(string name) { UserVariable v; return su.Variables.TryGetValue(name, out v) ? v : null; }
 		public bool ContainsVariable(string name) { return su.Variables.ContainsKey(name); }
-		public override string ToString() { return "[User: " + Name + ", Id: " + Id + ", isMe: " + IsItMe + "]"; }
+		public override string ToString() { return "[User: " + Name + ", Id: " + su.Id + ", isMe: " + IsItMe + "]"; }
 	}
 
 	public class UserManager
@@ -84,11 +77,11 @@ namespace Sfs2X.Entities.Variables
 
 	public class BaseVariable : Variable
 	{
-		public BaseVariable(string name, object val, int type = -1)
+		public BaseVariable(string name, object val)
 		{
 			Name = name;
 			Value = val;
-			Type = type >= 0 ? (VariableType)type : val == null ? VariableType.NULL : val is bool ? VariableType.BOOL
+			Type = val == null ? VariableType.NULL : val is bool ? VariableType.BOOL
 				: val is int || val is short || val is byte || val is long ? VariableType.INT : val is double || val is float ? VariableType.DOUBLE
 				: val is string ? VariableType.STRING : val is ISFSObject ? VariableType.OBJECT : val is ISFSArray ? VariableType.ARRAY
 				: throw new ArgumentException("Unsupported variable value type: " + val.GetType().Name);
@@ -108,12 +101,12 @@ namespace Sfs2X.Entities.Variables
 
 	public class SFSRoomVariable : BaseVariable, RoomVariable
 	{
-		public SFSRoomVariable(string name, object val, int type = -1) : base(name, val, type) { }
+		public SFSRoomVariable(string name, object val) : base(name, val) { }
 	}
 
 	public class SFSUserVariable : BaseVariable, UserVariable
 	{
-		public SFSUserVariable(string name, object val, int type = -1) : base(name, val, type) { }
+		public SFSUserVariable(string name, object val) : base(name, val) { }
 	}
 }
 
@@ -152,8 +145,7 @@ namespace Sfs2X.Entities.Match
 	// Names starting with "${" are room properties; any other name is a room variable.
 	public class RoomProperties
 	{
-		public const string NAME = "${name}", GROUP_ID = "${groupId}", MAX_USERS = "${maxUsers}", MAX_SPECTATORS = "${maxSpectators}",
-			USER_COUNT = "${userCount}", SPECTATOR_COUNT = "${spectatorCount}", IS_GAME = "${isGame}", IS_PRIVATE = "${isPrivate}",
+		public const string GROUP_ID = "${groupId}", MAX_USERS = "${maxUsers}", IS_PRIVATE = "${isPrivate}",
 			HAS_FREE_PLAYER_SLOTS = "${hasFreePlayerSlots}";
 	}
 

@@ -16,19 +16,20 @@ namespace Sfs2X.Requests
 	{
 		// `user` is null only for a LoginRequest sent before logging in.
 		internal abstract void Execute(SfsServer server, SmartFox sfs, ServerUser user);
+		public override string ToString() { return GetType().Name; }
 	}
 
 	public class LoginRequest : BaseRequest
 	{
 		private readonly string userName, password, zoneName;
 		private readonly ISFSObject parameters;
-		public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null)
+		public LoginRequest(string userName, string password, string zoneName, ISFSObject parameters = null)
 		{
 			this.userName = userName; this.password = password; this.zoneName = zoneName; this.parameters = parameters;
 		}
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
-			server.Login(sfs, userName ?? "", password ?? "", zoneName ?? sfs.Config?.Zone, parameters ?? new SFSObject());
+			server.Login(sfs, userName, password, zoneName, parameters ?? new SFSObject());
 		}
 	}
 
@@ -43,6 +44,7 @@ namespace Sfs2X.Requests
 		private readonly ISFSObject parameters;
 		private readonly Room room;
 		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null) { cmd = extCmd; this.parameters = parameters ?? new SFSObject(); this.room = room; }
+		public override string ToString() { return "ExtensionRequest " + cmd + " " + string.Join(", ", parameters.GetKeys().Select(k => k + "=" + parameters.GetData(k).Data)); }
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
 			GameExtension.handleRequest(server, user, cmd, parameters, room?.sr);
@@ -66,68 +68,55 @@ namespace Sfs2X.Requests
 	public class FindRoomsRequest : BaseRequest
 	{
 		private readonly MatchExpression expr;
-		private readonly string groupId;
-		private readonly int limit;
-		public FindRoomsRequest(MatchExpression expr, string groupId = null, int limit = 0) { this.expr = expr; this.groupId = groupId; this.limit = limit; }
+		public FindRoomsRequest(MatchExpression expr) { this.expr = expr; }
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
-			List<ServerRoom> found = server.FindRooms(user.Zone, expr, groupId == null ? null : new List<string> { groupId });
-			if (limit > 0) found = found.Take(limit).ToList();
-			sfs.Enqueue(SFSEvent.ROOM_FIND_RESULT, "rooms", found);
+			sfs.Enqueue(SFSEvent.ROOM_FIND_RESULT, "rooms", server.FindRooms(user.Zone, expr, null));
 		}
 	}
 
 	public class JoinRoomRequest : BaseRequest
 	{
-		private readonly object id;
-		private readonly string pass;
-		private readonly int? roomIdToLeave;
+		private readonly string name, pass;
 		private readonly bool asSpectator;
-		// id: a room id (int) or name (string). roomIdToLeave: null leaves the last joined room, a negative id leaves none.
-		public JoinRoomRequest(object id, string pass = null, int? roomIdToLeave = null, bool asSpectator = false)
+		// Joins the room of that name and leaves the last joined room (roomIdToLeave null).
+		public JoinRoomRequest(string name, string pass, int? roomIdToLeave, bool asSpectator)
 		{
-			this.id = id; this.pass = pass; this.roomIdToLeave = roomIdToLeave; this.asSpectator = asSpectator;
+			this.name = name; this.pass = pass; this.asSpectator = asSpectator;
 		}
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
-			ServerRoom room = id is Room r ? r.sr : id is int n ? user.Zone.GetRoomById(n) : user.Zone.GetRoomByName(id as string);
-			if (room == null) { sfs.Enqueue(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", "Room " + id + " does not exist", "errorCode", (short)19); return; }
-			ServerRoom leave = roomIdToLeave == null ? user.LastJoinedRoom : user.Zone.GetRoomById(roomIdToLeave.Value);
+			ServerRoom room = user.Zone.GetRoomByName(name);
+			if (room == null) { sfs.Enqueue(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", "Room " + name + " does not exist", "errorCode", (short)19); return; }
+			ServerRoom leave = user.LastJoinedRoom;
 			if (server.JoinRoom(user, room, pass, asSpectator) && leave != null && leave != room) server.LeaveRoom(user, leave, true, true);
 		}
 	}
 
 	public class LeaveRoomRequest : BaseRequest
 	{
-		private readonly Room room;
-		public LeaveRoomRequest(Room room = null) { this.room = room; }
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
-			ServerRoom r = room?.sr ?? user.LastJoinedRoom;
-			if (r != null) server.LeaveRoom(user, r, true, true);
+			if (user.LastJoinedRoom != null) server.LeaveRoom(user, user.LastJoinedRoom, true, true);
 		}
 	}
 
 	public class SetRoomVariablesRequest : BaseRequest
 	{
 		private readonly List<RoomVariable> vars;
-		private readonly Room room;
-		public SetRoomVariablesRequest(List<RoomVariable> roomVariables, Room room = null) { vars = roomVariables; this.room = room; }
+		public SetRoomVariablesRequest(List<RoomVariable> roomVariables) { vars = roomVariables; }
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
-			ServerRoom r = room?.sr ?? user.LastJoinedRoom;
-			if (r != null && r.Users.Contains(user)) server.SetRoomVariables(r, vars);
-			else sfs.Log(Sfs2X.Logging.LogLevel.WARN, "SetRoomVariablesRequest: not joined in the target room");
+			if (user.LastJoinedRoom != null) server.SetRoomVariables(user.LastJoinedRoom, vars);
+			else sfs.Log(Sfs2X.Logging.LogLevel.WARN, "SetRoomVariablesRequest: not joined in a room");
 		}
 	}
 
 	public class PlayerToSpectatorRequest : BaseRequest
 	{
-		private readonly Room room;
-		public PlayerToSpectatorRequest(Room targetRoom = null) { room = targetRoom; }
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
-			ServerRoom r = room?.sr ?? user.LastJoinedRoom;
+			ServerRoom r = user.LastJoinedRoom;
 			if (server.PlayerToSpectator(user, r)) GameExtension.onPlayerToSpectator(user, r);
 		}
 	}
@@ -149,18 +138,17 @@ namespace Sfs2X.Requests.Game
 	{
 		private readonly MatchExpression expr;
 		private readonly List<string> groups;
-		private readonly Room roomToLeave;
 		// Joins, as a player, the first game room of the given groups that matches and has a free player slot and no password.
-		public QuickJoinGameRequest(MatchExpression matchExpression, List<string> whereToSearch, Room roomToLeave = null)
+		public QuickJoinGameRequest(MatchExpression matchExpression, List<string> whereToSearch)
 		{
-			expr = matchExpression; groups = whereToSearch; this.roomToLeave = roomToLeave;
+			expr = matchExpression; groups = whereToSearch;
 		}
 		internal override void Execute(SfsServer server, SmartFox sfs, ServerUser user)
 		{
 			ServerRoom room = server.FindRooms(user.Zone, expr, groups)
 				.FirstOrDefault(r => r.IsGame && string.IsNullOrEmpty(r.Password) && r.Players.Count < r.MaxUsers && !r.Users.Contains(user));
 			if (room == null) { sfs.Enqueue(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", "No room matches the quick join expression", "errorCode", (short)20); return; }
-			ServerRoom leave = roomToLeave?.sr ?? user.LastJoinedRoom;
+			ServerRoom leave = user.LastJoinedRoom;
 			if (server.JoinRoom(user, room, null, false) && leave != null) server.LeaveRoom(user, leave, true, true);
 		}
 	}

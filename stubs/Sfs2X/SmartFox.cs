@@ -77,16 +77,13 @@ namespace Sfs2X
 		public bool ThreadSafeMode { get; set; }
 		public bool UseBlueBox { get; set; }
 		public bool Debug { get; set; }
-		public ConfigData Config { get; private set; }
 		public bool IsConnected { get; private set; }
 		internal string SessionToken { get; private set; }
 		public UserManager UserManager { get; private set; }
 		public string CurrentIp { get { return IsConnected ? "127.0.0.1" : null; } }
 		public string HttpUploadURI { get { return SessionToken == null ? null : HttpStandIn.Address + "BlueBox/SFS2XFileUpload?sessHashId=" + SessionToken; } }
 		public string CurrentZone { get { return user?.Zone.Name; } }
-		public User MySelf { get { return UserFor(user); } }
 		public Room LastJoinedRoom { get { return RoomFor(user?.LastJoinedRoom); } }
-		public List<Room> JoinedRooms { get { return user == null ? new List<Room>() : user.JoinedRooms.Select(RoomFor).ToList(); } }
 		// Rooms of the subscribed groups plus the joined rooms.
 		public List<Room> RoomList
 		{
@@ -117,7 +114,6 @@ namespace Sfs2X
 		public void Connect(ConfigData cfg)
 		{
 			if (IsConnected) { Log(LogLevel.WARN, "Already connected"); return; }
-			Config = cfg;
 			Debug = cfg.Debug || Debug;
 			UseBlueBox = cfg.UseBlueBox;
 			Log(LogLevel.DEBUG, "Connecting to " + cfg.Host + ":" + cfg.Port + " (in-process server)");
@@ -164,7 +160,7 @@ namespace Sfs2X
 			BaseRequest req = (BaseRequest)request;
 			if (!IsConnected) { Log(LogLevel.WARN, "Not connected: " + req.GetType().Name + " dropped"); return; }
 			if (user == null && !(req is LoginRequest)) { Log(LogLevel.WARN, "Not logged in: " + req.GetType().Name + " dropped"); return; }
-			Log(LogLevel.DEBUG, "Sending " + req.GetType().Name);
+			Log(LogLevel.DEBUG, "Sending " + req);
 			req.Execute(server, this, user);
 		}
 

@@ -27,8 +27,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public static implicit operator bool(Object o) { return (object)o != null && !o.destroyed; }
 
-		public static Object Instantiate(Object original) { return SceneRuntime.instantiate(original, null); }
-		public static Object Instantiate(Object original, Transform parent) { return SceneRuntime.instantiate(original, parent); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)SceneRuntime.instantiate(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)SceneRuntime.instantiate(original, parent); }
 		public static void Destroy(Object obj) { SceneRuntime.destroyLater(obj); }
@@ -46,7 +44,6 @@ namespace UnityEngine
 		internal Component standsFor;
 		private readonly Transform tr;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool inScene)
 		{
@@ -87,29 +84,27 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive)
+		public T GetComponentInChildren<T>()
 		{
 			// As in the engine, the object itself is searched even when inactive; only children are filtered.
 			T[] found = GetComponents<T>();
-			if (found.Length == 0) found = GetComponentsInChildren<T>(includeInactive);
+			if (found.Length == 0) found = GetComponentsInChildren<T>();
 			if (found.Length > 0) return found[0];
 			return isPlaceholder ? (T)(object)SceneRuntime.addForPlaceholder(this, typeof(T)) : default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> list = new List<T>();
-			collect(this, includeInactive, list);
+			collect(this, list);
 			return list.ToArray();
 		}
 
-		private static void collect<T>(GameObject go, bool includeInactive, List<T> list)
+		private static void collect<T>(GameObject go, List<T> list)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
+			if (!go.activeInHierarchy) return;
 			foreach (Component c in go.components) if (c is T t) list.Add(t);
-			foreach (Transform child in go.tr.children.ToArray()) collect(child.gameObject, includeInactive, list);
+			foreach (Transform child in go.tr.children.ToArray()) collect(child.gameObject, list);
 		}
 
 		// "a/b/c": an active object named c whose parents are named b then a ("/a/..." starts at a root).
@@ -138,13 +133,10 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -152,7 +144,6 @@ namespace UnityEngine
 		internal Transform parentTr;
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
-		public Vector3 localScale = new Vector3(1f, 1f, 1f);
 
 		public Transform parent { get { return parentTr; } set { SetParent(value); } }
 		public Transform root { get { return parentTr == null ? this : parentTr.root; } }

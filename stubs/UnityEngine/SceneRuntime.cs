@@ -318,7 +318,6 @@ namespace UnityEngine
 			g.isPlaceholder = src.isPlaceholder;
 			g.cloned = true;
 			g.transform.localPosition = src.transform.localPosition;
-			g.transform.localScale = src.transform.localScale;
 			map[src] = g;
 			map[src.transform] = g.transform;
 			foreach (Component c in src.components) {

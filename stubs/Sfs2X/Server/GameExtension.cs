@@ -32,7 +32,6 @@ namespace Sfs2X.Server
 		static readonly Dictionary<string, Func<Ctx, ISFSObject>> commands = new Dictionary<string, Func<Ctx, ISFSObject>> {
 			{ "keepAlive", c => null },
 			{ "test", c => Ok() },
-			{ "getServerTime", c => Ok("serverTime", Now()) },
 			{ "accRegister", Register },
 			{ "accForgetPwd", c => c.D.FindUser("username", S(c, "username")) != null ? Ok() : Fail("userNotFound") },
 			{ "linkFacebook", c => { c.Rec["facebookId"] = S(c, "facebookId"); return Ok(); } },

@@ -19,7 +19,6 @@ namespace Sfs2X.Server
 		public List<ServerUser> Users = new List<ServerUser>();
 		public List<ServerRoom> Rooms = new List<ServerRoom>();
 		public ServerRoom GetRoomByName(string name) { return Rooms.FirstOrDefault(r => r.Name == name); }
-		public ServerRoom GetRoomById(int id) { return Rooms.FirstOrDefault(r => r.Id == id); }
 		public ServerUser GetUserByName(string name) { return Users.FirstOrDefault(u => u.Name == name); }
 	}
 
@@ -189,13 +188,8 @@ namespace Sfs2X.Server
 		{
 			switch (name)
 			{
-				case RoomProperties.NAME: return r.Name;
 				case RoomProperties.GROUP_ID: return r.GroupId;
 				case RoomProperties.MAX_USERS: return r.MaxUsers;
-				case RoomProperties.MAX_SPECTATORS: return r.MaxSpectators;
-				case RoomProperties.USER_COUNT: return r.IsGame ? r.Players.Count : r.Users.Count;
-				case RoomProperties.SPECTATOR_COUNT: return r.Spectators.Count;
-				case RoomProperties.IS_GAME: return r.IsGame;
 				case RoomProperties.IS_PRIVATE: return !string.IsNullOrEmpty(r.Password);
 				case RoomProperties.HAS_FREE_PLAYER_SLOTS: return (r.IsGame ? r.Players.Count : r.Users.Count) < r.MaxUsers;
 			}

@@ -117,8 +117,7 @@ namespace com.dalneVex.valvaNix.client.loadServerTool
         }
 
         /// <summary>
-        /// The account login AccountSystemHandler.accLogin sends (it can't be reused: it gates on the shared
-        /// NetworkManager's state).
+        /// Sends on this client's connection the account login that AccountSystemHandler.accLogin sends.
         /// </summary>
         private void login() {
             ISFSObject paramz = SFSObject.NewInstance();
@@ -169,7 +168,7 @@ namespace com.dalneVex.valvaNix.client.loadServerTool
         }
 
         /// <summary>
-        /// The "sitDown" request GameSystemHandler.sitDown sends (it reads the room from the shared NetworkManager).
+        /// On joining, a player sends on this client's connection the "sitDown" request that GameSystemHandler.sitDown sends.
         /// </summary>
         private void onRoomJoin(BaseEvent evt) {
             Room room = (Room)evt.Params["room"];

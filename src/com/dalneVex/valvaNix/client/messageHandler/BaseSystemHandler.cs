@@ -5,8 +5,8 @@ using com.dalneVex.valvaNix.client.utility.logger;
 namespace com.dalneVex.valvaNix.client.messageHandler
 {
 	/// <summary>
-	/// Common part of every request handler. Nothing calls setNetworkManager, so the handler takes
-	/// the shared NetworkManager and LogManager itself; the client arrives through initialize.
+	/// Common part of every request handler: it takes the shared NetworkManager and LogManager;
+	/// the client arrives through initialize.
 	/// </summary>
 	public class BaseSystemHandler : SystemHandler
 	{

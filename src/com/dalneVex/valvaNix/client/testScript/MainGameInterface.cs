@@ -95,6 +95,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		private float reconnectTimer;
 		
 		private string roomName;
+		private string infoDialogNextScene;
 		
 		private bool delayUpdateStackWhenShowResultFlag;
 		
@@ -451,11 +452,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			
 			messageDialog.clearAfterClickedEvent();
 			if (!string.IsNullOrEmpty(nextScene)) {
-				messageDialog.afterClickedEvent += (isYes) => {
-					LoadingSceneUiController.setNextScene(nextScene);
-					SceneManager.LoadScene("loading");
-				};
+				infoDialogNextScene = nextScene;
+				messageDialog.afterClickedEvent += onInfoDialogClicked;
 			}
+		}
+		
+		private void onInfoDialogClicked(bool isYes) {
+			LoadingSceneUiController.setNextScene(infoDialogNextScene);
+			SceneManager.LoadScene("loading");
 		}
 		
 		private void onChangeState() {
