@@ -22,6 +22,7 @@ public class ProfileTester : MonoBehaviour
     private CommonSystemHandler commonHdl;
     private ProfileSystemHandler profileHdl;
     private ProfileSystemListener profileLtn;
+    private UserData userData;
     
     private void initialize()
     {
@@ -87,16 +88,24 @@ public class ProfileTester : MonoBehaviour
 
     public void onEditUserProfileButtonClicked()
     {
+        profileHdl.sendEditUserData(displayNameLabel.text, userData.getSex(), userData.getBirthDate(), userData.getCountry(), false);
     }
     #endregion  // View
 
     #region **************************** profile system callback ****************************
     private void onGetUserDataRs(bool result, string description, UserData userData)
     {
+        Debug.Log("onGetUserDataRs result=" + result + ", description=" + description + ", userData=" + userData);
+        if (result)
+        {
+            this.userData = userData;
+            displayNameLabel.text = userData.getDisplayName();
+        }
     }
     
     private void onEditUserDataRs(bool result, string description)
     {
+        Debug.Log("onEditUserDataRs result=" + result + ", description=" + description);
     }
     
     #endregion  // profile system callback

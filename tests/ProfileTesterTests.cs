@@ -4,14 +4,19 @@ using Xunit;
 
 public class ProfileTesterTests : SceneTest
 {
-	[Fact]
-	public void getProfileAfterLoginThenBack()
+	static ProfileTester profileOfBob()
 	{
 		AccountTester account = AccountTesterTests.connected("bob");
 		account.onLoginButtonClicked();
 		account.onProfileButtonClicked();
 		frames(2);
-		ProfileTester profile = (ProfileTester)SceneRuntime.findComponent("ProfileTester");
+		return (ProfileTester)SceneRuntime.findComponent("ProfileTester");
+	}
+
+	[Fact]
+	public void getProfileAfterLoginThenBack()
+	{
+		ProfileTester profile = profileOfBob();
 		profile.userIdLabel.text = "1";
 		profile.onGetUserProfileButtonClicked();
 		frames();
@@ -23,6 +28,25 @@ public class ProfileTesterTests : SceneTest
 		profile.onBackButtonClicked();
 		frames();
 		Assert.Equal("accountTester", SceneRuntime.activeScene);
+	}
+
+	[Fact]
+	public void fetchedNameShowsAndEditChangesIt()
+	{
+		ProfileTester profile = profileOfBob();
+		profile.userIdLabel.text = "2";
+		profile.onGetUserProfileButtonClicked();
+		frames();
+		Assert.Equal("Bob", profile.displayNameLabel.text);
+		profile.displayNameLabel.text = "Bobby";
+		profile.onEditUserProfileButtonClicked();
+		frames();
+		Assert.Contains("onEditUserDataRs result=True", log);
+		profile.displayNameLabel.text = "";
+		profile.onGetUserProfileButtonClicked();
+		frames();
+		Assert.Equal("Bobby", profile.displayNameLabel.text);
+		Assert.Contains("displayName=Bobby, sex=male, profilePicName=, birthDate=, country=US", log);
 	}
 
 	[Fact]
