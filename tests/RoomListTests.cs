@@ -79,6 +79,18 @@ public class RoomListTests : SceneTest
 		Assert.Equal(new[] { game.GetUserByName("dev1") }, game.GetRoomByName("t50").Players);
 	}
 
+	[Fact]
+	public void aDuplicateNameAndARemovedRoomAreLogged()
+	{
+		RoomList r = roomList();
+		r.onCreateRoomButtonClicked();
+		frames();
+		Assert.Contains("onCreateRoomErrorRs description:A room named t50 already exists", log);
+		SfsServer.Instance.RemoveRoom(game.GetRoomByName("t50"));
+		frames();
+		Assert.Contains("onRoomRemove room:[Room: t50", log);
+	}
+
 	[Theory]
 	[InlineData(true)]
 	[InlineData(false)]

@@ -120,6 +120,7 @@ namespace com.dalneVex.valvaNix.client.testScript
 
             this.roomLtn.setOnRoomJoin(this.onJoinRoom);
             this.roomLtn.setOnRoomRemove(this.onRoomRemove);
+            this.roomLtn.setOnRoomCreationError((errorMessage, errorCode) => this.onCreateRoomErrorRs(errorMessage));
 
             this.accountLtn.setOnLogout(this.onLogoutRs);
             this.commonLtn.setOnConnectionLost(this.onConnectionLost);
@@ -483,6 +484,7 @@ namespace com.dalneVex.valvaNix.client.testScript
 
         private void onRoomRemove(Room room)
         {
+            this.logMgr.logInfo("onRoomRemove room:" + room);
         }
     }
 }
