@@ -68,6 +68,18 @@ public class PokerTesterTests : SceneTest
 	}
 
 	[Fact]
+	public void connectLoginLogoutAndALostConnectionAreLogged()
+	{
+		PokerTester t = loggedIn();
+		t.onLogoutButtonClicked();
+		frames();
+		t.onKillConnectionClicked();
+		frames();
+		foreach (string s in new[] { "onConnection result=True", "onLogin result=True, description=, userData=UserData [userId=", "onLogout result=True", "onConnectionLost description=" })
+			Assert.Contains(s, log);
+	}
+
+	[Fact]
 	public void labelsMirrorRoomAndUserVariables()
 	{
 		PokerTester t = seated();

@@ -276,10 +276,12 @@ namespace com.dalneVex.valvaNix.client.testScript
         #region **************************** common system callback ****************************
         private void onConnection(bool result, string description)
         {
+            logMgr.logInfo("onConnection result=" + result + ", description=" + description);
         }
 
         private void onConnectionLost(string description)
         {
+            logMgr.logInfo("onConnectionLost description=" + description);
         }
 
         #endregion  // common system callback
@@ -287,10 +289,12 @@ namespace com.dalneVex.valvaNix.client.testScript
         #region **************************** account system callback ****************************
         private void onLogin(bool result, string description, UserData userData)
         {
+            logMgr.logInfo("onLogin result=" + result + ", description=" + description + ", userData=" + userData);
         }
 
         private void onLogout(bool result, string description)
         {
+            logMgr.logInfo("onLogout result=" + result + ", description=" + description);
         }
 
         #endregion  // account system callback
