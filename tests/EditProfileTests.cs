@@ -37,10 +37,10 @@ public class EditProfileTests : SceneTest
 		byte[] png = new byte[40];
 		png[0] = 0x89;
 		png[1] = (byte)'P';
-		Texture2D pic = new Texture2D(2, 2);
-		pic.LoadImage(png);
-		ep.newUploadImageObject.mainTexture = pic;
-		ep.toggleChangePic();
+		string file = System.IO.Path.GetTempFileName();
+		System.IO.File.WriteAllBytes(file, png);
+		ep.imageBrowserControl.OnImageChosen(file);
+		Assert.Equal(png, ((Texture2D)preview.mainTexture).EncodeToPNG());
 		ep.SendProfileData();
 		frames();
 		Assert.Equal("Success", ep.resultLabel.text);

@@ -1,9 +1,10 @@
 using UnityEngine;
+using com.dalneVex.valvaNix.client.EditProfile;
 
 namespace com.dalneVex.valvaNix.client.ImageBrowser {
 	/// <summary>
 	/// The profile picture preview: shows a texture on previewObject no wider than
-	/// previewObjectWidthLimit.
+	/// previewObjectWidthLimit, and takes the picture chosen for upload.
 	/// </summary>
 	public class ImageBrowserController : MonoBehaviour {
 
@@ -21,6 +22,19 @@ namespace com.dalneVex.valvaNix.client.ImageBrowser {
 				widget.height = widget.height * previewObjectWidthLimit / widget.width;
 				widget.width = previewObjectWidthLimit;
 			}
+		}
+
+		/// <summary>
+		/// Takes the chosen image file: shows it on the preview and marks it as the edit profile's
+		/// new picture to upload.
+		/// </summary>
+		public void OnImageChosen(string path) {
+			Texture2D picture = new Texture2D(2, 2);
+			picture.LoadImage(System.IO.File.ReadAllBytes(path));
+			previewObject.GetComponent<UITexture>().mainTexture = picture;
+			PreviewNewTexture();
+			EditProfileController.current.newUploadImageObject.mainTexture = picture;
+			EditProfileController.current.toggleChangePic();
 		}
 	}
 }
