@@ -46,8 +46,9 @@ public class CreateRoomTests : SceneTest
 		LobbyUiController lobby = MainMenuTests.mainMenu().lobbyUiController;
 		lobby.sendSubScribeRoomGroup(group);
 		frames();
-		CreateRoomUiController c = lobby.createRoomWidget.GetComponent<CreateRoomUiController>();
+		CreateRoomUiController c = (CreateRoomUiController)SceneRuntime.findComponent("CreateRoomUiController");
 		lobby.onCreateButtonClicked();
+		Assert.Equal(lobby.accountBalanceLabel.text, c.accountBalanceLabel.text);
 		c.tableNameLabel.text = "Mine";
 		c.stakeSlider.value = 0.4f;
 		c.onCreateRoomButtonClicked();

@@ -128,13 +128,14 @@ namespace UnityEngine
 
 		// ---- placeholders: scene objects the engine would have wired ----
 
-		// A game component that was only guessed onto a field's placeholder moves here, where code says it lives.
+		// A game component that was only guessed onto a field's placeholder, or a scene root still on its own object, moves
+		// here, where code says it lives.
 		internal static Component addForPlaceholder(GameObject go, Type type)
 		{
 			if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
 			if (type.Assembly == stubs) return addComponent(go, type, true);
 			Component guessed = go.cloned ? null : all.Where(g => !g.destroyed && g.standsFor != null && g != go && g.standsFor.GetType() == type)
-				.Select(g => g.standsFor).FirstOrDefault();
+				.Select(g => g.standsFor).Concat(roots.Where(r => !r.destroyed && r.GetType() == type && r.transform.parent == null)).FirstOrDefault();
 			if (guessed == null) return addComponent(go, type, true);
 			GameObject old = guessed.gameObject;
 			old.standsFor = null;
