@@ -113,6 +113,7 @@ static class Program
 	{
 		string[] w = rest.Split(' ', 2);
 		string text = w.Length > 1 ? w[1] : "";
+		if (text.Length > 1 && text[0] == '"' && text[text.Length - 1] == '"') text = text.Substring(1, text.Length - 2);
 		string[] path = w[0].Split('.');
 		object target = root(path[0]);
 		for (int i = 1; i < path.Length - 1; i++) target = member(target, path[i]) ?? throw new NullReferenceException(path[i] + " is null");
@@ -157,13 +158,15 @@ static class Program
 	// click <Component>.<method> [args…]
 	static void click(string rest)
 	{
-		string[] w = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		// Words split at spaces; a word in double quotes keeps its spaces ("" is the empty string).
+		string[] w = System.Text.RegularExpressions.Regex.Matches(rest, "\"([^\"]*)\"|\\S+")
+			.Select(x => x.Groups[1].Success ? x.Groups[1].Value : x.Value).ToArray();
 		int dot = w[0].LastIndexOf('.');
 		string[] path = w[0].Substring(0, dot).Split('.');
 		object target = root(path[0]);
 		for (int i = 1; i < path.Length; i++) target = member(target, path[i]);
 		string name = w[0].Substring(dot + 1);
-		string[] args = w.Skip(1).Select(a => a == "\"\"" ? "" : a).ToArray();
+		string[] args = w.Skip(1).ToArray();
 		MethodInfo m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 			.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length);
 		if (m == null) throw new ArgumentException(target.GetType().Name + " has no public method " + name + " with " + args.Length + " argument(s)");
