@@ -21,7 +21,7 @@ public class GamePlayTests : SceneTest
 	static void server(string line) { ServerConsole.execute(line); frames(); }
 
 	// accountTester login → roomList: subscribe, create, join → gamePlay.
-	void join(string group = "cash", string minBuyIn = "200", string maxBuyIn = "2000")
+	void join(string group = "cash", string minBuyIn = "200", string maxBuyIn = "2000", System.Action beforeJoin = null)
 	{
 		AccountTester a = AccountTesterTests.connected("alice");
 		a.onLoginButtonClicked();
@@ -38,6 +38,7 @@ public class GamePlayTests : SceneTest
 		r.createRoomCurrencyLabel.text = group == "club" ? "credit" : "chip";
 		r.createRoomFastPlayLabel.text = "fast";
 		r.onCreateRoomButtonClicked();
+		beforeJoin?.Invoke();
 		r.onJoinRoomButtonClicked();
 		frames();
 		mgi = (MainGameInterface)SceneRuntime.findComponent("MainGameInterface");
@@ -72,7 +73,6 @@ public class GamePlayTests : SceneTest
 		mgi.onShowSitDialogButtonClicked("2");
 		frames();
 		sit.slideBarAdjustBuyIn.value = 0.5f;
-		sit.onSlideBarAdjustBuyInValueChange();
 		Assert.Equal("$1,100", sit.stakeLabel.text);
 		sit.onMaxBuyInButtonClicked();
 		sit.onAutoRebuyButtonClicked();
@@ -209,7 +209,6 @@ public class GamePlayTests : SceneTest
 		me.onFoldButtonClicked();
 		me.onRaiseButtonClicked();
 		me.onAllInButtonClicked();
-		me.onRaiseSlideValueChange();
 		me.onConfirmRaiseButtonClicked();
 		server("roomvar currentBet 0");
 		server("roomvar activeSeat 2");
@@ -220,14 +219,67 @@ public class GamePlayTests : SceneTest
 		Assert.Equal(new[] { 1, 1, 1, 1, 1 }, new[] { "call", "check", "fold", "raise", "bet" }.Select(sent));
 	}
 
+	// bob, another client, sits with a stack of 3000.
+	static void seatBob(string seat)
+	{
+		MainMenuTests.joinAs("bob", "t1");
+		foreach (string v in new[] { "seatId " + seat, "status \"playing\"", "stack 3000", "bet 0" }) server("uservar bob " + v);
+	}
+
+	[Fact]
+	public void aJoinBesideASeatedPlayerDrawsHimOnHisSeat()
+	{
+		join(beforeJoin: () => seatBob("1"));
+		Assert.Equal("[i]Bob[/i]", table.getSeatBuyId(1).GetComponent<SeatUi>().nameLabel.text);
+		Assert.DoesNotContain("[Exception]", log);
+	}
+
+	[Fact]
+	public void theDealerAnimationDealsTheSeatsThenTheBoard()
+	{
+		join(beforeJoin: () => seatBob("1"));
+		table.clearCardOnTable();
+		sitAt("2");
+		myTurn("started");
+		server("roomvar activeSeat 2");
+		Assert.Equal(0, sent("startTurn"));
+		// Two cards each for bob and alice, then the turn starts.
+		SceneRuntime.runFor(8);
+		Assert.Equal(1, sent("startTurn"));
+		server("roomvar state \"preflop\"");
+		server("roomvar activeSeat 1");
+		server("roomvar cards [{\"$class\":\"Card\",\"rank\":12,\"suit\":4},{\"$class\":\"Card\",\"rank\":11,\"suit\":4},{\"$class\":\"Card\",\"rank\":2,\"suit\":1}]");
+		server("roomvar state \"flop\"");
+		server("roomvar activeSeat 2");
+		SceneRuntime.runFor(8);
+		Assert.True(table.card3.gameObject.activeSelf);
+		Assert.Equal(2, sent("startTurn"));
+		Assert.DoesNotContain("[Exception]", log);
+	}
+
+	[Fact]
+	public void allInShowsAndSendsTheWholeStack()
+	{
+		join(beforeJoin: () => seatBob("1"));
+		sitAt("2");
+		myTurn();
+		server("uservar alice stack 1500");
+		server("roomvar activeSeat 2");
+		me.onRaiseButtonClicked();
+		me.onAllInButtonClicked();
+		Assert.Equal("1500", me.raiseLabelValue.text);
+		me.onConfirmRaiseButtonClicked();
+		frames();
+		Assert.Matches(@"Sending ExtensionRequest raise amount=1500\b", log);
+	}
+
 	[Fact]
 	public void clubCallAnyGoesAllInAndARaiseIsAnnouncedAsRaised()
 	{
 		join("club", "200", "2000");
 		sitAt("2");
 		myTurn();
-		MainMenuTests.joinAs("bob", "t1");
-		foreach (string v in new[] { "seatId 4", "status \"playing\"", "stack 3000", "bet 0" }) server("uservar bob " + v);
+		seatBob("4");
 		server("uservar alice stack 1500");
 		server("roomvar currentBet 5000");
 		me.onPreActiveCallAnyButtonClicked();
@@ -322,7 +374,7 @@ public class GamePlayTests : SceneTest
 	public void kickShowsItsDialogThenLogin()
 	{
 		join();
-		SfsServer.Instance.Kick(alice, "kick");
+		server("disconnect alice kick");
 		frames(2);
 		Assert.Equal("kick", mgi.messageDialog.alertMessageLabel.text);
 		mgi.messageDialog.onOkButtonClicked();

@@ -1,5 +1,6 @@
 using com.dalneVex.valvaNix.client.gameSettings;
 using com.dalneVex.valvaNix.client.gameUiController.loginUi;
+using com.dalneVex.valvaNix.client.gameUiController.mainMenuUi;
 using com.dalneVex.valvaNix.client.masterMenu;
 using Sfs2X;
 using Sfs2X.Requests;
@@ -87,6 +88,24 @@ public class LoginTests : SceneTest
 		frames(3);
 		Assert.Equal("User alice is already logged in", dialog(login.registerUiController));
 		Assert.Equal("login", SceneRuntime.activeScene);
+	}
+
+	[Fact]
+	public void theTableLogsInAgainWithTheStoredLoginAfterALostConnection()
+	{
+		MainMenuTests.addRoom("t2", 20, 200);
+		scene().login("alice", "pw");
+		mainMenuName();
+		MainMenuSceneUiController mainMenu = (MainMenuSceneUiController)SceneRuntime.findComponent("MainMenuSceneUiController");
+		mainMenu.sendSubscribeRoomGroup("chip");
+		frames();
+		mainMenu.sendJoinRoom("t2", "");
+		frames(3);
+		Assert.Equal("gamePlay", SceneRuntime.activeScene);
+		Sfs2X.Server.ServerConsole.execute("disconnect alice idle");
+		SceneRuntime.runFor(8);
+		Assert.Equal("t2", AccountTesterTests.game.GetUserByName("alice").LastJoinedRoom.Name);
+		Assert.DoesNotContain("[Exception]", log);
 	}
 
 	[Theory]
