@@ -120,7 +120,7 @@ namespace com.dalneVex.valvaNix.client.testScript
 
             this.roomLtn.setOnRoomJoin(this.onJoinRoom);
             this.roomLtn.setOnRoomRemove(this.onRoomRemove);
-            this.roomLtn.setOnRoomCreationError((errorMessage, errorCode) => this.onCreateRoomErrorRs(errorMessage));
+            this.roomLtn.setOnRoomCreationError(this.onCreateRoomErrorRs);
 
             this.accountLtn.setOnLogout(this.onLogoutRs);
             this.commonLtn.setOnConnectionLost(this.onConnectionLost);
@@ -380,7 +380,7 @@ namespace com.dalneVex.valvaNix.client.testScript
             this.roomHdl.createRoom(roomName, maxUser, password, stake, minBuyIn, maxBuyIn, currencyType, fastPlay, roomGroup, null);
         }
 
-        public void onCreateRoomErrorRs(string description)
+        public void onCreateRoomErrorRs(string description, short errorCode)
         {
             this.logMgr.logInfo("onCreateRoomErrorRs description:" + description);
         }
