@@ -238,10 +238,8 @@ namespace UnityEngine
 				if (clipTime + 1e-4f < length) return;
 				if (w[2] == "loop") clipTime = 0f;
 				string[] call = w[w.Length - 1].Split('.');
-				for (Transform t = transform; t != null; t = t.parent) {
-					MonoBehaviour mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == call[0]);
-					if (mb != null) { SceneRuntime.send(mb, call[1]); break; }
-				}
+				MonoBehaviour mb = SceneRuntime.nearest(transform, call[0]);
+				if (mb != null) SceneRuntime.send(mb, call[1]);
 				return;
 			}
 			playing = null;

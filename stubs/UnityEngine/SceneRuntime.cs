@@ -155,6 +155,16 @@ namespace UnityEngine
 			return c;
 		}
 
+		// The behaviour of that class on the object or its nearest parent that has one.
+		internal static MonoBehaviour nearest(Transform from, string className)
+		{
+			for (Transform t = from; t != null; t = t.parent) {
+				MonoBehaviour mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == className);
+				if (mb != null) return mb;
+			}
+			return null;
+		}
+
 		// A prefab of the field's name in Resources stands in the scene as a copy of it.
 		private static GameObject placeholder(string name, GameObject parent)
 		{
@@ -170,9 +180,7 @@ namespace UnityEngine
 				foreach (List<EventDelegate> calls in comp.GetType().GetFields().Select(f => f.GetValue(comp)).OfType<List<EventDelegate>>())
 					for (int i = 0; i < calls.Count; i++) {
 						EventDelegate d = calls[i];
-						MonoBehaviour mb = null;
-						for (Transform t = parent.transform; d.targetClass != null && mb == null && t != null; t = t.parent)
-							mb = t.gameObject.components.OfType<MonoBehaviour>().FirstOrDefault(c => c.GetType().Name == d.targetClass);
+						MonoBehaviour mb = d.targetClass == null ? null : nearest(parent.transform, d.targetClass);
 						if (mb != null) calls[i] = new EventDelegate(mb, d.methodName);
 					}
 			return p;

@@ -31,7 +31,7 @@ namespace Sfs2X.Server
 					}
 					case "uservar": {
 						string[] a = Args(rest, 3);
-						ServerUser u = server.Zones.SelectMany(z => z.Users).FirstOrDefault(x => x.Name == a[0]);
+						ServerUser u = UserNamed(server, a[0]);
 						if (u == null) return "no user " + a[0];
 						server.SetUserVariables(u, new List<UserVariable> { new SFSUserVariable(a[1], VarValue(a[2])) });
 						return "user " + u.Name + ": " + a[1] + " set";
@@ -45,7 +45,7 @@ namespace Sfs2X.Server
 					}
 					case "disconnect": {
 						string[] a = Args(rest, 2);
-						ServerUser u = server.Zones.SelectMany(z => z.Users).FirstOrDefault(x => x.Name == a[0]);
+						ServerUser u = UserNamed(server, a[0]);
 						if (u == null) return "no user " + a[0];
 						server.Kick(u, a[1]);
 						return "user " + u.Name + " disconnected: " + a[1];
@@ -73,6 +73,8 @@ namespace Sfs2X.Server
 				return "error: " + e.Message;
 			}
 		}
+
+		static ServerUser UserNamed(SfsServer server, string name) { return server.Zones.SelectMany(z => z.Users).FirstOrDefault(x => x.Name == name); }
 
 		static string[] Args(string rest, int n)
 		{
