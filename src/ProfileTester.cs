@@ -22,7 +22,6 @@ public class ProfileTester : MonoBehaviour
     private CommonSystemHandler commonHdl;
     private ProfileSystemHandler profileHdl;
     private ProfileSystemListener profileLtn;
-    private UserData userData;
     
     private void initialize()
     {
@@ -88,6 +87,8 @@ public class ProfileTester : MonoBehaviour
 
     public void onEditUserProfileButtonClicked()
     {
+        // The edit request always edits the logged-in user, so its own fields go with the new name.
+        UserData userData = UserProfileManager.getSingleton().getLocalUserData();
         profileHdl.sendEditUserData(displayNameLabel.text, userData.getSex(), userData.getBirthDate(), userData.getCountry(), false);
     }
     #endregion  // View
@@ -98,7 +99,6 @@ public class ProfileTester : MonoBehaviour
         Debug.Log("onGetUserDataRs result=" + result + ", description=" + description + ", userData=" + userData);
         if (result)
         {
-            this.userData = userData;
             displayNameLabel.text = userData.getDisplayName();
         }
     }

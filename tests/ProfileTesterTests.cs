@@ -31,18 +31,18 @@ public class ProfileTesterTests : SceneTest
 	}
 
 	[Fact]
-	public void fetchedNameShowsAndEditChangesIt()
+	public void editAfterFetchingAnotherUserChangesOnlyOwnName()
 	{
 		ProfileTester profile = profileOfBob();
-		profile.userIdLabel.text = "2";
+		profile.userIdLabel.text = "1";
 		profile.onGetUserProfileButtonClicked();
 		frames();
-		Assert.Equal("Bob", profile.displayNameLabel.text);
+		Assert.Equal("Alice", profile.displayNameLabel.text);
 		profile.displayNameLabel.text = "Bobby";
 		profile.onEditUserProfileButtonClicked();
 		frames();
 		Assert.Contains("onEditUserDataRs result=True", log);
-		profile.displayNameLabel.text = "";
+		profile.userIdLabel.text = "2";
 		profile.onGetUserProfileButtonClicked();
 		frames();
 		Assert.Equal("Bobby", profile.displayNameLabel.text);
