@@ -2,6 +2,10 @@ using com.dalneVex.valvaNix.client.gameSettings;
 using com.dalneVex.valvaNix.client.gameUiController.loginUi;
 using com.dalneVex.valvaNix.client.gameUiController.mainMenuUi;
 using com.dalneVex.valvaNix.client.masterMenu;
+using com.dalneVex.valvaNix.client.testScript;
+using com.dalneVex.valvaNix.gameCore.gameUi;
+using com.dalneVex.valvaNix.gameCore.mainGame;
+using com.dalneVex.valvaNix.gameCore.player;
 using Sfs2X;
 using Sfs2X.Requests;
 using Sfs2X.Util;
@@ -91,7 +95,7 @@ public class LoginTests : SceneTest
 	}
 
 	[Fact]
-	public void theTableLogsInAgainWithTheStoredLoginAfterALostConnection()
+	public void theTableLogsInAgainWithTheStoredLoginAfterALostConnectionAndGetsItsSeatBack()
 	{
 		MainMenuTests.addRoom("t2", 20, 200);
 		scene().login("alice", "pw");
@@ -102,9 +106,17 @@ public class LoginTests : SceneTest
 		mainMenu.sendJoinRoom("t2", "");
 		frames(3);
 		Assert.Equal("gamePlay", SceneRuntime.activeScene);
+		MainGameInterface table = (MainGameInterface)SceneRuntime.findComponent("MainGameInterface");
+		table.onShowSitDialogButtonClicked("3");
+		frames();
+		table.sitDialogWidget.GetComponent<SitDialog>().onSitButtonClicked();
+		frames(2);
+		int stack = GameManager.getSingleton().getPlayer().getStack();
 		Sfs2X.Server.ServerConsole.execute("disconnect alice idle");
 		SceneRuntime.runFor(8);
-		Assert.Equal("t2", AccountTesterTests.game.GetUserByName("alice").LastJoinedRoom.Name);
+		Player me = GameManager.getSingleton().getPlayer();
+		Assert.False(me.isSpectator());
+		Assert.Equal(new[] { 3, stack }, new[] { me.getSeatId(), me.getStack() });
 		Assert.DoesNotContain("[Exception]", log);
 	}
 

@@ -25,7 +25,7 @@ public class MainMenuTests : SceneTest
 	internal static void addRoom(string name, int stake, int minBuyIn, string password = "")
 	{
 		SfsServer.Instance.CreateRoom(AccountTesterTests.game, null, name, "chip", password, 5, 20, true, new List<RoomVariable> {
-			new SFSRoomVariable("stake", stake), new SFSRoomVariable("minBuyIn", minBuyIn), new SFSRoomVariable("maxBuyIn", minBuyIn * 5) });
+			new SFSRoomVariable("stake", stake), new SFSRoomVariable("minBuyIn", minBuyIn), new SFSRoomVariable("maxBuyIn", minBuyIn * 5), new SFSRoomVariable("currency", "chip") });
 	}
 
 	internal static void joinAs(string user, string room)

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
 
 namespace Sfs2X.Server
 {
@@ -20,6 +21,8 @@ namespace Sfs2X.Server
 		public List<Dictionary<string, object>> Users = new List<Dictionary<string, object>>();
 		public int GuestCount;
 		public Dictionary<int, byte[]> Avatars = new Dictionary<int, byte[]>();
+		// A dropped player's table and seat variables, by user name, until its next login or join.
+		public Dictionary<string, KeyValuePair<ServerRoom, List<UserVariable>>> KeptSeats = new Dictionary<string, KeyValuePair<ServerRoom, List<UserVariable>>>();
 
 		// The data of the current server; a fresh server (SfsServer.Reset) gets freshly loaded data (and the HTTP side its avatars).
 		public static GameData Get()

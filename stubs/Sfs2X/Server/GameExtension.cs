@@ -1,6 +1,8 @@
 // Server stand-in (game part): answers each zone and room extension command with the reply its listener parses
 // (filled from the request, the user's record and gameData.json), and does SmartFoxServer's own action where the reply
 // implies one (create room, seat a player, chat and broadcast delivery, kick). Dealing and turns are not simulated.
+// A seated player whose connection drops for any reason but a kick or a ban keeps the seat: a login with resume, then
+// a join of that room, seats the user again with the seat variables when the seat is still free.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -86,6 +88,7 @@ namespace Sfs2X.Server
 		public static void onUserLoggedIn(ServerUser user, ISFSObject loginParams)
 		{
 			if (user.Zone.Name != "OnlinePokerGame") return;
+			if (loginParams == null || !loginParams.ContainsKey("resume") || !loginParams.GetBool("resume")) GameData.Get().KeptSeats.Remove(user.Name);
 			Dictionary<string, object> r = Rec(user);
 			user.Variables["displayName"] = new SFSUserVariable("displayName", (string)r["displayName"]);
 			HttpStandIn.signIn(user.Client.SessionToken, Convert.ToInt32(r["userId"]));
@@ -107,6 +110,24 @@ namespace Sfs2X.Server
 		{
 			ClearSeat(SfsServer.Instance, user, room, false);
 			if (byRequest) SfsServer.Instance.SendExtensionResponse(user, "leaveRoomRs", Ok("amount", Num(Rec(user), Currency(room))), room);
+		}
+
+		public static void onUserDropped(ServerUser user, string reason)
+		{
+			if (reason != "kick" && reason != "ban" && user.Properties.TryGetValue("seat", out object room))
+				GameData.Get().KeptSeats[user.Name] = new KeyValuePair<ServerRoom, List<UserVariable>>((ServerRoom)room,
+					seatVars.Where(user.Variables.ContainsKey).Select(n => user.Variables[n]).ToList());
+		}
+
+		// The join of a kept seat's room sits the user there again (the room sees a player come back); any join ends the keeping.
+		public static void onUserJoinedRoom(ServerUser user, ServerRoom room)
+		{
+			SfsServer server = SfsServer.Instance;
+			if (!GameData.Get().KeptSeats.Remove(user.Name, out KeyValuePair<ServerRoom, List<UserVariable>> kept) || kept.Key != room) return;
+			int seat = kept.Value.First(v => v.Name == "seatId").GetIntValue();
+			if (room.Players.Any(p => SeatOf(p) == seat) || !server.SpectatorToPlayer(user, room)) return;
+			user.Properties["seat"] = room;
+			server.SetUserVariables(user, kept.Value);
 		}
 
 		public static void onPlayerToSpectator(ServerUser user, ServerRoom room)

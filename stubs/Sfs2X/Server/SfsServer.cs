@@ -132,7 +132,10 @@ namespace Sfs2X.Server
 
 		internal void Drop(SmartFox c, string reason)
 		{
-			if (c.user != null) RemoveUser(c.user);
+			if (c.user != null) {
+				GameExtension.onUserDropped(c.user, reason);
+				RemoveUser(c.user);
+			}
 			sessionKeys.Remove(c);
 			c.Closed(reason);
 		}
@@ -250,6 +253,7 @@ namespace Sfs2X.Server
 			Emit(user, SFSEvent.ROOM_JOIN, "room", room);
 			Emit(others, SFSEvent.USER_ENTER_ROOM, "user", user, "room", room);
 			CountChange(room);
+			GameExtension.onUserJoinedRoom(user, room);
 			return true;
 		}
 
