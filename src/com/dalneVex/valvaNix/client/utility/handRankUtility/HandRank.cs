@@ -96,13 +96,16 @@ public static class HandRank
 				}
 			}
 		}
-		return firstDoubleCard.getRank () - secondDoubleCard.getRank ();
+		if (firstDoubleCard.getRank () != secondDoubleCard.getRank ()) {
+			return firstDoubleCard.getRank () - secondDoubleCard.getRank ();
+		}
+		return compareSameHandRankCards (firstSet, secondSet);
 	}
 	
 	/// <summary>
 	/// Collects one card for each card that has a same-rank partner of a different suit, then
-	/// compares the distinct pair ranks from high to low. Only the first two pair ranks are
-	/// compared, and kickers are not.
+	/// compares the distinct pair ranks from high to low. When both pairs match, the kicker
+	/// decides.
 	/// </summary>
 	static int compareTwoPairCard (List<Card> firstSet, List<Card> secondSet)
 	{
@@ -137,12 +140,12 @@ public static class HandRank
 				return (int)(firstDoubleCardValues [i] - secondDoubleCardValues [i]);
 			}
 		}
-		return 0;
+		return compareSameHandRankCards (firstSet, secondSet);
 	}
 	
 	/// <summary>
 	/// Marks later indices that share a rank so each group is counted once, then keeps the ranks
-	/// that appear exactly three times.
+	/// that appear exactly three times. When the triples match, the side cards decide.
 	/// </summary>
 	static int compareThreeOfKindCard (List<Card> firstSet, List<Card> secondSet)
 	{
@@ -192,7 +195,7 @@ public static class HandRank
 				return threeFirstValues [i] - threeSecondValues [i];
 			}
 		}
-		return 0;
+		return compareSameHandRankCards (firstSet, secondSet);
 	}
 	
 	static int compareFourOfKindCard (List<Card> firstSet, List<Card> secondSet)
@@ -245,7 +248,7 @@ public static class HandRank
 				return (int)(threeFirstValues [i] - threeSecondValues [i]);
 			}
 		}
-		return 0;
+		return compareSameHandRankCards (firstSet, secondSet);
 	}
 	
 	/// <summary>
@@ -905,8 +908,8 @@ public static class HandRank
 	
 	/// <summary>
 	/// Scores two hole cards as one byte. Any pair scores 52..64, above every unpaired score of
-	/// 0..51. A pair of 2s scores highest, at 64. Unpaired hands score by one card's rank and suit
-	/// through getOneCardRank, and a rank-2 first card is always the one chosen.
+	/// 0..51, from 2s at 52 up to aces at 64. Unpaired hands score by the higher card's rank and
+	/// suit through getOneCardRank.
 	/// </summary>
 	public static byte getRankTwoCard (List<Card> cards)
 	{
@@ -915,7 +918,7 @@ public static class HandRank
 		if (card1.getRank () == card2.getRank ()) {
 			return getDoubleCardRank (card1.getRank ());
 		} else {
-			if (card1.getRank () > card2.getRank () || card1.getRank () == 2) {
+			if (card1.getRank () > card2.getRank ()) {
 				return getOneCardRank (card1.getRank (), card1.getSuit ());
 			} else {
 				return getOneCardRank (card2.getRank (), card2.getSuit ());
@@ -927,31 +930,31 @@ public static class HandRank
 	{
 		switch (rank) {
 			case 3:
-				return 52;
-			case 4:
 				return 53;
-			case 5:
+			case 4:
 				return 54;
-			case 6:
+			case 5:
 				return 55;
-			case 7:
+			case 6:
 				return 56;
-			case 8:
+			case 7:
 				return 57;
-			case 9:
+			case 8:
 				return 58;
-			case 10:
+			case 9:
 				return 59;
-			case 11:
+			case 10:
 				return 60;
-			case 12:
+			case 11:
 				return 61;
-			case 13:
+			case 12:
 				return 62;
-			case 14:
+			case 13:
 				return 63;
-			case 2:
+			case 14:
 				return 64;
+			case 2:
+				return 52;
 			default:
 				return 0;
 		}
