@@ -4,6 +4,7 @@ using com.dalneVex.valvaNix.client.EditProfile;
 using com.dalneVex.valvaNix.client.GetProfile;
 using com.dalneVex.valvaNix.client.GetStatistic;
 using com.dalneVex.valvaNix.client.masterMenu;
+using com.dalneVex.valvaNix.common.networkObject;
 using Sfs2X.Server;
 using UnityEngine;
 using Xunit;
@@ -85,5 +86,18 @@ public class EditProfileTests : SceneTest
 		Assert.Contains("raisePercent : 18.5", log);
 		Assert.Contains("bestHand No.0 / RANK IS : A / SUIT IS   Spade", log);
 		Assert.Contains("bestHand No.4 / RANK IS : 10 / SUIT IS   Spade", log);
+	}
+
+	[Fact]
+	public void statisticsCountsAreStoredAsPercentsOfHandsPlayed()
+	{
+		UserStatisticsData s = new UserStatisticsData();
+		s.setHandPlayed(40);
+		s.setPreFlopFoldPercent(13);
+		s.setFlopFoldPercent(2);
+		s.setTurnFoldPercent(1);
+		s.setRiverFoldPercent(3);
+		s.setRaisePercent(10);
+		Assert.Equal(new[] { 32.5f, 5f, 2.5f, 7.5f, 25f }, new[] { s.getPreFlopFoldCountPercent(), s.getFlopFoldPercent(), s.getTurnFoldPercent(), s.getRiverFoldPercent(), s.getRaisePercent() });
 	}
 }

@@ -86,14 +86,13 @@ namespace com.dalneVex.valvaNix.common.networkObject
         }
 
         /// <summary>
-        /// Takes a count, not a percent. The product is computed in Int32 and divided with integer
-        /// division before being widened to float, so the fraction is dropped. For example,
-        /// handPlayed 50 and count 33 give 1650 / 100 = 16, not 16.5. Set handPlayed first, because
-        /// the result depends on its current value.
+        /// Takes a count, not a percent, and stores it as a percent of handPlayed, 0 while no hand
+        /// is played. For example, handPlayed 40 and count 13 give 32.5. Set handPlayed first,
+        /// because the result depends on its current value.
         /// </summary>
         public void setPreFlopFoldPercent(Int32 preFlopFoldCount)
         {
-            float result = (handPlayed * preFlopFoldCount) / 100;
+            float result = handPlayed == 0 ? 0 : preFlopFoldCount * 100f / handPlayed;
             this.preFlopFoldPercent = result;
         }
 
@@ -103,12 +102,11 @@ namespace com.dalneVex.valvaNix.common.networkObject
         }
 
         /// <summary>
-        /// Same integer arithmetic as setPreFlopFoldPercent: the result is (handPlayed * count) /
-        /// 100, truncated.
+        /// Same percent of handPlayed as setPreFlopFoldPercent: count * 100 / handPlayed.
         /// </summary>
         public void setFlopFoldPercent(Int32 flopFoldCount)
         {
-            float result = (handPlayed * flopFoldCount) / 100;
+            float result = handPlayed == 0 ? 0 : flopFoldCount * 100f / handPlayed;
             this.flopFoldPercent = result;
         }
 
@@ -118,12 +116,12 @@ namespace com.dalneVex.valvaNix.common.networkObject
         }
 
         /// <summary>
-        /// Same integer arithmetic as setPreFlopFoldPercent; it depends on handPlayed being set
+        /// Same percent of handPlayed as setPreFlopFoldPercent; it depends on handPlayed being set
         /// first.
         /// </summary>
         public void setTurnFoldPercent(Int32 turnFoldCount)
         {
-            float result = (handPlayed * turnFoldCount) / 100;
+            float result = handPlayed == 0 ? 0 : turnFoldCount * 100f / handPlayed;
             this.turnFoldPercent = result;
         }
 
@@ -133,12 +131,12 @@ namespace com.dalneVex.valvaNix.common.networkObject
         }
 
         /// <summary>
-        /// Same integer arithmetic as setPreFlopFoldPercent; it depends on handPlayed being set
+        /// Same percent of handPlayed as setPreFlopFoldPercent; it depends on handPlayed being set
         /// first.
         /// </summary>
         public void setRiverFoldPercent(Int32 riverFoldCount)
         {
-            float result = (handPlayed * riverFoldCount) / 100;
+            float result = handPlayed == 0 ? 0 : riverFoldCount * 100f / handPlayed;
             this.riverFoldPercent = result;
         }
     
@@ -148,11 +146,11 @@ namespace com.dalneVex.valvaNix.common.networkObject
         }
 
         /// <summary>
-        /// Same integer arithmetic as setPreFlopFoldPercent, applied to the raise count.
+        /// Same percent of handPlayed as setPreFlopFoldPercent, applied to the raise count.
         /// </summary>
         public void setRaisePercent(Int32 raiseCount)
         {
-            float result = (handPlayed * raiseCount) / 100;
+            float result = handPlayed == 0 ? 0 : raiseCount * 100f / handPlayed;
             this.raisePercent = result;
         }
 
