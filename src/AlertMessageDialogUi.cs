@@ -56,40 +56,44 @@ public class AlertMessageDialogUi : MonoBehaviour
 	}
 
 	/// <summary>
-	/// OK reports true, as Yes does, but leaves the listeners in place, so they fire again on the
-	/// next dialog.
+	/// OK reports true, as Yes does. Each answer goes to the listeners of this dialog only: they
+	/// are cleared before the callback runs, so a handler may open the dialog again and subscribe.
 	/// </summary>
 	public void onOkButtonClicked() {
 		SoundManager.getSingleton().playSoundEffect("lightButtonSfx");
 		VibrationManager.getSingleton().vibrate(0.5f);
 		NGUITools.SetActive(this.gameObject, false);
-		if(afterClickedEvent != null) {
-			afterClickedEvent(true);
+		AfterClickedEvent listeners = afterClickedEvent;
+		clearAfterClickedEvent();
+		if(listeners != null) {
+			listeners(true);
 		}
 	}
 	
 	/// <summary>
-	/// The dialog is hidden before the callback runs, so the handler can open the dialog again.
-	/// Clearing afterwards, though, also drops any listener the handler just added.
+	/// The dialog is hidden and its listeners cleared before the callback runs, so the handler can
+	/// open the dialog again with a listener of its own.
 	/// </summary>
 	public void onYesButtonClicked() {
 		SoundManager.getSingleton().playSoundEffect("lightButtonSfx");
 		VibrationManager.getSingleton().vibrate(0.5f);
 		NGUITools.SetActive(this.gameObject, false);
-		if(afterClickedEvent != null) {
-			afterClickedEvent(true);
-		}
+		AfterClickedEvent listeners = afterClickedEvent;
 		clearAfterClickedEvent();
+		if(listeners != null) {
+			listeners(true);
+		}
 	}
 
 	public void onNoButtonClicked() {
 		SoundManager.getSingleton().playSoundEffect("lightButtonSfx");
 		VibrationManager.getSingleton().vibrate(0.5f);
 		NGUITools.SetActive(this.gameObject, false);
-		if(afterClickedEvent != null) {
-			afterClickedEvent(false);
-		}
+		AfterClickedEvent listeners = afterClickedEvent;
 		clearAfterClickedEvent();
+		if(listeners != null) {
+			listeners(false);
+		}
 	}
 
 	public void clearAfterClickedEvent() {

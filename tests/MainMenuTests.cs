@@ -77,4 +77,18 @@ public class MainMenuTests : SceneTest
 		Assert.Equal("Bravo", GameManager.getSingleton().getActiveRoom().Name);
 		Assert.NotNull(GameManager.getSingleton().getPlayer());
 	}
+
+	[Fact]
+	public void eachDialogAnswerReachesOnlyTheListenersOfThatDialog()
+	{
+		AlertMessageDialogUi d = mainMenu().alertMessageDialogUi;
+		List<string> heard = new List<string>();
+		d.afterClickedEvent += yes => { heard.Add("question " + yes); d.showConfirmDialog("followUp"); d.afterClickedEvent += ok => heard.Add("followUp " + ok); };
+		d.showYesNoDialog("question");
+		d.onYesButtonClicked();
+		d.onOkButtonClicked();
+		d.showYesNoDialog("later");
+		d.onNoButtonClicked();
+		Assert.Equal(new[] { "question True", "followUp True" }, heard);
+	}
 }
