@@ -31,7 +31,6 @@ public class EditProfileTests : SceneTest
 		UITexture preview = ep.imageBrowserControl.previewObject.GetComponent<UITexture>();
 		ep.ShowPopUp();
 		Assert.True(ep.mainGroup.activeSelf);
-		untilHttpServed(() => preview.mainTexture != null);
 		ep.nameLabel.text = "Davey";
 		ep.birthDateLabel.text = "1990-05-21";
 		byte[] png = new byte[40];

@@ -174,18 +174,19 @@ namespace com.dalneVex.valvaNix.client.EditProfile
 
         public IEnumerator getImage(int userId)
         {
-            // The avatar address is built from the user id alone, e.g. user 42 becomes
-            // "Avatar_42".
-            string url = "http://127.0.0.1:8087/poker/playerAvatar/Avatar_" + userId;
+            // The avatar is served by the game server's HTTP side, the address uploads go to, under
+            // a name built from the user id alone, e.g. user 42 becomes "Avatar_42".
+            string url = new System.Uri(NetworkManager.getSingleton().getUploadURL()).GetLeftPart(System.UriPartial.Authority) + "/poker/playerAvatar/Avatar_" + userId;
             using (WWW downloadimage = new WWW(url))
             {
                 // The loop waits one frame at a time until the request finishes; there is no
-                // timeout and no error check, so a failed download still reaches the texture step.
+                // timeout. A failed download (none stored yet, or a network error) shows nothing.
                 while (downloadimage.isDone == false)
                 {
                     yield return new WaitForEndOfFrame();
                     print(downloadimage.bytesDownloaded);
                 }
+                if (!string.IsNullOrEmpty(downloadimage.error)) yield break;
                 imageBrowserControl.previewObject.GetComponent<UITexture>().mainTexture = downloadimage.texture;
                 // The texture is read before Dispose; the using block disposes the request again
                 // on exit.
