@@ -125,6 +125,7 @@ public class LoginTests : SceneTest
 	[InlineData("zed", "", "pw", "pw", "inputEmail")]
 	[InlineData("zed", "e@x.org", "PASSWORD", "pw", "inputPassword")]
 	[InlineData("zed", "e@x.org", "pw", "", "inputConfirmPassword")]
+	[InlineData("zed", "e@x.org", "pw", "pW", "passwordNotMatch")]
 	public void missingFieldGivesItsDialogAndSendsNothing(string user, string email, string pwd, string confirm, string key)
 	{
 		RegisterUiController r = form(user, email, pwd, confirm);

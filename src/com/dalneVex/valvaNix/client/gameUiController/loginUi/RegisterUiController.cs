@@ -57,9 +57,13 @@ namespace com.dalneVex.valvaNix.client.gameUiController.loginUi {
 				uiController.showInfoDialog("inputConfirmPassword",true);
 				return;
 			}
+			if( confirmPwdInput.value != passwordInput.value){
 
-			// Password and confirmation are only checked for non-empty; they are never compared
-			// here, and only the first password is sent.
+				uiController.showInfoDialog("passwordNotMatch",true);
+				return;
+			}
+
+			// The confirmation must match the password; only the first password is sent.
 			uiController.register (usernameInput.value, emailInput.value, passwordInput.value);
 
 			// The loading panel is shown after the request is sent; hiding it is left to whatever
