@@ -404,7 +404,8 @@ public class GamePlayTests : SceneTest
 		join();
 		server("send requestRewardRs {\"result\":\"success\",\"description\":\"\",\"rewardChip\":500,\"rewardGem\":2,\"rewardCredit\":7,\"rank\":1}");
 		Assert.True(mgi.rankingWindow.activeSelf);
-		Assert.Contains("YOU GOT : 1", chat);
+		Assert.Contains("YOU GOT : 1 // REWARD IS : 500 CHIPS AND 2 GEM AND 7 CREDIT", chat);
+		Assert.Equal("500 CHIP\n2  GEM", mgi.rankingWindow.GetComponent<rankingWindowController>().rewardText.text);
 	}
 
 	[Fact]

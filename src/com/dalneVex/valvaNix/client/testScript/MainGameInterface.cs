@@ -1806,11 +1806,11 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			}
 		}
 		
-		private void onRequestRewardRs(bool result, string description, int rewardChip,int rewardGem,int rewardCredit, int rank ) {
+		private void onRequestRewardRs(bool result, string description, int rewardChip,int rewardCredit,int rewardGem, int rank ) {
 			addMessageChatBox("RESULT IS : " + result + " // YOU GOT : " + rank +
 				" // REWARD IS : " + rewardChip +" CHIPS AND " + rewardGem + " GEM AND " + rewardCredit + " CREDIT");
 			rankingWindow.SetActive(true);
-			rankingWindow.GetComponent<rankingWindowController>().initial(rank,rewardChip,rewardCredit);
+			rankingWindow.GetComponent<rankingWindowController>().initial(rank,rewardChip,rewardGem);
 		}
 		
 		/// <summary>

@@ -170,7 +170,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.gameSystem
             }
             if (onRequestRewardRs != null)
             {
-                onRequestRewardRs(result, description, rewardChip, rewardGem, rewardCredit, rank);
+                onRequestRewardRs(result, description, rewardChip, rewardCredit, rewardGem, rank);
             }
         }
 
