@@ -59,8 +59,9 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
 
 		public bool joinRoom(string name, string password) {
 			if(isDebugMode()) logMgr.logOutgoingInfo("RoomSystemHandler.joinRoom name=" + name);
-			// The trailing true asks the server to leave the current room on join, so the player
-			// is only ever seated at one table at a time.
+			// The trailing true joins as a spectator: the player watches the table until sitDown,
+			// which the server answers by turning the spectator into a player (standing up turns
+			// the player back). A null room to leave leaves the last joined room.
 			return sendMessage(new JoinRoomRequest(name, password, null, true));	
 		}	
 
