@@ -3,6 +3,7 @@ using System.Linq;
 using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.client.messageHandler;
 using com.dalneVex.valvaNix.client.messageHandler.roomSystem;
+using com.dalneVex.valvaNix.client.messageHandler.tournamentSystem;
 using com.dalneVex.valvaNix.gameCore.mainGame;
 using Sfs2X.Entities;
 using Xunit;
@@ -86,5 +87,15 @@ public class RoomRulesTests : SceneTest
 		frames();
 		Assert.Equal(amount, ltn.activeTournament.roomAmount);
 		Assert.Equal(name, ltn.activeTournament.roomName);
+	}
+
+	[Fact]
+	public void buyInRequirementReplyReachesItsCallback()
+	{
+		bool? paid = null;
+		((TournamentSystemListener)nw.getSystemListener(SystemListenerType.TOURNAMENT_SYSTEM_LISTENER)).setOncheckBuyInRequirementRs((ok, d, pay) => paid = ok && pay);
+		((TournamentSystemHandler)nw.getSystemHandler(SystemHandlerType.TOURNAMENT_SYSTEM_HANDLER)).sendCheckBuyInRequirement(1, "chip");
+		frames();
+		Assert.True(paid);
 	}
 }

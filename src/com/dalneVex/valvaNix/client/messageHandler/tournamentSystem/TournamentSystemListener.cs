@@ -44,8 +44,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.tournamentSystem
 		}
 		
 		/// <summary>
-		/// Only the list and start replies are routed here, so parseCheckBuyInRequirementRs and its
-		/// callback are never reached from this dispatch.
+		/// Routes the list, start and buy-in requirement replies to their parsers.
 		/// </summary>
 		protected override void parseExtensionResponse (BaseEvent evt) {
 			string cmd = (string)evt.Params ["cmd"];
@@ -54,6 +53,9 @@ namespace com.dalneVex.valvaNix.client.messageHandler.tournamentSystem
 			}
 			if (cmd == "startTournamentRs") {
 				parseStartTournamentRs(evt);
+			}
+			if (cmd == "checkBuyInRequirementRs") {
+				parseCheckBuyInRequirementRs(evt);
 			}
 		}
 
