@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using com.dalneVex.valvaNix.client.gameUiController.mainMenuUi;
+using Sfs2X.Entities.Variables;
+using Sfs2X.Server;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +22,7 @@ public class LobbyTests : SceneTest
 	public void aNewColumnSortsAscendingAndTheSameColumnFlips()
 	{
 		LobbyUiController l = lobby();
+		SfsServer.Instance.CreateRoom(AccountTesterTests.game, null, "lobby", "chip", "", 5, 20, true, new List<RoomVariable>());
 		MainMenuTests.joinAs("bob", "Charlie");
 		Assert.Equal("Alpha,Bravo,Charlie", MainMenuTests.names(l));
 		l.onSortByNameButtonClicked();

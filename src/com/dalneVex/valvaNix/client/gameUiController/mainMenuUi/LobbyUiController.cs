@@ -175,24 +175,24 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
                     case SORT_TYPE.STAKE:
                         if (sortByStake)
                         {
-                            // Assumes every room has a "stake" variable; a room without one fails
-                            // here, whereas createRoom checks for null.
-                            newList = newList.OrderBy(o => o.GetVariable("stake").GetIntValue()).ToList();
+                            // A room without a "stake" variable (such as the unlisted lobby room)
+                            // sorts as 0, as createRoom leaves its label empty.
+                            newList = newList.OrderBy(o => o.ContainsVariable("stake") ? o.GetVariable("stake").GetIntValue() : 0).ToList();
                         }
                         else
                         {
-                            newList = newList.OrderByDescending(o => o.GetVariable("stake").GetIntValue()).ToList();
+                            newList = newList.OrderByDescending(o => o.ContainsVariable("stake") ? o.GetVariable("stake").GetIntValue() : 0).ToList();
                         }
                         break;
 
                     case SORT_TYPE.BUYIN:
                         if (sortByBuyIn)
                         {
-                            newList = newList.OrderBy(o => o.GetVariable("minBuyIn").GetIntValue()).ToList();
+                            newList = newList.OrderBy(o => o.ContainsVariable("minBuyIn") ? o.GetVariable("minBuyIn").GetIntValue() : 0).ToList();
                         }
                         else
                         {
-                            newList = newList.OrderByDescending(o => o.GetVariable("minBuyIn").GetIntValue()).ToList();
+                            newList = newList.OrderByDescending(o => o.ContainsVariable("minBuyIn") ? o.GetVariable("minBuyIn").GetIntValue() : 0).ToList();
                         }
                         break;
                 }
