@@ -1,4 +1,6 @@
 using com.dalneVex.valvaNix.client;
+using com.dalneVex.valvaNix.client.messageHandler;
+using com.dalneVex.valvaNix.client.messageHandler.accountSystem;
 using com.dalneVex.valvaNix.client.testScript;
 using Sfs2X.Server;
 using UnityEngine;
@@ -130,5 +132,22 @@ public class AccountTesterTests : SceneTest
 		frames();
 		Assert.False(NetworkManager.getSingleton().isSmartFoxConnect());
 		Assert.Equal(ConnectionState.DISCONNECTED, state);
+	}
+
+	[Fact]
+	public void aLoginStartedFromTheLoginErrorCallbackGetsItsOwnReply()
+	{
+		AccountTester tester = connected("alice");
+		Sfs2X.SmartFox other = new Sfs2X.SmartFox();
+		other.Connect(new Sfs2X.Util.ConfigData());
+		other.Send(new Sfs2X.Requests.LoginRequest("alice", "", "OnlinePokerGame"));
+		NetworkManager nw = NetworkManager.getSingleton();
+		int errors = 0;
+		((AccountSystemListener)nw.getSystemListener(SystemListenerType.ACCOUNT_SYSTEM_LISTENER)).setOnLogin((ok, d, u) => {
+			if (!ok && ++errors == 1) ((AccountSystemHandler)nw.getSystemHandler(SystemHandlerType.ACCOUNT_SYSTEM_HANDLER)).guestLogin("alice", false, "", 40);
+		});
+		tester.onGuestLoginButtonClicked();
+		frames(2);
+		Assert.Equal(2, errors);
 	}
 }

@@ -140,15 +140,17 @@ namespace com.dalneVex.valvaNix.client.messageHandler.accountSystem
 		}
 
 		/// <summary>
-		/// Resets the connection state before the callback so the handler may start a new login
-		/// from inside it; the zone is cleared afterwards to "none".
+		/// Resets the connection state and clears the zone to "none" before the callback, so the
+		/// handler may start a new login, which records its own zone, from inside it.
 		/// </summary>
 		private void parseLoginError(BaseEvent evt)
 		{
 			string errorMessage = (string)evt.Params ["errorMessage"];
+			string zone = nwMgr.getCurrentZone ();
 			nwMgr.setLogoutConnectionState ();
+			nwMgr.setCurrentZone ("none");
 
-			if (nwMgr.getCurrentZone () == "PreOnlinePokerGame") 
+			if (zone == "PreOnlinePokerGame") 
 			{
 				if (isDebugMode ()) {
 					logMgr.logIncomingInfo ("AccountSystemListener.parseLoginError errorMessage=" + errorMessage);
@@ -157,7 +159,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.accountSystem
 					onPreZoneLogin (false, errorMessage);
 				}
 			} 
-			else if (nwMgr.getCurrentZone () == "OnlinePokerGame") 
+			else if (zone == "OnlinePokerGame") 
 			{
 				if (isDebugMode ()) {
 					logMgr.logIncomingInfo ("AccountSystemListener.parseLoginError errorMessage=" + errorMessage);
@@ -168,12 +170,8 @@ namespace com.dalneVex.valvaNix.client.messageHandler.accountSystem
 			} 
 			else 
 			{
-				logMgr.logWarning ("AccountSystemListener.parseLoginError invalid zone: " + nwMgr.getCurrentZone());
+				logMgr.logWarning ("AccountSystemListener.parseLoginError invalid zone: " + zone);
 			}
-
-			// Cleared after dispatch because the branches above still need the zone to pick the
-			// callback.
-			nwMgr.setCurrentZone ("none");
 		}
 
 
