@@ -26,6 +26,8 @@ public class TestHrc : MonoBehaviour {
         // client is created.
         DefaultSFSDataSerializer.RunningAssembly =ass;
 
+		// A client made before is disconnected first, so its socket does not stay open.
+		if (smartFox != null) smartFox.Disconnect();
 		smartFox = new SmartFox();
 		// In thread safe mode, events are queued and only delivered when Update calls
 		// ProcessEvents.
@@ -71,11 +73,10 @@ public class TestHrc : MonoBehaviour {
     }
     
     private void parseConnection(BaseEvent evt) {
-        // The success flag is only logged. InitCrypto is called below even when the connection
-        // failed.
+        // Crypto is initialized only once the connection succeeded.
         bool success = (bool)evt.Params["success"];
         logMgr.logIncomingInfo("CommonSystemListener.parseConnection success=" + success);
-        onInitCryptoClicked();
+        if (success) onInitCryptoClicked();
     }
     
     private void parseDebugLogMessage(BaseEvent evt) {
@@ -175,7 +176,7 @@ public class TestHrc : MonoBehaviour {
 	}
     
     /// <summary>
-    /// Also called automatically from parseConnection after every connection event.
+    /// Also called automatically from parseConnection after every successful connection.
     /// </summary>
     public void onInitCryptoClicked() {
         logMgr.logInfo("initCrypto");

@@ -105,7 +105,9 @@ namespace com.dalneVex.valvaNix.client
             if (forceRestart)
             {
                 // Clearing the dictionaries first matters: addSystemHandler uses Dictionary.Add,
-                // which throws on a duplicate key if the old entries were still present.
+                // which throws on a duplicate key if the old entries were still present. The old
+                // client is disconnected first, so its connection does not stay open.
+                if (smartFox != null) smartFox.Disconnect();
                 preInitialize();
             }
 
