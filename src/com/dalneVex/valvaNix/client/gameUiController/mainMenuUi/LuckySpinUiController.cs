@@ -284,13 +284,12 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
 
 		public void onBackButtonClicked()
 		{
-			SoundManager.getSingleton ().stopBackgroundMusic ();
-			SoundManager.getSingleton ().playBackgroundMusic ("mainBgm");
-
 			SoundManager.getSingleton ().playSoundEffect ("toLobbySfx");
 			VibrationManager.getSingleton ().vibrate (0.5f);
 
 			if (!NGUITools.GetActive (settingsPanel)) {
+				SoundManager.getSingleton ().stopBackgroundMusic ();
+				SoundManager.getSingleton ().playBackgroundMusic ("mainBgm");
 				NGUITools.SetActive (mainMenuPanel, true);
 				NGUITools.SetActive (gameObject, false);
 			}
