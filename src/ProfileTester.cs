@@ -31,7 +31,7 @@ public class ProfileTester : MonoBehaviour
         // setup network
         nwMgr = NetworkManager.getSingleton();
         // Without a logged-in session, the loggers are added here only to show the error. Handlers
-        // are then never fetched, so the profile buttons and quit handler would hit null fields.
+        // are then never fetched, so the profile buttons and the quit handler do nothing.
         if (!nwMgr.isLoggedIn())
         {
             logMgr.addLogger(LoggerType.CONSOLE_LOGGER);
@@ -76,6 +76,7 @@ public class ProfileTester : MonoBehaviour
 
     public void onGetUserProfileButtonClicked()
     {
+        if (profileHdl == null) return;
         int userId = 0;
         if (!int.TryParse(userIdLabel.text, out userId))
         {
@@ -87,6 +88,7 @@ public class ProfileTester : MonoBehaviour
 
     public void onEditUserProfileButtonClicked()
     {
+        if (profileHdl == null) return;
         // The edit request always edits the logged-in user, so its own fields go with the new name.
         UserData userData = UserProfileManager.getSingleton().getLocalUserData();
         profileHdl.sendEditUserData(displayNameLabel.text, userData.getSex(), userData.getBirthDate(), userData.getCountry(), false);
@@ -112,8 +114,7 @@ public class ProfileTester : MonoBehaviour
     
     private void OnApplicationQuit()
     {
-        // commonHdl stays null when initialize returned early, so quitting from this scene without
-        // a login throws here.
-        commonHdl.disconnect();
+        // commonHdl stays null when initialize returned early, with no session to disconnect.
+        if (commonHdl != null) commonHdl.disconnect();
     }
 }

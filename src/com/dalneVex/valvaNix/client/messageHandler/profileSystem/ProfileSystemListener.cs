@@ -69,18 +69,18 @@ namespace com.dalneVex.valvaNix.client.messageHandler.profileSystem
 
 		/// <summary>
 		/// A profileImage reply is handed to EditProfileController.current, so that controller must
-		/// exist when it arrives; other dataType values are decoded and then dropped.
+		/// exist when it arrives; other dataType values are dropped without decoding.
 		/// </summary>
 		public void parseGetDownloadRs(BaseEvent evt)
 		{
 			ISFSObject dataObj = (ISFSObject)evt.Params["params"];
 			ByteArray imageData = dataObj.GetByteArray("imageData");
 			string dataType = dataObj.GetUtfString("dataType");
-			// The 2x2 size is a placeholder; LoadImage resizes the texture to the decoded image's
-			// real dimensions.
-			Texture2D tempImg = new Texture2D(2, 2, TextureFormat.RGB24, false);
-			tempImg.LoadImage(imageData.Bytes);
 			if(dataType == "profileImage") {
+				// The 2x2 size is a placeholder; LoadImage resizes the texture to the decoded image's
+				// real dimensions.
+				Texture2D tempImg = new Texture2D(2, 2, TextureFormat.RGB24, false);
+				tempImg.LoadImage(imageData.Bytes);
 				EditProfileController.current.alignDefaultPic(tempImg);
 			}
 		}
