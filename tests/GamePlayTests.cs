@@ -258,6 +258,18 @@ public class GamePlayTests : SceneTest
 	}
 
 	[Fact]
+	public void aBoardCardDealtAsTheIdleClipEndsShowsWhenItsDealEnds()
+	{
+		join();
+		table.clearCardOnTable();
+		table.dealer.dealCardOnTable(1);
+		// The idle clip's end event of the same frame, before the deal clip starts.
+		table.dealer.onEndIdleAnim();
+		SceneRuntime.runFor(1);
+		Assert.True(table.card1.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void allInShowsAndSendsTheWholeStack()
 	{
 		join(beforeJoin: () => seatBob("1"));

@@ -107,10 +107,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 	/// <summary>
 	/// Table card n maps to TEMP_CARD + n, so card 1 gives TABLE_CARD_POS_1 (16) and card 0 gives
-	/// TEMP_CARD. Unlike dealing to a seat, this does not clear isIdle.
+	/// TEMP_CARD. Like dealing to a seat, this clears isIdle until the deal clip ends.
 	/// </summary>
 	public void dealCardOnTable(int cardOnTablepos) {
 		this.currentAnimType = (DEALER_ANIM_TYPE)(cardOnTablepos + (int)(DEALER_ANIM_TYPE.TEMP_CARD));//Temp card is 15
+		this.isIdle = false;
 		dealerAnimator.SetInteger("animType", (int)this.currentAnimType);
 	}
 
