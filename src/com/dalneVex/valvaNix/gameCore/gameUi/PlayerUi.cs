@@ -653,13 +653,13 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             {
                 // Club minimum raise, in credits. If it is above the stack, the stack is shown
                 // instead. For example, a minimum of 2000 and a stack of 1500 show "15".
-                if ((Mathf.RoundToInt(minRiseValue * 0.01f)) > (GameManager.getSingleton().getPlayer().getStack()*0.01f))
+                if ((minRiseValue * 0.01f) > (GameManager.getSingleton().getPlayer().getStack()*0.01f))
                 {
                     this.raiseLabelValue.text = (GameManager.getSingleton().getPlayer().getStack() * 0.01f).ToString("##.##");
                 }
                 else
                 {
-                    this.raiseLabelValue.text = (Mathf.RoundToInt(minRiseValue * 0.01f)).ToString();
+                    this.raiseLabelValue.text = (minRiseValue * 0.01f).ToString("0.##");
                 }
             }
             else
@@ -829,13 +829,13 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                 float minRiseValue = this.findMinRaise();
                 if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                 {
-                    if ((Mathf.RoundToInt(minRiseValue * 0.01f)) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
+                    if ((minRiseValue * 0.01f) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
                     {
                         this.raiseLabelValue.text = (GameManager.getSingleton().getPlayer().getStack() * 0.01f).ToString("##.##");
                     }
                     else
                     {
-                        this.raiseLabelValue.text = (Mathf.RoundToInt(minRiseValue * 0.01f)).ToString();
+                        this.raiseLabelValue.text = (minRiseValue * 0.01f).ToString("0.##");
                     }
                 }
                 else
@@ -887,7 +887,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     minRiseValue = this.findMinRaise();
                     if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                     {
-                        if ((Mathf.RoundToInt(minRiseValue * 0.01f)) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
+                        if ((minRiseValue * 0.01f) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
                         {
                             this.raiseLabelValue.text = (GameManager.getSingleton().getPlayer().getStack() * 0.01f).ToString("##.##");
                         }
