@@ -303,6 +303,23 @@ public class GamePlayTests : SceneTest
 	}
 
 	[Fact]
+	public void clubPreCallShowsCreditsAndAnUnmovedMinimumRaiseIsSentInFull()
+	{
+		join("club", "200", "2000");
+		sitAt("2");
+		seatBob("4");
+		myTurn();
+		me.onPreActiveCallButtonClicked();
+		Assert.Equal("$0.2", me.callButton.GetComponentsInChildren<UILabel>().First(l => l.name == "callValueLabel").text);
+		me.onCallButtonClicked();
+		server("roomvar activeSeat 2");
+		me.onRaiseButtonClicked();
+		me.onConfirmRaiseButtonClicked();
+		frames();
+		Assert.Matches(@"Sending ExtensionRequest raise amount=40\b", log);
+	}
+
+	[Fact]
 	public void aCheckBubbleIsClearedOnTheCheckLabel()
 	{
 		join();

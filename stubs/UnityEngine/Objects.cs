@@ -93,18 +93,18 @@ namespace UnityEngine
 			return isPlaceholder ? (T)(object)SceneRuntime.addForPlaceholder(this, typeof(T)) : default(T);
 		}
 
-		public T[] GetComponentsInChildren<T>()
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
-			collect(this, list);
+			collect(this, list, includeInactive);
 			return list.ToArray();
 		}
 
-		private static void collect<T>(GameObject go, List<T> list)
+		private static void collect<T>(GameObject go, List<T> list, bool includeInactive)
 		{
-			if (!go.activeInHierarchy) return;
+			if (!includeInactive && !go.activeInHierarchy) return;
 			foreach (Component c in go.components) if (c is T t) list.Add(t);
-			foreach (Transform child in go.tr.children.ToArray()) collect(child.gameObject, list);
+			foreach (Transform child in go.tr.children.ToArray()) collect(child.gameObject, list, includeInactive);
 		}
 
 		// "a/b/c": an active object named c whose parents are named b then a ("/a/..." starts at a root).

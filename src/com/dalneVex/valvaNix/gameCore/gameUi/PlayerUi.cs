@@ -600,12 +600,20 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     }
 
                     UILabel labelValue = null;
-                    foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>())
+                    // The call button was just hidden, so its labels are looked up inactive too; a
+                    // pre-call shows it with this amount.
+                    foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>(true))
                     {
                         if (label.gameObject.name == "callValueLabel")
                         {
-                            // Only chip formatting is used here, in club rooms as well.
-                            label.text = ConverterUtility.getChipShortString(calling);
+                            if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
+                            {
+                                label.text = ConverterUtility.centiCreditToCreditShortString(calling);
+                            }
+                            else
+                            {
+                                label.text = ConverterUtility.getChipShortString(calling);
+                            }
                         }
                         else if (label.gameObject.name == "callLabel")
                         {
