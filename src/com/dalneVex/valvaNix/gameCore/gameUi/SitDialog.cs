@@ -185,10 +185,10 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 				
 				Sfs2X.Entities.Variables.SFSRoomVariable currency = (Sfs2X.Entities.Variables.SFSRoomVariable)GameManager.getSingleton().getActiveRoom().GetVariable("currency");
 				currencySetting = currency.GetStringValue();
-				// Tournaments always save auto-rebuy as off. However, the sit request below still
-				// passes the dialog's autoRebuy value.
+				// Tournaments always save auto-rebuy as off, and the sit request below sends it off.
 				if (GameManager.getSingleton().getSubscribeRoomGroup().Equals ("tournament_club") || GameManager.getSingleton().getSubscribeRoomGroup().Equals ("tournament_cash")) {
 					// force to disable AutoRebuy if it is a tournament
+					autoRebuy = false;
 					GameSettingsManager.getSingleton().setAutorebuy(false);
 					isTournament = true;
 				} else {
