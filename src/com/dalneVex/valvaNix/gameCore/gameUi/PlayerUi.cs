@@ -643,6 +643,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     {
                         this.preActiveRaiseText.text = Localization.Get("callAny");
                     }
+                    else
+                    {
+                        // Not facing a bet, call-any checks, so an earlier all-in text is not kept.
+                        this.preActiveRaiseText.text = Localization.Get("callAny");
+                    }
                     NGUITools.SetActive(this.preActiveRaiseText.gameObject, true);
                     
                 }
