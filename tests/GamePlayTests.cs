@@ -258,6 +258,18 @@ public class GamePlayTests : SceneTest
 	}
 
 	[Fact]
+	public void aBoardCardDealtAsTheIdleClipEndsShowsWhenItsDealEnds()
+	{
+		join();
+		table.clearCardOnTable();
+		table.dealer.dealCardOnTable(1);
+		// The idle clip's end event of the same frame, before the deal clip starts.
+		table.dealer.onEndIdleAnim();
+		SceneRuntime.runFor(1);
+		Assert.True(table.card1.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void allInShowsAndSendsTheWholeStack()
 	{
 		join(beforeJoin: () => seatBob("1"));
@@ -288,6 +300,23 @@ public class GamePlayTests : SceneTest
 		server("uservar alice bet 150");
 		server("uservar alice action \"raise\"");
 		Assert.Contains("Alice raised$1.5.", chat);
+	}
+
+	[Fact]
+	public void clubPreCallShowsCreditsAndAnUnmovedMinimumRaiseIsSentInFull()
+	{
+		join("club", "200", "2000");
+		sitAt("2");
+		seatBob("4");
+		myTurn();
+		me.onPreActiveCallButtonClicked();
+		Assert.Equal("$0.2", me.callButton.GetComponentsInChildren<UILabel>().First(l => l.name == "callValueLabel").text);
+		me.onCallButtonClicked();
+		server("roomvar activeSeat 2");
+		me.onRaiseButtonClicked();
+		me.onConfirmRaiseButtonClicked();
+		frames();
+		Assert.Matches(@"Sending ExtensionRequest raise amount=40\b", log);
 	}
 
 	[Fact]

@@ -600,12 +600,20 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     }
 
                     UILabel labelValue = null;
-                    foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>())
+                    // The call button was just hidden, so its labels are looked up inactive too; a
+                    // pre-call shows it with this amount.
+                    foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>(true))
                     {
                         if (label.gameObject.name == "callValueLabel")
                         {
-                            // Only chip formatting is used here, in club rooms as well.
-                            label.text = ConverterUtility.getChipShortString(calling);
+                            if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
+                            {
+                                label.text = ConverterUtility.centiCreditToCreditShortString(calling);
+                            }
+                            else
+                            {
+                                label.text = ConverterUtility.getChipShortString(calling);
+                            }
                         }
                         else if (label.gameObject.name == "callLabel")
                         {
@@ -635,6 +643,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     {
                         this.preActiveRaiseText.text = Localization.Get("callAny");
                     }
+                    else
+                    {
+                        // Not facing a bet, call-any checks, so an earlier all-in text is not kept.
+                        this.preActiveRaiseText.text = Localization.Get("callAny");
+                    }
                     NGUITools.SetActive(this.preActiveRaiseText.gameObject, true);
                     
                 }
@@ -653,13 +666,13 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             {
                 // Club minimum raise, in credits. If it is above the stack, the stack is shown
                 // instead. For example, a minimum of 2000 and a stack of 1500 show "15".
-                if ((Mathf.RoundToInt(minRiseValue * 0.01f)) > (GameManager.getSingleton().getPlayer().getStack()*0.01f))
+                if ((minRiseValue * 0.01f) > (GameManager.getSingleton().getPlayer().getStack()*0.01f))
                 {
                     this.raiseLabelValue.text = (GameManager.getSingleton().getPlayer().getStack() * 0.01f).ToString("##.##");
                 }
                 else
                 {
-                    this.raiseLabelValue.text = (Mathf.RoundToInt(minRiseValue * 0.01f)).ToString();
+                    this.raiseLabelValue.text = (minRiseValue * 0.01f).ToString("0.##");
                 }
             }
             else
@@ -829,13 +842,13 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                 float minRiseValue = this.findMinRaise();
                 if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                 {
-                    if ((Mathf.RoundToInt(minRiseValue * 0.01f)) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
+                    if ((minRiseValue * 0.01f) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
                     {
                         this.raiseLabelValue.text = (GameManager.getSingleton().getPlayer().getStack() * 0.01f).ToString("##.##");
                     }
                     else
                     {
-                        this.raiseLabelValue.text = (Mathf.RoundToInt(minRiseValue * 0.01f)).ToString();
+                        this.raiseLabelValue.text = (minRiseValue * 0.01f).ToString("0.##");
                     }
                 }
                 else
@@ -887,7 +900,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     minRiseValue = this.findMinRaise();
                     if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                     {
-                        if ((Mathf.RoundToInt(minRiseValue * 0.01f)) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
+                        if ((minRiseValue * 0.01f) > (GameManager.getSingleton().getPlayer().getStack() * 0.01f))
                         {
                             this.raiseLabelValue.text = (GameManager.getSingleton().getPlayer().getStack() * 0.01f).ToString("##.##");
                         }
