@@ -1,10 +1,14 @@
+using System.Collections.Generic;
 using System.Linq;
 using com.dalneVex.valvaNix.client;
 using com.dalneVex.valvaNix.client.gameSettings;
 using com.dalneVex.valvaNix.client.masterMenu;
 using com.dalneVex.valvaNix.client.testScript;
+using com.dalneVex.valvaNix.common.networkObject;
 using com.dalneVex.valvaNix.gameCore.gameUi;
 using com.dalneVex.valvaNix.gameCore.mainGame;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
 using Sfs2X.Server;
 using UnityEngine;
 using Xunit;
@@ -232,6 +236,33 @@ public class GamePlayTests : SceneTest
 		join(beforeJoin: () => seatBob("1"));
 		Assert.Equal("[i]Bob[/i]", table.getSeatBuyId(1).GetComponent<SeatUi>().nameLabel.text);
 		Assert.DoesNotContain("[Exception]", log);
+	}
+
+	[Fact]
+	public void anotherPlayersEmptyHoldCardsLeaveTheRestOfHisUpdate()
+	{
+		join(beforeJoin: () => seatBob("1"));
+		SfsServer.Instance.SetUserVariables(AccountTesterTests.game.GetUserByName("bob"),
+			new List<UserVariable> { new SFSUserVariable("holdCards", new SFSArray()), new SFSUserVariable("stack", 2500) });
+		frames();
+		Assert.Equal("2500", table.getSeatBuyId(1).GetComponent<SeatUi>().stackLabel.text);
+	}
+
+	[Fact]
+	public void aTournamentSeatFoundTakenIsRetriedOnAFreeSeat()
+	{
+		join("tournament_cash", beforeJoin: () => {
+			seatBob("1");
+			GameManager.getSingleton().setTournamentData(new Tournament(1, "", "", "cash", 0, 0, 3000, "10/20", 300, 0, 0, null, "", ""));
+		});
+		SFSObject taken = new SFSObject();
+		taken.PutUtfString("result", "fail");
+		taken.PutUtfString("description", "alreadyOccupied");
+		taken.PutLong("amount", 0);
+		taken.PutInt("seatId", 1);
+		SfsServer.Instance.SendExtensionResponse(alice, "sitDownRs", taken);
+		frames(3);
+		Assert.NotEqual(1, alice.Variables["seatId"].GetIntValue());
 	}
 
 	[Fact]

@@ -917,8 +917,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 										Card[] cards = new Card[2];
 										ISFSArray cardData = user.GetVariable("holdCards").GetSFSArrayValue();
 										if(cardData.Size()>0){
-											// Hole cards are read as exactly 2. For other players
-											// there is no size check.
+											// Hole cards are read as exactly 2, for other players
+											// too.
 											for(int i = 0; i<2; i++) {
 												cards[i] = (Card)cardData.GetClass(i);
 											}
@@ -928,11 +928,13 @@ namespace com.dalneVex.valvaNix.client.testScript {
 									else {
 										Card[] cards = new Card[2];
 										ISFSArray cardData = user.GetVariable("holdCards").GetSFSArrayValue();
-										for(int i = 0; i<2; i++) {
-											cards[i] = (Card)cardData.GetClass(i);
-										}
-										if(user.GetVariable("seatId") != null) {
-											tableUi.onKnowOtherUserCard(user.GetVariable("seatId").GetIntValue(), cards);
+										if(cardData.Size()>0){
+											for(int i = 0; i<2; i++) {
+												cards[i] = (Card)cardData.GetClass(i);
+											}
+											if(user.GetVariable("seatId") != null) {
+												tableUi.onKnowOtherUserCard(user.GetVariable("seatId").GetIntValue(), cards);
+											}
 										}
 									}
 									calcurateHandStrenght(false);
@@ -1003,10 +1005,10 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			}
 			else {
 				if (GameManager.getSingleton().getSubscribeRoomGroup()=="tournament_club" || GameManager.getSingleton().getSubscribeRoomGroup()=="tournament_cash") {
-					// In tournaments an occupied seat is retried too, since the seat was
-					// auto-picked.
+					// In tournaments an occupied seat is retried too, on the first free seat, since
+					// the seat was auto-picked.
 					if (description == "someoneIsOnSitting" || description == "alreadyOccupied") {
-						StartCoroutine(reSendSittingMessage(seatId.ToString()));
+						StartCoroutine(reSendSittingMessage(description == "alreadyOccupied" ? findEmptySeat().ToString() : seatId.ToString()));
 					}
 					else {
 						messageDialog.showConfirmDialog(description, true);
