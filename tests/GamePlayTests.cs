@@ -239,7 +239,7 @@ public class GamePlayTests : SceneTest
 	}
 
 	[Fact]
-	public void anotherPlayersEmptyHoldCardsLeaveTheRestOfHisUpdate()
+	public void anotherPlayersEmptiedHoldCardsStillLetHisStackUpdate()
 	{
 		join(beforeJoin: () => seatBob("1"));
 		SfsServer.Instance.SetUserVariables(AccountTesterTests.game.GetUserByName("bob"),
