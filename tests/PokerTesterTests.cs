@@ -102,6 +102,20 @@ public class PokerTesterTests : SceneTest
 		Assert.Equal("card:" + t.communityCardLabel.text, t.playerCardLabel.text);
 	}
 
+	[Fact]
+	public void theActiveSeatNamesItsPlayerOrNoOneBesideAPlayerWithoutASeat()
+	{
+		PokerTester t = seated();
+		MainMenuTests.joinAs("bob", "r1");
+		ServerRoom r = game.GetRoomByName("r1");
+		server.SetRoomVariables(r, new List<RoomVariable> { new SFSRoomVariable("activeSeat", 2), new SFSRoomVariable("state", "preflop") });
+		frames();
+		Assert.Equal(new[] { "active: p1", "state:preflop" }, new[] { t.activePlayerLabel.text, t.roomStateLabel.text });
+		server.SetRoomVariables(r, new List<RoomVariable> { new SFSRoomVariable("activeSeat", 4) });
+		frames();
+		Assert.Equal("active:", t.activePlayerLabel.text);
+	}
+
 	[Theory]
 	[InlineData("seatIdLabel", "onSitDownButtonClicked")]
 	[InlineData("amountLabel", "onBetButtonClicked")]

@@ -520,12 +520,13 @@ namespace com.dalneVex.valvaNix.client.testScript
 				else
 				{
 					// Maps the active seat number to a player name by scanning the players' seatId
-					// variables. If no player holds that seat, the label keeps its previous name.
-					// A player without a seatId variable causes a NullReferenceException.
+					// variables; a player without one has not taken a seat yet. If no player holds
+					// that seat, the label shows no name.
+					activePlayerLabel.text = "active:";
 					for (int i = 0; i < room.PlayerList.Count; i++)
 					{
 						User player = room.PlayerList[i];
-						if (player.GetVariable("seatId").GetIntValue() == room.GetVariable("activeSeat").GetIntValue())
+						if (player.GetVariable("seatId") != null && player.GetVariable("seatId").GetIntValue() == room.GetVariable("activeSeat").GetIntValue())
 						{
 							activePlayerLabel.text = "active: " + player.Name;
 						}
