@@ -155,9 +155,10 @@ namespace com.dalneVex.valvaNix.gameCore.player
 			if (!isConnected()) {
 				return false;
 			}
-			// There is no ContainsVariable check here, so this depends on the autoRebuy variable
-			// being present.
-			return user.GetVariable ("autoRebuy").GetBoolValue ();
+			if (user.ContainsVariable ("autoRebuy")) {
+				return user.GetVariable ("autoRebuy").GetBoolValue ();
+			}
+			return false;
 		}
 
 		public int getRebuy(){
