@@ -1518,7 +1518,12 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			// The handler removes itself after one click.
 			messageDialog.afterClickedEvent += onConfirmStandUpButton;
 			if (gameManager.getPlayer().getCurrentBetInGame() > 0 ) {
-				messageDialog.showYesNoDialog(Localization.Get("confirmStandUpLostBet") + gameManager.getPlayer().getCurrentBetInGame() + Localization.Get("loseBetEnd"), false);
+				if (GameManager.getSingleton().getSubscribeRoomGroup() == "club") {
+					messageDialog.showYesNoDialog(Localization.Get("confirmStandUpLostBet") + ConverterUtility.centiCreditToCreditString(gameManager.getPlayer().getCurrentBetInGame()) + Localization.Get("loseBetEnd"), false);
+				}
+				else {
+					messageDialog.showYesNoDialog(Localization.Get("confirmStandUpLostBet") + gameManager.getPlayer().getCurrentBetInGame() + Localization.Get("loseBetEnd"), false);
+				}
 			}
 			else {
 				messageDialog.showYesNoDialog("confirmStandUp", true);
