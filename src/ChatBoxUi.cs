@@ -32,12 +32,12 @@ public class ChatBoxUi : MonoBehaviour
 	}
 	
 	public void onPressScreenLoggerButtonClicked() {
-		// Reads touch 0, which throws when no touch is active, for example with mouse-only input.
-		this.tempDragMessageButtonPosY = Input.GetTouch(0).position.y;
+		// Reads touch 0, or the mouse when no touch is active.
+		this.tempDragMessageButtonPosY = Input.touchCount > 0 ? Input.GetTouch(0).position.y : Input.mousePosition.y;
 	}
 	
 	public void onReleaseScreenLoggerButtonClicked() {
-		float newPosY = Input.GetTouch(0).position.y;
+		float newPosY = Input.touchCount > 0 ? Input.GetTouch(0).position.y : Input.mousePosition.y;
 		bool isOutOfStep = false;
 		bool toUpStr = true;
 		// A release above the press point moves the panel up one state. Any other release,

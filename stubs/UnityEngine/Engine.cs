@@ -154,10 +154,11 @@ namespace UnityEngine
 
 	public struct Touch { public Vector2 position; }
 
-	// No touch screen: there are never touches.
+	// No touch screen: there are never touches; the mouse stays at the origin.
 	public static class Input
 	{
 		public static int touchCount { get { return 0; } }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 	}
 
