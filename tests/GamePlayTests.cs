@@ -353,6 +353,24 @@ public class GamePlayTests : SceneTest
 	}
 
 	[Fact]
+	public void aFoldWinIsNamedBesideAPlayerWithoutASeat()
+	{
+		join(beforeJoin: () => { MainMenuTests.joinAs("carol", "t1"); seatBob("1"); });
+		sitAt("2");
+		myTurn("river");
+		SFSArray pots = new SFSArray();
+		pots.AddClass(new PotWinner(40, new System.Collections.ArrayList { new Winner(1, "", 40, new System.Collections.ArrayList()) }, 0, 0));
+		SFSObject showdown = new SFSObject();
+		showdown.PutUtfString("result", "success");
+		showdown.PutSFSArray("potWinners", pots);
+		showdown.PutInt("backBet", 0);
+		SfsServer.Instance.SendExtensionResponse(alice, "showdownBc", showdown);
+		server("roomvar state \"ended\"");
+		SceneRuntime.runFor(3);
+		Assert.Equal("[i] Bob wins40[/i]", mgi.resultWinCardLabel.text);
+	}
+
+	[Fact]
 	public void chatIsSentAndReceivedUnlessItHasAForbiddenWord()
 	{
 		join();

@@ -1240,7 +1240,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 					else {
 						int seatId = winnerList[0].getSeatId();
 						foreach (User user in gameManager.getActiveRoom().UserList) {
-							if (user.IsPlayer && seatId == user.GetVariable("seatId").GetIntValue()) {
+							if (user.IsPlayer && user.GetVariable("seatId") != null && seatId == user.GetVariable("seatId").GetIntValue()) {
 								string displayName = user.Name;
 								if(user.GetVariable("displayName") != null){
 									displayName = user.GetVariable("displayName").GetStringValue();
