@@ -1679,8 +1679,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				
 				Card[] holdCard = GameManager.getSingleton ().getPlayer ().getHoldCards ();
 				
-				// An empty hold card array calls itself again with the same argument and never
-				// returns.
+				// getHoldCards always returns two slots (null while no cards are dealt), so the
+				// else branch below, which would call itself forever, is not reached.
 				if(GameManager.getSingleton ().getPlayer ().getHoldCards ().Length > 0){
 					List<Card> userCardHand = new List<Card>();
 					// A null first slot means no hand is dealt, so no strength is shown.
