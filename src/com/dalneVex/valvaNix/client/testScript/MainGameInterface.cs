@@ -917,8 +917,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 										Card[] cards = new Card[2];
 										ISFSArray cardData = user.GetVariable("holdCards").GetSFSArrayValue();
 										if(cardData.Size()>0){
-											// Hole cards are read as exactly 2. For other players
-											// there is no size check.
+											// Hole cards are read as exactly 2, for other players
+											// too.
 											for(int i = 0; i<2; i++) {
 												cards[i] = (Card)cardData.GetClass(i);
 											}
@@ -928,11 +928,13 @@ namespace com.dalneVex.valvaNix.client.testScript {
 									else {
 										Card[] cards = new Card[2];
 										ISFSArray cardData = user.GetVariable("holdCards").GetSFSArrayValue();
-										for(int i = 0; i<2; i++) {
-											cards[i] = (Card)cardData.GetClass(i);
-										}
-										if(user.GetVariable("seatId") != null) {
-											tableUi.onKnowOtherUserCard(user.GetVariable("seatId").GetIntValue(), cards);
+										if(cardData.Size()>0){
+											for(int i = 0; i<2; i++) {
+												cards[i] = (Card)cardData.GetClass(i);
+											}
+											if(user.GetVariable("seatId") != null) {
+												tableUi.onKnowOtherUserCard(user.GetVariable("seatId").GetIntValue(), cards);
+											}
 										}
 									}
 									calcurateHandStrenght(false);
@@ -1003,10 +1005,10 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			}
 			else {
 				if (GameManager.getSingleton().getSubscribeRoomGroup()=="tournament_club" || GameManager.getSingleton().getSubscribeRoomGroup()=="tournament_cash") {
-					// In tournaments an occupied seat is retried too, since the seat was
-					// auto-picked.
+					// In tournaments an occupied seat is retried too, on the first free seat, since
+					// the seat was auto-picked.
 					if (description == "someoneIsOnSitting" || description == "alreadyOccupied") {
-						StartCoroutine(reSendSittingMessage(seatId.ToString()));
+						StartCoroutine(reSendSittingMessage(description == "alreadyOccupied" ? findEmptySeat().ToString() : seatId.ToString()));
 					}
 					else {
 						messageDialog.showConfirmDialog(description, true);
@@ -1238,7 +1240,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 					else {
 						int seatId = winnerList[0].getSeatId();
 						foreach (User user in gameManager.getActiveRoom().UserList) {
-							if (user.IsPlayer && seatId == user.GetVariable("seatId").GetIntValue()) {
+							if (user.IsPlayer && user.GetVariable("seatId") != null && seatId == user.GetVariable("seatId").GetIntValue()) {
 								string displayName = user.Name;
 								if(user.GetVariable("displayName") != null){
 									displayName = user.GetVariable("displayName").GetStringValue();
@@ -1516,7 +1518,12 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			// The handler removes itself after one click.
 			messageDialog.afterClickedEvent += onConfirmStandUpButton;
 			if (gameManager.getPlayer().getCurrentBetInGame() > 0 ) {
-				messageDialog.showYesNoDialog(Localization.Get("confirmStandUpLostBet") + gameManager.getPlayer().getCurrentBetInGame() + Localization.Get("loseBetEnd"), false);
+				if (GameManager.getSingleton().getSubscribeRoomGroup() == "club") {
+					messageDialog.showYesNoDialog(Localization.Get("confirmStandUpLostBet") + ConverterUtility.centiCreditToCreditString(gameManager.getPlayer().getCurrentBetInGame()) + Localization.Get("loseBetEnd"), false);
+				}
+				else {
+					messageDialog.showYesNoDialog(Localization.Get("confirmStandUpLostBet") + gameManager.getPlayer().getCurrentBetInGame() + Localization.Get("loseBetEnd"), false);
+				}
 			}
 			else {
 				messageDialog.showYesNoDialog("confirmStandUp", true);
@@ -1672,8 +1679,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				
 				Card[] holdCard = GameManager.getSingleton ().getPlayer ().getHoldCards ();
 				
-				// An empty hold card array calls itself again with the same argument and never
-				// returns.
+				// getHoldCards always returns two slots (null while no cards are dealt), so the
+				// else branch below, which would call itself forever, is not reached.
 				if(GameManager.getSingleton ().getPlayer ().getHoldCards ().Length > 0){
 					List<Card> userCardHand = new List<Card>();
 					// A null first slot means no hand is dealt, so no strength is shown.
