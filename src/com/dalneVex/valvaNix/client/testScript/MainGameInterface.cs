@@ -1078,8 +1078,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		}
 		
 		public void onLeaveRoomButtonClicked() {
-			// Leave is ignored while another dialog is open. The handler is added without being
-			// cleared first, so repeated opens can stack confirmations.
+			// Leave is ignored while another dialog is open. The dialog clears its listeners on
+			// each answer, so a cancelled leave leaves no handler behind.
 			if(!NGUITools.GetActive(sitDialogWidget) && !NGUITools.GetActive(messageDialog) && !NGUITools.GetActive(settingsPanelPreFab)) {
 				SoundManager.getSingleton().playSoundEffect("toLobbySfx");
 				VibrationManager.getSingleton().vibrate(0.5f);
