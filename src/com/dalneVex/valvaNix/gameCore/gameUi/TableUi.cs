@@ -926,16 +926,16 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 		
 			int dealerSeat = GameManager.getSingleton().getActiveRoom().GetVariable("dealer").GetIntValue();
 
-			bool sae = false;
+			bool isAfterDealer = false;
 			List<int> preSeat = new List<int> ();
 			foreach(int i in playerSeatList)
 			{			
 				if (i > dealerSeat) 
 				{
-					sae = true;		
+					isAfterDealer = true;		
 				}
 
-				if (sae) 
+				if (isAfterDealer) 
 				{
 					dealPosList.Add(changePosList[i]);
 				} 
