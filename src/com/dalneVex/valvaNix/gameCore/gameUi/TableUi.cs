@@ -1273,16 +1273,16 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			if (gameState >= GameManager.GAMESTATE.PREFLOP) 
 			{
-				int maxBetRangeSeat = 3;
+				int playerPos = 3;
 
 				if (GameManager.getSingleton ().getActiveRoom ().MaxUsers == 9) 
 				{
-					maxBetRangeSeat = 5;
+					playerPos = 5;
 				}
 
 				if (lastActiveSeat != 0) 
 				{
-					if (getRealPos (lastActiveSeat) == maxBetRangeSeat && (!GameManager.getSingleton().getPlayer().isSpectator()))
+					if (getRealPos (lastActiveSeat) == playerPos && (!GameManager.getSingleton().getPlayer().isSpectator()))
 					{
 						playerUi.setUnActiveTurn ();
 					} 
@@ -1345,16 +1345,16 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 		/// </summary>
 		public void changeActiveSeat()
 		{
-			int maxBetRangeSeat = 3;
+			int playerPos = 3;
 
 			if (GameManager.getSingleton ().getActiveRoom ().MaxUsers == 9) 
 			{
-				maxBetRangeSeat = 5;
+				playerPos = 5;
 			}
 
 			if (activeSeat != 0) 
 			{
-				if (getRealPos (activeSeat) == maxBetRangeSeat && (!GameManager.getSingleton().getPlayer().isSpectator())) 
+				if (getRealPos (activeSeat) == playerPos && (!GameManager.getSingleton().getPlayer().isSpectator())) 
 				{
 					if (!isWaitingStartTurnRs) 
 					{
