@@ -587,11 +587,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 			{		
 				Card[] cards = new Card[5];		
 
-				ISFSArray holdCards = room.GetVariable ("cards").GetSFSArrayValue ();				
+				ISFSArray tableCards = room.GetVariable ("cards").GetSFSArrayValue ();				
 
-				for(int i=0;i<holdCards.Size();i++)
+				for(int i=0;i<tableCards.Size();i++)
 				{
-					cards[i] = (Card) holdCards.GetClass (i);
+					cards[i] = (Card) tableCards.GetClass (i);
 				}
 
 				onKnowCardOnTable (cards,true);				
