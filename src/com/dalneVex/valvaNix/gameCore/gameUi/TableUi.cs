@@ -1666,9 +1666,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 		/// </summary>
 		public void setPot(Pot[] pots)
 		{
-			int potiLen = pots.Length;
-
-			int j = potiLen - 1;
+			int j = pots.Length - 1;
 
 			for(int i=0;i<3;i++)
 			{
