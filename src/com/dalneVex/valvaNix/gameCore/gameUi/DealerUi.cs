@@ -74,7 +74,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 	/// fires only once.
 	/// </summary>
 	public void onEndIdleAnim() {
-		if(this.isIdle && (int)this.currentAnimType != (int)DEALER_ANIM_TYPE.NONE) {
+		if(this.isIdle && this.currentAnimType != DEALER_ANIM_TYPE.NONE) {
 			if((int)this.currentAnimType > 0 && (int)this.currentAnimType <= 14) {
 				this.currentAnimType = DEALER_ANIM_TYPE.NONE;
 				tableUi.onEndDealerDealAnim();
