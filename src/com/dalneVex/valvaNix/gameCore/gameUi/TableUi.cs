@@ -1031,10 +1031,10 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			dealCardToTableList = new List<int>();
 
-			dealCardToTableList.Add (15);
-			dealCardToTableList.Add (16);
-			dealCardToTableList.Add (17);
-			dealCardToTableList.Add (18);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_1);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_2);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_3);
 
 			onEndDealerDealCardOnTable ();
 		}
@@ -1047,8 +1047,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			dealCardToTableList = new List<int>();
 
-			dealCardToTableList.Add (15);
-			dealCardToTableList.Add (19);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_4);
 
 			onEndDealerDealCardOnTable ();
 		}
@@ -1061,8 +1061,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			dealCardToTableList = new List<int>();
 
-			dealCardToTableList.Add (15);
-			dealCardToTableList.Add (20);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_5);
 
 			onEndDealerDealCardOnTable ();
 		}
@@ -1075,11 +1075,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			dealCardToTableList = new List<int>();
 
-			dealCardToTableList.Add (15);
-			dealCardToTableList.Add (16);
-			dealCardToTableList.Add (17);
-			dealCardToTableList.Add (18);
-			dealCardToTableList.Add (19);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_1);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_2);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_3);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_4);
 			onEndDealerDealCardOnTable ();
 		}
 
@@ -1091,12 +1091,12 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			dealCardToTableList = new List<int>();
 
-			dealCardToTableList.Add (15);
-			dealCardToTableList.Add (16);
-			dealCardToTableList.Add (17);
-			dealCardToTableList.Add (18);
-			dealCardToTableList.Add (19);
-			dealCardToTableList.Add (20);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_1);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_2);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_3);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_4);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_5);
 			onEndDealerDealCardOnTable ();
 		}
 
@@ -1107,9 +1107,9 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			dealCardToTableList = new List<int>();
 
-			dealCardToTableList.Add (15);
-			dealCardToTableList.Add (19);
-			dealCardToTableList.Add (20);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_4);
+			dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_5);
 			onEndDealerDealCardOnTable ();
 		}
 
@@ -1124,26 +1124,26 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 
 			if (dealCardResultStep == 0) 
 			{
-				dealCardToTableList.Add (15);
-				dealCardToTableList.Add (16);
-				dealCardToTableList.Add (17);
-				dealCardToTableList.Add (18);
-				dealCardToTableList.Add (15);
-				dealCardToTableList.Add (19);
-				dealCardToTableList.Add (15);
-				dealCardToTableList.Add (20);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_1);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_2);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_3);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_4);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_5);
 			} 
 			else if (dealCardResultStep == 1) 
 			{
-				dealCardToTableList.Add (15);
-				dealCardToTableList.Add (19);
-				dealCardToTableList.Add (15);
-				dealCardToTableList.Add (20);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_4);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_5);
 			} 
 			else if (dealCardResultStep == 2) 
 			{
-				dealCardToTableList.Add (15);
-				dealCardToTableList.Add (20);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TEMP_CARD);
+				dealCardToTableList.Add ((int)DealerUi.DEALER_ANIM_TYPE.TABLE_CARD_POS_5);
 			}
 
 			onEndDealerDealCardOnTable ();
