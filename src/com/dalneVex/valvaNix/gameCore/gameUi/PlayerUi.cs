@@ -694,7 +694,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             int currentBet = GameManager.getSingleton().getActiveRoom().GetVariable("currentBet").GetIntValue();
 
             var playerList = GameManager.getSingleton().getActiveRoom().PlayerList;
-            bool isAvailableToRaise = true;
+            bool noOpponentCanRespond = true;
             // Checks whether any opponent can still act. Opponents who are all-in, folded or
             // waiting cannot respond to a raise.
             foreach (Sfs2X.Entities.User player in playerList)
@@ -705,11 +705,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     player.GetVariable("status").GetStringValue() != "folded" &&
                     player.GetVariable("status").GetStringValue() != "waiting")
                 {
-                    isAvailableToRaise = false;
+                    noOpponentCanRespond = false;
                 }
             }
             // When no opponent is able to respond, raising is refused.
-            if (isAvailableToRaise)
+            if (noOpponentCanRespond)
             {
                 return false;
             }
@@ -1251,7 +1251,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             }
 
             var playerList = GameManager.getSingleton().getActiveRoom().PlayerList;
-            bool isOtherPlayer = true;
+            bool noOpponentCanRespond = true;
             // Opponents who are all-in or folded cannot respond. If every opponent is in that
             // state, the minimum drops to matching the current bet.
             foreach (Sfs2X.Entities.User player in playerList)
@@ -1261,10 +1261,10 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     player.GetVariable("status").GetStringValue() != "allIn" &&
                     player.GetVariable("status").GetStringValue() != "folded")
                 {
-                    isOtherPlayer = false;
+                    noOpponentCanRespond = false;
                 }
             }
-            if (isOtherPlayer)
+            if (noOpponentCanRespond)
             {
                 raiseValue = GameManager.getSingleton().getActiveRoom().GetVariable("currentBet").GetIntValue();
                 if (raiseValue > GameManager.getSingleton().getPlayer().getStack())
