@@ -1437,10 +1437,10 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     }
                     break;
                 case "bet":
-                    TweenPosition tweenPosition2 = this.actionRaise.GetComponent<TweenPosition>();
-                    tweenPosition2.ResetToBeginning();
+                    TweenPosition betTweenPosition = this.actionRaise.GetComponent<TweenPosition>();
+                    betTweenPosition.ResetToBeginning();
                     NGUITools.SetActive(this.actionRaise, true);
-                    tweenPosition2.enabled = false;
+                    betTweenPosition.enabled = false;
                     if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                     {
                         this.raiseValueLabel.text = ConverterUtility.centiCreditToCreditShortString(actionValue);
@@ -1451,9 +1451,9 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     }
                     break;
                 case "allIn":
-                    TweenPosition tweenPosition3 = this.actionRaise.GetComponent<TweenPosition>();
-                    tweenPosition3.ResetToBeginning();
-                    tweenPosition3.enabled = false;
+                    TweenPosition allInTweenPosition = this.actionRaise.GetComponent<TweenPosition>();
+                    allInTweenPosition.ResetToBeginning();
+                    allInTweenPosition.enabled = false;
                     NGUITools.SetActive(this.actionRaise, true);
                     if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                     {
