@@ -482,7 +482,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         calling = Math.Abs(GameManager.getSingleton().getPlayer().getStack());
                     }
 
-                    UILabel labelValue = null;
+                    UILabel callLabel = null;
                     foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>())
                     {
                         if (label.gameObject.name == "callValueLabel")
@@ -499,19 +499,19 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         }
                         else if (label.gameObject.name == "callLabel")
                         {
-                            labelValue = label;
+                            callLabel = label;
                         }
                     }
                     // When no raise is possible, the call button is relabeled as all-in, because
                     // calling then commits the whole stack.
                     if (isCanRaiseAction())
                     {
-                        labelValue.text = Localization.Get("call");
+                        callLabel.text = Localization.Get("call");
                         NGUITools.SetActive(this.riseButton, true);
                     }
                     else
                     {
-                        labelValue.text = Localization.Get("allin");
+                        callLabel.text = Localization.Get("allin");
                         if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                         {
                             // The club all-in text converts hundredths to credits. For example,
@@ -599,7 +599,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         calling = GameManager.getSingleton().getPlayer().getStack();
                     }
 
-                    UILabel labelValue = null;
+                    UILabel callLabel = null;
                     // The call button was just hidden, so its labels are looked up inactive too; a
                     // pre-call shows it with this amount.
                     foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>(true))
@@ -617,7 +617,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         }
                         else if (label.gameObject.name == "callLabel")
                         {
-                            labelValue = label;
+                            callLabel = label;
                         }
                     }
                     if (isCanRaiseAction())
