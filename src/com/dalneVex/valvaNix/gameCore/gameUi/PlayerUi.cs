@@ -1090,13 +1090,13 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                 foreach (Card card in winCard)
                 {
                     // Each winning card is compared by rank and suit against both hole cards.
-                    Card card1 = GameManager.getSingleton().getPlayer().getHoldCards()[0];
-                    if (card1.getRank() == card.getRank() && card1.getSuit() == card.getSuit())
+                    Card holdCard = GameManager.getSingleton().getPlayer().getHoldCards()[0];
+                    if (holdCard.getRank() == card.getRank() && holdCard.getSuit() == card.getSuit())
                     {
                         NGUITools.SetActive(this.disableCard1.gameObject, false);
                     }
-                    card1 = GameManager.getSingleton().getPlayer().getHoldCards()[1];
-                    if (card1.getRank() == card.getRank() && card1.getSuit() == card.getSuit())
+                    holdCard = GameManager.getSingleton().getPlayer().getHoldCards()[1];
+                    if (holdCard.getRank() == card.getRank() && holdCard.getSuit() == card.getSuit())
                     {
                         NGUITools.SetActive(this.disableCard2.gameObject, false);
                     }
