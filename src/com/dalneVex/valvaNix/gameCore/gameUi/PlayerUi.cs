@@ -571,8 +571,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
         /// </summary>
         private void checkUnactiveTurnButton()
         {
-            var currentPlayer = GameManager.getSingleton().getActiveRoom().GetVariable("activeSeat").GetIntValue();
-            if (currentPlayer == GameManager.getSingleton().getPlayer().getSeatId())
+            var activeSeat = GameManager.getSingleton().getActiveRoom().GetVariable("activeSeat").GetIntValue();
+            if (activeSeat == GameManager.getSingleton().getPlayer().getSeatId())
             {
                 return;
             }
