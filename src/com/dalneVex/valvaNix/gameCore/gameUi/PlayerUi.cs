@@ -516,7 +516,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         {
                             // The club all-in text converts hundredths to credits. For example,
                             // 1250 shows as 12.5.
-                            this.instructionLabel.text = "[i] " + Localization.Get("allinFor") + " " + ((float)calling*0.01f).ToString() + " ? [/i]";
+                            this.instructionLabel.text = "[i] " + Localization.Get("allinFor") + " " + (calling*0.01f).ToString() + " ? [/i]";
                         }
                         else
                         {
