@@ -318,8 +318,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             // The fill fraction becomes an angle in radians, a full turn at 1. Sin goes to x and
             // cos goes to y, so the thumb starts at the top, at (0, 81), and moves clockwise on a
             // circle of radius 81. At a fill of 0.25 it sits at (81, 0).
-            float tempConvert = activeEffectFillAmount * UnityEngine.Mathf.PI * 2;
-            UnityEngine.Vector3 newPos = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(tempConvert) * 81, UnityEngine.Mathf.Cos(tempConvert) * 81);
+            float angle = activeEffectFillAmount * UnityEngine.Mathf.PI * 2;
+            UnityEngine.Vector3 newPos = new UnityEngine.Vector3(UnityEngine.Mathf.Sin(angle) * 81, UnityEngine.Mathf.Cos(angle) * 81);
             activeEffectThumb.transform.localPosition = newPos;
         }
 
