@@ -760,9 +760,9 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             }
         }
 
-        public void setActiveSeatAfterCloseScreen(Boolean eanble) 
+        public void setActiveSeatAfterCloseScreen(Boolean enable) 
         {
-            isNeedSetActiveSeatAfterCloseScreen = eanble;
+            isNeedSetActiveSeatAfterCloseScreen = enable;
         }
 
         public void playBackBetAnim(int backBetValue)
