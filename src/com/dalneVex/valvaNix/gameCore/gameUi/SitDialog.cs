@@ -39,7 +39,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 		/// </summary>
 		private void initial(){
 			long minBuyIn = Convert.ToInt64(GameManager.getSingleton().getActiveRoom().GetVariable("minBuyIn").GetIntValue());
-			Sfs2X.Entities.Variables.SFSRoomVariable bigBlindSmallBlind = (Sfs2X.Entities.Variables.SFSRoomVariable)GameManager.getSingleton().getActiveRoom().GetVariable("stake");
+			Sfs2X.Entities.Variables.RoomVariable bigBlindSmallBlind = GameManager.getSingleton().getActiveRoom().GetVariable("stake");
 			long maxBuyIn = Convert.ToInt64(GameManager.getSingleton().getActiveRoom().GetVariable("maxBuyIn").GetIntValue());		
 			long maxBuyInTemp = maxBuyIn;
 
@@ -183,7 +183,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
 				string currencySetting =  string.Empty;
 				bool isTournament = false;
 				
-				Sfs2X.Entities.Variables.SFSRoomVariable currency = (Sfs2X.Entities.Variables.SFSRoomVariable)GameManager.getSingleton().getActiveRoom().GetVariable("currency");
+				Sfs2X.Entities.Variables.RoomVariable currency = GameManager.getSingleton().getActiveRoom().GetVariable("currency");
 				currencySetting = currency.GetStringValue();
 				// Tournaments always save auto-rebuy as off, and the sit request below sends it off.
 				if (GameManager.getSingleton().getSubscribeRoomGroup().Equals ("tournament_club") || GameManager.getSingleton().getSubscribeRoomGroup().Equals ("tournament_cash")) {
