@@ -482,7 +482,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         calling = Math.Abs(GameManager.getSingleton().getPlayer().getStack());
                     }
 
-                    UILabel labelValue = null;
+                    UILabel callLabel = null;
                     foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>())
                     {
                         if (label.gameObject.name == "callValueLabel")
@@ -499,24 +499,24 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         }
                         else if (label.gameObject.name == "callLabel")
                         {
-                            labelValue = label;
+                            callLabel = label;
                         }
                     }
                     // When no raise is possible, the call button is relabeled as all-in, because
                     // calling then commits the whole stack.
                     if (isCanRaiseAction())
                     {
-                        labelValue.text = Localization.Get("call");
+                        callLabel.text = Localization.Get("call");
                         NGUITools.SetActive(this.riseButton, true);
                     }
                     else
                     {
-                        labelValue.text = Localization.Get("allin");
+                        callLabel.text = Localization.Get("allin");
                         if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                         {
                             // The club all-in text converts hundredths to credits. For example,
                             // 1250 shows as 12.5.
-                            this.instructionLabel.text = "[i] " + Localization.Get("allinFor") + " " + ((float)calling*0.01f).ToString() + " ? [/i]";
+                            this.instructionLabel.text = "[i] " + Localization.Get("allinFor") + " " + (calling*0.01f).ToString() + " ? [/i]";
                         }
                         else
                         {
@@ -571,8 +571,8 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
         /// </summary>
         private void checkUnactiveTurnButton()
         {
-            var currentPlayer = GameManager.getSingleton().getActiveRoom().GetVariable("activeSeat").GetIntValue();
-            if (currentPlayer == GameManager.getSingleton().getPlayer().getSeatId())
+            var activeSeat = GameManager.getSingleton().getActiveRoom().GetVariable("activeSeat").GetIntValue();
+            if (activeSeat == GameManager.getSingleton().getPlayer().getSeatId())
             {
                 return;
             }
@@ -599,7 +599,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         calling = GameManager.getSingleton().getPlayer().getStack();
                     }
 
-                    UILabel labelValue = null;
+                    UILabel callLabel = null;
                     // The call button was just hidden, so its labels are looked up inactive too; a
                     // pre-call shows it with this amount.
                     foreach (UILabel label in this.callButton.GetComponentsInChildren<UILabel>(true))
@@ -617,7 +617,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                         }
                         else if (label.gameObject.name == "callLabel")
                         {
-                            labelValue = label;
+                            callLabel = label;
                         }
                     }
                     if (isCanRaiseAction())
@@ -694,7 +694,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             int currentBet = GameManager.getSingleton().getActiveRoom().GetVariable("currentBet").GetIntValue();
 
             var playerList = GameManager.getSingleton().getActiveRoom().PlayerList;
-            bool isAvailableToRaise = true;
+            bool noOpponentCanRespond = true;
             // Checks whether any opponent can still act. Opponents who are all-in, folded or
             // waiting cannot respond to a raise.
             foreach (Sfs2X.Entities.User player in playerList)
@@ -705,11 +705,11 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     player.GetVariable("status").GetStringValue() != "folded" &&
                     player.GetVariable("status").GetStringValue() != "waiting")
                 {
-                    isAvailableToRaise = false;
+                    noOpponentCanRespond = false;
                 }
             }
             // When no opponent is able to respond, raising is refused.
-            if (isAvailableToRaise)
+            if (noOpponentCanRespond)
             {
                 return false;
             }
@@ -1090,13 +1090,13 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                 foreach (Card card in winCard)
                 {
                     // Each winning card is compared by rank and suit against both hole cards.
-                    Card card1 = GameManager.getSingleton().getPlayer().getHoldCards()[0];
-                    if (card1.getRank() == card.getRank() && card1.getSuit() == card.getSuit())
+                    Card holdCard = GameManager.getSingleton().getPlayer().getHoldCards()[0];
+                    if (holdCard.getRank() == card.getRank() && holdCard.getSuit() == card.getSuit())
                     {
                         NGUITools.SetActive(this.disableCard1.gameObject, false);
                     }
-                    card1 = GameManager.getSingleton().getPlayer().getHoldCards()[1];
-                    if (card1.getRank() == card.getRank() && card1.getSuit() == card.getSuit())
+                    holdCard = GameManager.getSingleton().getPlayer().getHoldCards()[1];
+                    if (holdCard.getRank() == card.getRank() && holdCard.getSuit() == card.getSuit())
                     {
                         NGUITools.SetActive(this.disableCard2.gameObject, false);
                     }
@@ -1251,7 +1251,7 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
             }
 
             var playerList = GameManager.getSingleton().getActiveRoom().PlayerList;
-            bool isOtherPlayer = true;
+            bool noOpponentCanRespond = true;
             // Opponents who are all-in or folded cannot respond. If every opponent is in that
             // state, the minimum drops to matching the current bet.
             foreach (Sfs2X.Entities.User player in playerList)
@@ -1261,10 +1261,10 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     player.GetVariable("status").GetStringValue() != "allIn" &&
                     player.GetVariable("status").GetStringValue() != "folded")
                 {
-                    isOtherPlayer = false;
+                    noOpponentCanRespond = false;
                 }
             }
-            if (isOtherPlayer)
+            if (noOpponentCanRespond)
             {
                 raiseValue = GameManager.getSingleton().getActiveRoom().GetVariable("currentBet").GetIntValue();
                 if (raiseValue > GameManager.getSingleton().getPlayer().getStack())
@@ -1437,10 +1437,10 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     }
                     break;
                 case "bet":
-                    TweenPosition tweenPosition2 = this.actionRaise.GetComponent<TweenPosition>();
-                    tweenPosition2.ResetToBeginning();
+                    TweenPosition betTweenPosition = this.actionRaise.GetComponent<TweenPosition>();
+                    betTweenPosition.ResetToBeginning();
                     NGUITools.SetActive(this.actionRaise, true);
-                    tweenPosition2.enabled = false;
+                    betTweenPosition.enabled = false;
                     if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                     {
                         this.raiseValueLabel.text = ConverterUtility.centiCreditToCreditShortString(actionValue);
@@ -1451,9 +1451,9 @@ namespace com.dalneVex.valvaNix.gameCore.gameUi
                     }
                     break;
                 case "allIn":
-                    TweenPosition tweenPosition3 = this.actionRaise.GetComponent<TweenPosition>();
-                    tweenPosition3.ResetToBeginning();
-                    tweenPosition3.enabled = false;
+                    TweenPosition allInTweenPosition = this.actionRaise.GetComponent<TweenPosition>();
+                    allInTweenPosition.ResetToBeginning();
+                    allInTweenPosition.enabled = false;
                     NGUITools.SetActive(this.actionRaise, true);
                     if (GameManager.getSingleton().getSubscribeRoomGroup() == "club")
                     {
