@@ -544,8 +544,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			//Tournament
 			if (gameManager.getSubscribeRoomGroup().Equals("tournament_club")|| gameManager.getSubscribeRoomGroup().Equals("tournament_cash")) {
 				standUpButton.GetComponent<UISprite>().color = new Color(0, 0, 0, 0);
-				Tournament t = (Tournament)gameManager.getTournamentData();
-				sitDialogWidget.GetComponent<SitDialog>().tournamentInitialStake(t.getStartChip());
+				sitDialogWidget.GetComponent<SitDialog>().tournamentInitialStake(gameManager.getTournamentData().getStartChip());
 				StartCoroutine(forceSitting(0f));
 				
 				List<GameObject> seats = tableUi.getAllSeat();
@@ -1178,8 +1177,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				ISFSArray cardData =  gameManager.getActiveRoom().GetVariable("cards").GetSFSArrayValue();
 				if(cardData.Size()>0){
 					for(int i = 0; i<cardData.Size(); i++) {
-						Card rs = (Card)cardData.GetClass(i);
-						playerHasCard.Add(rs);
+						playerHasCard.Add((Card)cardData.GetClass(i));
 					}
 				}
 				
@@ -1760,7 +1758,6 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				yield return new WaitForEndOfFrame();
 			}
 			yield return new WaitForSeconds(delayTime);
-			Tournament t = (Tournament)gameManager.getTournamentData();
 			int emptySeat = findEmptySeat();
 			sitDialogWidget.GetComponent<SitDialog>().setSeatId(emptySeat.ToString());
 			
