@@ -384,12 +384,12 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		/// </summary>
 		private void processReconnect() {
 			initialize(true);
-			if (reconnectCount < 3) {
+			if (reconnectCount < NetworkConstant.MAX_RECONNECT_COUNT) {
 				showLoadingDialog();
 				reconnectCount++;
 				logMgr.logInfo("reconnect attemp=" + reconnectCount);
 				reconnecting = true;
-				reconnectTimer = 3.0f;
+				reconnectTimer = NetworkConstant.RECONNECT_WAIT_TIME;
 			}
 			else {
 				hideLoadingDialog();
@@ -403,7 +403,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			if (isYes) {
 				reconnectCount = 0;
 				reconnecting = true;
-				reconnectTimer = 3.0f;
+				reconnectTimer = NetworkConstant.RECONNECT_WAIT_TIME;
 			}
 			else {
 				LoadingSceneUiController.setNextScene("login");
@@ -415,10 +415,10 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			// Guest login uses the device identifier. Other logins resend the stored username and
 			// password.
 			if (gameSettingMgr.getLoginType() == "guest") {
-				accountHdl.guestLogin(SystemInfo.deviceUniqueIdentifier, true, string.Empty, 130);
+				accountHdl.guestLogin(SystemInfo.deviceUniqueIdentifier, true, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
 			}
 			else {
-				accountHdl.accLogin(gameSettingMgr.getUsername(), gameSettingMgr.getPassword(), true, string.Empty, 130);
+				accountHdl.accLogin(gameSettingMgr.getUsername(), gameSettingMgr.getPassword(), true, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
 			}
 		}
 		
