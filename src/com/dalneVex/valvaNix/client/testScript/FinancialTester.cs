@@ -166,7 +166,7 @@ namespace com.dalneVex.valvaNix.client.testScript
         {
             // Login sends the label text as typed; the false flag, empty string and 130 are passed
             // as fixed values for every test login.
-            this.accountHdl.accLogin (this.usernameLabel.text, this.passwordLabel.text, false, String.Empty, 130);
+            this.accountHdl.accLogin (this.usernameLabel.text, this.passwordLabel.text, false, String.Empty, NetworkConstant.GAME_CLIENT_VERSION);
         }
 
         private void onLuckySpinRs(Boolean result, String description, int rewardIndex, long currentGem, long currentChip)

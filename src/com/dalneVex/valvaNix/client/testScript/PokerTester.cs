@@ -154,7 +154,7 @@ namespace com.dalneVex.valvaNix.client.testScript
         {
             // The label text is sent as the guest name without validation; the other arguments are
             // fixed test values.
-            accountHdl.guestLogin(usernameLabel.text, false, string.Empty, 130);
+            accountHdl.guestLogin(usernameLabel.text, false, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
         }
 
         public void onLogoutButtonClicked()
