@@ -1170,14 +1170,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			// split hand does not expose a hole card's suit.
 			if (winnerList.Count > 1) {
 				resultWinCardLabel.text = winnerList[0].getHandRank();
-				List<string> rankCardshowColor = new List<string>();
-				List<Card> playerHasCard = new List<Card>();
+				List<string> duplicateRanks = new List<string>();
+				List<Card> boardCards = new List<Card>();
 				
 				// This assumes the room still has its "cards" variable during the result.
 				ISFSArray cardData =  gameManager.getActiveRoom().GetVariable("cards").GetSFSArrayValue();
 				if(cardData.Size()>0){
 					for(int i = 0; i<cardData.Size(); i++) {
-						playerHasCard.Add((Card)cardData.GetClass(i));
+						boardCards.Add((Card)cardData.GetClass(i));
 					}
 				}
 				
@@ -1189,8 +1189,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 					foreach (Card card in winner.getWinCards()) {
 						foreach (Card nextCard in nextWinner.getWinCards()) {
 							if (Card.getRankString(card.getRank()) == Card.getRankString(nextCard.getRank()) 
-								&& !rankCardshowColor.Contains(Card.getRankString(card.getRank()))) {
-								rankCardshowColor.Add(Card.getRankString(card.getRank()));
+								&& !duplicateRanks.Contains(Card.getRankString(card.getRank()))) {
+								duplicateRanks.Add(Card.getRankString(card.getRank()));
 							}
 						}
 					}
@@ -1198,15 +1198,15 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				
 				string resultCard = string.Empty;
 				foreach (Card card in winnerList[0].getWinCards()) {
-					bool isHaveInPlayerCard = false;
-					foreach (Card playerCard in playerHasCard) {
-						if(card.getRank() == playerCard.getRank()&&
-							card.getSuit() == playerCard.getSuit()){
-							isHaveInPlayerCard = true;
+					bool isOnBoard = false;
+					foreach (Card boardCard in boardCards) {
+						if(card.getRank() == boardCard.getRank()&&
+							card.getSuit() == boardCard.getSuit()){
+							isOnBoard = true;
 						}
 					}
 					
-					if (rankCardshowColor.Contains(Card.getRankString(card.getRank())) && !isHaveInPlayerCard) {
+					if (duplicateRanks.Contains(Card.getRankString(card.getRank())) && !isOnBoard) {
 						resultCard = resultCard + Card.getRankString(card.getRank()) + "? ";
 					}
 					else {
