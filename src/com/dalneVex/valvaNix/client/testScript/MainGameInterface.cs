@@ -1622,14 +1622,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		private void initialBmgSound() {
 			//BMG Audio volume           ON:y-0, OFF:y-370
 			if (GameSettingsManager.getSingleton().getBackgroundMusic()) {
-				var temp = new Vector3(0,0);
-				leftSpeaker.transform.localPosition = temp;
-				rightSpeaker.transform.localPosition = temp;
+				var speakerPosition = new Vector3(0,0);
+				leftSpeaker.transform.localPosition = speakerPosition;
+				rightSpeaker.transform.localPosition = speakerPosition;
 			}
 			else {
-				var temp = new Vector3(0,370);
-				leftSpeaker.transform.localPosition = temp;
-				rightSpeaker.transform.localPosition = temp;
+				var speakerPosition = new Vector3(0,370);
+				leftSpeaker.transform.localPosition = speakerPosition;
+				rightSpeaker.transform.localPosition = speakerPosition;
 			}
 		}
 		
@@ -1659,8 +1659,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			List<String> forbiddenWordList = GameSettingsManager.getSingleton().getForbiiddenWordList();
 			// A plain substring match, case sensitive. On a match the input is cleared and nothing
 			// is sent. Confirming the dialog returns the user to login.
-			foreach (string str in forbiddenWordList) {
-				if(trimmed.IndexOf(str) >= 0){
+			foreach (string forbiddenWord in forbiddenWordList) {
+				if(trimmed.IndexOf(forbiddenWord) >= 0){
 					string forbiddenMsg = "[i] " + Localization.Get("forbiddenChatText") + "  [/i]";
 					messageDialog.showConfirmDialog(forbiddenMsg, true);
 					messageDialog.clearAfterClickedEvent();
