@@ -107,15 +107,15 @@ namespace com.dalneVex.valvaNix.client.testScript {
         }
 
         public void onLoginButtonClicked() {
-            int result = 0;
+            int clientVersion = 0;
             // A client version that isn't an integer stops the login before anything is sent.
-            if (!(int.TryParse(clientVersionLabel.text, out result))) {
+            if (!(int.TryParse(clientVersionLabel.text, out clientVersion))) {
                 logMgr.logError("onLoginButtonClicked fail to parse client version");
                 return;
             }
 			// The resume flag comes from the checkbox; the empty string is passed as the fourth
 			// argument.
-			accountHdl.accLogin (usernameLabel.text, passwordLabel.text, resumeCheckBox.value, string.Empty, result);
+			accountHdl.accLogin (usernameLabel.text, passwordLabel.text, resumeCheckBox.value, string.Empty, clientVersion);
         }
 
         public void onPreZoneLogin(bool result, string description) {
@@ -159,14 +159,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
         }
 
         public void onGuestLoginButtonClicked() {
-            int result = 0;
-            if (!(int.TryParse(clientVersionLabel.text, out result))) {
+            int clientVersion = 0;
+            if (!(int.TryParse(clientVersionLabel.text, out clientVersion))) {
                 logMgr.logError("onLoginButtonClicked fail to parse client version");
                 return;
             }
             // Guest login sends the typed username with no password, and uses the same version
             // check as normal login.
-            accountHdl.guestLogin(usernameLabel.text, resumeCheckBox.value, string.Empty, result);
+            accountHdl.guestLogin(usernameLabel.text, resumeCheckBox.value, string.Empty, clientVersion);
         }
 
         private void OnApplicationQuit()

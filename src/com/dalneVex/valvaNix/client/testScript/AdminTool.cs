@@ -118,14 +118,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
         }
 
         public void onLoginButtonClicked() {
-            int result = 0;
+            int clientVersion = 0;
             // Login stops here if the client version doesn't parse as an integer.
-            if (!(int.TryParse(clientVersionLabel.text, out result))) {
+            if (!(int.TryParse(clientVersionLabel.text, out clientVersion))) {
                 logMgr.logError("onLoginButtonClicked fail to parse client version");
                 return;
             }
             // Unlike the account tester, resume is always false here, whatever the checkbox shows.
-            accountHdl.accLogin(usernameLabel.text, passwordLabel.text, false, string.Empty, result);
+            accountHdl.accLogin(usernameLabel.text, passwordLabel.text, false, string.Empty, clientVersion);
         }
 
         public void onPreZoneLogin(bool result, string description) {
@@ -169,13 +169,13 @@ namespace com.dalneVex.valvaNix.client.testScript {
         }
 
         public void onGuestLoginButtonClicked() {
-            int result = 0;
-            if (!(int.TryParse(clientVersionLabel.text, out result))) {
+            int clientVersion = 0;
+            if (!(int.TryParse(clientVersionLabel.text, out clientVersion))) {
                 logMgr.logError("onLoginButtonClicked fail to parse client version");
                 return;
             }
             // Guest login here still reads the resume checkbox.
-            accountHdl.guestLogin(usernameLabel.text, resumeCheckBox.value, string.Empty, result);
+            accountHdl.guestLogin(usernameLabel.text, resumeCheckBox.value, string.Empty, clientVersion);
         }
 
         private void OnApplicationQuit() {
