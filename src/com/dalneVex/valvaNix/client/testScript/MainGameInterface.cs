@@ -384,12 +384,12 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		/// </summary>
 		private void processReconnect() {
 			initialize(true);
-			if (reconnectCount < 3) {
+			if (reconnectCount < NetworkConstant.MAX_RECONNECT_COUNT) {
 				showLoadingDialog();
 				reconnectCount++;
 				logMgr.logInfo("reconnect attemp=" + reconnectCount);
 				reconnecting = true;
-				reconnectTimer = 3.0f;
+				reconnectTimer = NetworkConstant.RECONNECT_WAIT_TIME;
 			}
 			else {
 				hideLoadingDialog();
@@ -403,7 +403,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			if (isYes) {
 				reconnectCount = 0;
 				reconnecting = true;
-				reconnectTimer = 3.0f;
+				reconnectTimer = NetworkConstant.RECONNECT_WAIT_TIME;
 			}
 			else {
 				LoadingSceneUiController.setNextScene("login");
@@ -415,10 +415,10 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			// Guest login uses the device identifier. Other logins resend the stored username and
 			// password.
 			if (gameSettingMgr.getLoginType() == "guest") {
-				accountHdl.guestLogin(SystemInfo.deviceUniqueIdentifier, true, string.Empty, 130);
+				accountHdl.guestLogin(SystemInfo.deviceUniqueIdentifier, true, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
 			}
 			else {
-				accountHdl.accLogin(gameSettingMgr.getUsername(), gameSettingMgr.getPassword(), true, string.Empty, 130);
+				accountHdl.accLogin(gameSettingMgr.getUsername(), gameSettingMgr.getPassword(), true, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
 			}
 		}
 		
@@ -544,8 +544,7 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			//Tournament
 			if (gameManager.getSubscribeRoomGroup().Equals("tournament_club")|| gameManager.getSubscribeRoomGroup().Equals("tournament_cash")) {
 				standUpButton.GetComponent<UISprite>().color = new Color(0, 0, 0, 0);
-				Tournament t = (Tournament)gameManager.getTournamentData();
-				sitDialogWidget.GetComponent<SitDialog>().tournamentInitialStake(t.getStartChip());
+				sitDialogWidget.GetComponent<SitDialog>().tournamentInitialStake(gameManager.getTournamentData().getStartChip());
 				StartCoroutine(forceSitting(0f));
 				
 				List<GameObject> seats = tableUi.getAllSeat();
@@ -1171,15 +1170,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			// split hand does not expose a hole card's suit.
 			if (winnerList.Count > 1) {
 				resultWinCardLabel.text = winnerList[0].getHandRank();
-				List<string> rankCardshowColor = new List<string>();
-				List<Card> playerHasCard = new List<Card>();
+				List<string> duplicateRanks = new List<string>();
+				List<Card> boardCards = new List<Card>();
 				
 				// This assumes the room still has its "cards" variable during the result.
 				ISFSArray cardData =  gameManager.getActiveRoom().GetVariable("cards").GetSFSArrayValue();
 				if(cardData.Size()>0){
 					for(int i = 0; i<cardData.Size(); i++) {
-						Card rs = (Card)cardData.GetClass(i);
-						playerHasCard.Add(rs);
+						boardCards.Add((Card)cardData.GetClass(i));
 					}
 				}
 				
@@ -1191,8 +1189,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 					foreach (Card card in winner.getWinCards()) {
 						foreach (Card nextCard in nextWinner.getWinCards()) {
 							if (Card.getRankString(card.getRank()) == Card.getRankString(nextCard.getRank()) 
-								&& !rankCardshowColor.Contains(Card.getRankString(card.getRank()))) {
-								rankCardshowColor.Add(Card.getRankString(card.getRank()));
+								&& !duplicateRanks.Contains(Card.getRankString(card.getRank()))) {
+								duplicateRanks.Add(Card.getRankString(card.getRank()));
 							}
 						}
 					}
@@ -1200,15 +1198,15 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				
 				string resultCard = string.Empty;
 				foreach (Card card in winnerList[0].getWinCards()) {
-					bool isHaveInPlayerCard = false;
-					foreach (Card playerCard in playerHasCard) {
-						if(card.getRank() == playerCard.getRank()&&
-							card.getSuit() == playerCard.getSuit()){
-							isHaveInPlayerCard = true;
+					bool isOnBoard = false;
+					foreach (Card boardCard in boardCards) {
+						if(card.getRank() == boardCard.getRank()&&
+							card.getSuit() == boardCard.getSuit()){
+							isOnBoard = true;
 						}
 					}
 					
-					if (rankCardshowColor.Contains(Card.getRankString(card.getRank())) && !isHaveInPlayerCard) {
+					if (duplicateRanks.Contains(Card.getRankString(card.getRank())) && !isOnBoard) {
 						resultCard = resultCard + Card.getRankString(card.getRank()) + "? ";
 					}
 					else {
@@ -1624,14 +1622,14 @@ namespace com.dalneVex.valvaNix.client.testScript {
 		private void initialBmgSound() {
 			//BMG Audio volume           ON:y-0, OFF:y-370
 			if (GameSettingsManager.getSingleton().getBackgroundMusic()) {
-				var temp = new Vector3(0,0);
-				leftSpeaker.transform.localPosition = temp;
-				rightSpeaker.transform.localPosition = temp;
+				var speakerPosition = new Vector3(0,0);
+				leftSpeaker.transform.localPosition = speakerPosition;
+				rightSpeaker.transform.localPosition = speakerPosition;
 			}
 			else {
-				var temp = new Vector3(0,370);
-				leftSpeaker.transform.localPosition = temp;
-				rightSpeaker.transform.localPosition = temp;
+				var speakerPosition = new Vector3(0,370);
+				leftSpeaker.transform.localPosition = speakerPosition;
+				rightSpeaker.transform.localPosition = speakerPosition;
 			}
 		}
 		
@@ -1661,8 +1659,8 @@ namespace com.dalneVex.valvaNix.client.testScript {
 			List<String> forbiddenWordList = GameSettingsManager.getSingleton().getForbiiddenWordList();
 			// A plain substring match, case sensitive. On a match the input is cleared and nothing
 			// is sent. Confirming the dialog returns the user to login.
-			foreach (string str in forbiddenWordList) {
-				if(trimmed.IndexOf(str) >= 0){
+			foreach (string forbiddenWord in forbiddenWordList) {
+				if(trimmed.IndexOf(forbiddenWord) >= 0){
 					string forbiddenMsg = "[i] " + Localization.Get("forbiddenChatText") + "  [/i]";
 					messageDialog.showConfirmDialog(forbiddenMsg, true);
 					messageDialog.clearAfterClickedEvent();
@@ -1760,7 +1758,6 @@ namespace com.dalneVex.valvaNix.client.testScript {
 				yield return new WaitForEndOfFrame();
 			}
 			yield return new WaitForSeconds(delayTime);
-			Tournament t = (Tournament)gameManager.getTournamentData();
 			int emptySeat = findEmptySeat();
 			sitDialogWidget.GetComponent<SitDialog>().setSeatId(emptySeat.ToString());
 			
