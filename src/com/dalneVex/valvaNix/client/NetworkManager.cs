@@ -171,19 +171,19 @@ namespace com.dalneVex.valvaNix.client
 
         private void addSystemListener()
         {
-            systemListenerList.Add(SystemListenerType.COMMON_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.COMMON_SYSTEM_LISTENER));
-            systemListenerList.Add(SystemListenerType.ACCOUNT_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.ACCOUNT_SYSTEM_LISTENER));
-            systemListenerList.Add(SystemListenerType.PROFILE_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.PROFILE_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.COMMON_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.COMMON_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.ACCOUNT_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.ACCOUNT_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.PROFILE_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.PROFILE_SYSTEM_LISTENER));
 
-            systemListenerList.Add(SystemListenerType.ROOM_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.ROOM_SYSTEM_LISTENER));
-            systemListenerList.Add(SystemListenerType.GAME_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.GAME_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.ROOM_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.ROOM_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.GAME_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.GAME_SYSTEM_LISTENER));
 
-            systemListenerList.Add(SystemListenerType.FINANCIAL_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.FINANCIAL_SYSTEM_LISTENER));
-            systemListenerList.Add(SystemListenerType.SOCIAL_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.SOCIAL_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.FINANCIAL_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.FINANCIAL_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.SOCIAL_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.SOCIAL_SYSTEM_LISTENER));
 
-            systemListenerList.Add(SystemListenerType.TOURNAMENT_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.TOURNAMENT_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.TOURNAMENT_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.TOURNAMENT_SYSTEM_LISTENER));
 
-            systemListenerList.Add(SystemListenerType.ADMIN_TOOL_SYSTEM_LISTENER, (SystemListener)SystemListenerFactory.createSystemListener(SystemListenerType.ADMIN_TOOL_SYSTEM_LISTENER));
+            systemListenerList.Add(SystemListenerType.ADMIN_TOOL_SYSTEM_LISTENER, SystemListenerFactory.createSystemListener(SystemListenerType.ADMIN_TOOL_SYSTEM_LISTENER));
         }
 
         /// <summary>
