@@ -489,7 +489,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.gameSystem
             {
                 // The winners are read only on success, because a failed showdown may not carry
                 // "potWinners" or "backBet". Reading them unconditionally could fail.
-                SFSArray winners = (SFSArray)fsDataClient.GetSFSArray("potWinners");
+                ISFSArray winners = fsDataClient.GetSFSArray("potWinners");
                 // The SFSArray is converted to an ArrayList, which is the type the delegate
                 // expects. The elements' shape depends on ConverterUtility.
                 potWinners = ConverterUtility.sfsArrayToArrayList(winners);

@@ -81,7 +81,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.socialSystem
 			// The list stays null on failure, so callbacks must check result before touching
 			// displayCharacters.
 			if (result) {
-				ISFSArray characterSFSArray = (SFSArray) receivedObj.GetSFSArray ("displayCharacters");
+				ISFSArray characterSFSArray = receivedObj.GetSFSArray ("displayCharacters");
 				displayCharacters = ConverterUtility.sfsArrayToArrayList (characterSFSArray);
 			}
 
@@ -109,7 +109,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.socialSystem
 			ArrayList displayCharacters = null;
 
 			if (result) {
-				ISFSArray characterSFSArray = (SFSArray) receivedObj.GetSFSArray ("displayCharacters");
+				ISFSArray characterSFSArray = receivedObj.GetSFSArray ("displayCharacters");
 				displayCharacters = ConverterUtility.sfsArrayToArrayList (characterSFSArray);
 			}
 
