@@ -584,7 +584,6 @@ namespace com.dalneVex.valvaNix.client.messageHandler.gameSystem
         /// </summary>
         private void parsePlayerToSpectatorError(BaseEvent evt)
         {
-            SFSObject fsDataClient = (SFSObject)evt.Params["params"];
             if (isDebugMode())
             {
                 logMgr.logIncomingInfo("GameSystemListener.parsePlayerToSpectatorError params=" + evt.Params["errorMessage"] +
