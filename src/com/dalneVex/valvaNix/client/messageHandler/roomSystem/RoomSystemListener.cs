@@ -132,7 +132,7 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
             }
             else
             {
-                bool tournamentAmount = false;
+                bool hasTournament = false;
                 List<Room> rooms = (List<Room>)evt.Params["rooms"];
 
                 // A single room in a tournament group marks the whole result as having
@@ -142,12 +142,12 @@ namespace com.dalneVex.valvaNix.client.messageHandler.roomSystem
                 {
                     if (rooms[i].GroupId == "tournament_cash" || rooms[i].GroupId == "tournament_club")
                     {
-                        tournamentAmount = true;
+                        hasTournament = true;
                         activeTournament.roomAmount = rooms.Count;
                     }
                 }
 
-                if (tournamentAmount)
+                if (hasTournament)
                 {
                     // The first room's name is used even if that room is not itself in a
                     // tournament group.
