@@ -28,12 +28,12 @@ public static class HandRank
 	{
 		if (cards [0].isAce ()) {
 			if (cards [1].isKing ()) {
-				return (byte)(cards [0].getRank ());
+				return cards [0].getRank ();
 			} else {
-				return (byte)(cards [1].getRank ());
+				return cards [1].getRank ();
 			}
 		} else {
-			return (byte)(cards [0].getRank ());
+			return cards [0].getRank ();
 		}
 	}
 	
@@ -69,8 +69,8 @@ public static class HandRank
 		secondValues.Reverse ();
 
 		for (int i = 0; i<firstValues.Count; i++) {
-			if ((int)(firstValues [i] - secondValues [i]) != 0) {
-				return (int)(firstValues [i] - secondValues [i]);
+			if (firstValues [i] - secondValues [i] != 0) {
+				return firstValues [i] - secondValues [i];
 			}
 		}
 		return 0;
@@ -137,7 +137,7 @@ public static class HandRank
 		
 		for (int i=0; i<2; i++) {
 			if (firstDoubleCardValues [i] != secondDoubleCardValues [i]) {
-				return (int)(firstDoubleCardValues [i] - secondDoubleCardValues [i]);
+				return firstDoubleCardValues [i] - secondDoubleCardValues [i];
 			}
 		}
 		return compareSameHandRankCards (firstSet, secondSet);
@@ -245,7 +245,7 @@ public static class HandRank
 		
 		for (int i=0; i<threeFirstValues.Count; i++) {
 			if (threeFirstValues [i] != threeSecondValues [i]) {
-				return (int)(threeFirstValues [i] - threeSecondValues [i]);
+				return threeFirstValues [i] - threeSecondValues [i];
 			}
 		}
 		return compareSameHandRankCards (firstSet, secondSet);
@@ -426,7 +426,7 @@ public static class HandRank
 				}
 			}
 		}
-		return (winCount + drawCount / 2f) / (float)(winCount + drawCount + loseCount);
+		return (winCount + drawCount / 2f) / (winCount + drawCount + loseCount);
 	}
 	
 	/// <summary>
