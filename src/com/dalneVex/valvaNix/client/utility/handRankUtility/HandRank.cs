@@ -200,7 +200,7 @@ public static class HandRank
 	
 	static int compareFourOfKindCard (List<Card> firstSet, List<Card> secondSet)
 	{
-		List<Card> threeFirstCard = new List<Card> ();
+		List<Card> fourFirstCard = new List<Card> ();
 		List<int> firstIndex = new List<int> ();
 		for (int i = 0; i<firstSet.Count - 2; i++) {
 			if (!firstIndex.Contains (i)) {
@@ -212,13 +212,13 @@ public static class HandRank
 					}
 				}
 				if (repeatNum == 3) {
-					threeFirstCard.Add (firstSet [i]);
+					fourFirstCard.Add (firstSet [i]);
 					break;
 				}
 			}
 		}
 		
-		List<Card> threeSecondCard = new List<Card> ();
+		List<Card> fourSecondCard = new List<Card> ();
 		firstIndex.Clear ();
 		for (int i = 0; i<secondSet.Count - 2; i++) {
 			if (!firstIndex.Contains (i)) {
@@ -230,22 +230,22 @@ public static class HandRank
 					}
 				}
 				if (repeatNum == 3) {
-					threeSecondCard.Add (secondSet [i]);
+					fourSecondCard.Add (secondSet [i]);
 					break;
 				}
 			}
 		}
 		
-		List<byte> threeFirstValues = getRepeatedCardRank (threeFirstCard);
-		List<byte> threeSecondValues = getRepeatedCardRank (threeSecondCard);
-		threeFirstValues.Sort ();
-		threeFirstValues.Reverse ();
-		threeSecondValues.Sort ();
-		threeSecondValues.Reverse ();
+		List<byte> fourFirstValues = getRepeatedCardRank (fourFirstCard);
+		List<byte> fourSecondValues = getRepeatedCardRank (fourSecondCard);
+		fourFirstValues.Sort ();
+		fourFirstValues.Reverse ();
+		fourSecondValues.Sort ();
+		fourSecondValues.Reverse ();
 		
-		for (int i=0; i<threeFirstValues.Count; i++) {
-			if (threeFirstValues [i] != threeSecondValues [i]) {
-				return threeFirstValues [i] - threeSecondValues [i];
+		for (int i=0; i<fourFirstValues.Count; i++) {
+			if (fourFirstValues [i] != fourSecondValues [i]) {
+				return fourFirstValues [i] - fourSecondValues [i];
 			}
 		}
 		return compareSameHandRankCards (firstSet, secondSet);
