@@ -583,11 +583,11 @@ public static class HandRank
 						newAllCard.Add (allCards [j]);
 					}
 				}
-				HandRankType temp = getFiveCardsBestHand (newAllCard);
-				if (temp > rank) {
-					rank = temp;
+				HandRankType subsetRank = getFiveCardsBestHand (newAllCard);
+				if (subsetRank > rank) {
+					rank = subsetRank;
 					cards = newAllCard;
-				} else if (temp == rank && compareSameHandRankCards (temp, newAllCard, cards) > 0) {
+				} else if (subsetRank == rank && compareSameHandRankCards (subsetRank, newAllCard, cards) > 0) {
 					cards = newAllCard;
 				}
 			}
@@ -601,11 +601,11 @@ public static class HandRank
 						}
 						newAllCard.Add (allCards [k]);
 					}
-					HandRankType temp = getFiveCardsBestHand (newAllCard);
-					if (temp > rank) {
-						rank = temp;
+					HandRankType subsetRank = getFiveCardsBestHand (newAllCard);
+					if (subsetRank > rank) {
+						rank = subsetRank;
 						cards = newAllCard;
-					} else if (temp == rank && compareSameHandRankCards (temp, newAllCard, cards) > 0) {
+					} else if (subsetRank == rank && compareSameHandRankCards (subsetRank, newAllCard, cards) > 0) {
 						cards = newAllCard;
 					}
 				}
