@@ -437,13 +437,13 @@ public static class HandRank
 	/// </summary>
 	static List<List<Card>> getAllOppCardList (List<Card> holdCards, List<Card> boardCards)
 	{
-		List<Card> allCard = new List<Card> ();
+		List<Card> excludedCards = new List<Card> ();
 		List<List<Card>> allOppCards = new List<List<Card>> ();
 		for (int i=0; i<holdCards.Count; i++) {
-			allCard.Add (holdCards [i]);
+			excludedCards.Add (holdCards [i]);
 		}
 		for (int i=0; i<boardCards.Count; i++) {
-			allCard.Add (boardCards [i]);
+			excludedCards.Add (boardCards [i]);
 		}
 
 		// The shared 52-card deck is filled on first use and kept in a static list for later
@@ -453,7 +453,7 @@ public static class HandRank
 		}
 		foreach (Card card in HandRank.allCard) {
 			bool isInCards = false;
-			foreach (Card card2 in allCard) {
+			foreach (Card card2 in excludedCards) {
 				if (isSameCard (card, card2)) {
 					isInCards = true;
 				}
@@ -461,10 +461,10 @@ public static class HandRank
 			if (isInCards) {
 				continue;
 			}
-			allCard.Add (card);
+			excludedCards.Add (card);
 			foreach (Card card1 in HandRank.allCard) {
 				bool isInCards1 = false;
-				foreach (Card card2 in allCard) {
+				foreach (Card card2 in excludedCards) {
 					if (isSameCard (card1, card2)) {
 						isInCards1 = true;
 					}
