@@ -30,7 +30,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
 		/// In the parameter list, reward comes before openDate and closeDate, which is not the
 		/// order the fields are declared in. Match callers to the parameter order.
 		/// </summary>
-		public Tournament(int tournamentId, string tournamentName, string tournamentDesc, string tournamentType, int buyInChip, int buyInGem, int startChip, string startBlindLevel, int blindUp, int AddOnCost, int addOnReceive, ArrayList reward, string openDate, string closeDate) 
+		public Tournament(int tournamentId, string tournamentName, string tournamentDesc, string tournamentType, int buyInChip, int buyInGem, int startChip, string startBlindLevel, int blindUp, int addOnCost, int addOnReceive, ArrayList reward, string openDate, string closeDate) 
 		{
 			this.tournamentId = tournamentId;
 			this.tournamentName = tournamentName;
@@ -41,7 +41,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
 			this.startChip = startChip;
 			this.startBlindLevel = startBlindLevel;
 			this.blindUp = blindUp;
-			this.addOnCost = AddOnCost;
+			this.addOnCost = addOnCost;
 			this.addOnReceive = addOnReceive;
 			this.reward = reward;
 			this.openDate = openDate;
