@@ -92,8 +92,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
         /// </summary>
         public void setPreFlopFoldPercent(Int32 preFlopFoldCount)
         {
-            float result = handPlayed == 0 ? 0 : preFlopFoldCount * 100f / handPlayed;
-            this.preFlopFoldPercent = result;
+            this.preFlopFoldPercent = handPlayed == 0 ? 0 : preFlopFoldCount * 100f / handPlayed;
         }
 
         public float getFlopFoldPercent()
@@ -106,8 +105,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
         /// </summary>
         public void setFlopFoldPercent(Int32 flopFoldCount)
         {
-            float result = handPlayed == 0 ? 0 : flopFoldCount * 100f / handPlayed;
-            this.flopFoldPercent = result;
+            this.flopFoldPercent = handPlayed == 0 ? 0 : flopFoldCount * 100f / handPlayed;
         }
 
         public float getTurnFoldPercent()
@@ -121,8 +119,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
         /// </summary>
         public void setTurnFoldPercent(Int32 turnFoldCount)
         {
-            float result = handPlayed == 0 ? 0 : turnFoldCount * 100f / handPlayed;
-            this.turnFoldPercent = result;
+            this.turnFoldPercent = handPlayed == 0 ? 0 : turnFoldCount * 100f / handPlayed;
         }
 
         public float getRiverFoldPercent()
@@ -136,8 +133,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
         /// </summary>
         public void setRiverFoldPercent(Int32 riverFoldCount)
         {
-            float result = handPlayed == 0 ? 0 : riverFoldCount * 100f / handPlayed;
-            this.riverFoldPercent = result;
+            this.riverFoldPercent = handPlayed == 0 ? 0 : riverFoldCount * 100f / handPlayed;
         }
     
         public float getRaisePercent()
@@ -150,8 +146,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
         /// </summary>
         public void setRaisePercent(Int32 raiseCount)
         {
-            float result = handPlayed == 0 ? 0 : raiseCount * 100f / handPlayed;
-            this.raisePercent = result;
+            this.raisePercent = handPlayed == 0 ? 0 : raiseCount * 100f / handPlayed;
         }
 
         public string getAvgWonPerHand()
