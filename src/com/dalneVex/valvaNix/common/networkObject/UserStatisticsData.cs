@@ -220,7 +220,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
         public List<Card> getBestHand()
         {
             List<Card> bestHandList = new List<Card>();
-            string[] cards = new string[5];
+            string[] cards;
             UnityEngine.Debug.Log("166 : " + bestHand);
             // Only the Split is guarded. A null bestHand ends here and the method returns null,
             // not an empty list.
@@ -243,8 +243,7 @@ namespace com.dalneVex.valvaNix.common.networkObject
                 cards[i] = cards[i].Replace("[", string.Empty);
                 cards[i] = cards[i].Replace("]", string.Empty);
 
-                string[] cardsPlace = new string[2];
-                cardsPlace = cards[i].Split(':');
+                string[] cardsPlace = cards[i].Split(':');
 
                 Card cardToAdd = new Card(Convert.ToByte(cardsPlace[0]), Convert.ToByte(cardsPlace[1]));
                 bestHandList.Add(cardToAdd);
