@@ -11,8 +11,7 @@ namespace com.dalneVex.valvaNix.client.utility
 		/// Accepts only "yyyy-MM-dd HH:mm:ss"; any other format throws FormatException.
 		/// </summary>
 		public static DateTime convertStringToDateTime (string time) {
-			DateTime parsedTime =  DateTime.ParseExact (time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-			return parsedTime;
+			return DateTime.ParseExact (time, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
