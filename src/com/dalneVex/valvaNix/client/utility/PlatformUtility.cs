@@ -71,8 +71,7 @@ namespace com.dalneVex.valvaNix.client.utility
 			float aspec = (float) Screen.width/ Screen.height;
 			if (aspec < 1.5555555555f) {
 				int width = (int) (2390 /aspec); // must check 2390/1536, change when resolution is changed
-				float cameraDistance = (((int)(width/2))*1.73205080757f);
-				return cameraDistance; 
+				return (width/2)*1.73205080757f;
 			}
 			return 1330.215f;
 		}
