@@ -28,12 +28,12 @@ public static class HandRank
 	{
 		if (cards [0].isAce ()) {
 			if (cards [1].isKing ()) {
-				return (byte)(cards [0].getRank ());
+				return cards [0].getRank ();
 			} else {
-				return (byte)(cards [1].getRank ());
+				return cards [1].getRank ();
 			}
 		} else {
-			return (byte)(cards [0].getRank ());
+			return cards [0].getRank ();
 		}
 	}
 	
@@ -69,8 +69,8 @@ public static class HandRank
 		secondValues.Reverse ();
 
 		for (int i = 0; i<firstValues.Count; i++) {
-			if ((int)(firstValues [i] - secondValues [i]) != 0) {
-				return (int)(firstValues [i] - secondValues [i]);
+			if (firstValues [i] - secondValues [i] != 0) {
+				return firstValues [i] - secondValues [i];
 			}
 		}
 		return 0;
@@ -137,7 +137,7 @@ public static class HandRank
 		
 		for (int i=0; i<2; i++) {
 			if (firstDoubleCardValues [i] != secondDoubleCardValues [i]) {
-				return (int)(firstDoubleCardValues [i] - secondDoubleCardValues [i]);
+				return firstDoubleCardValues [i] - secondDoubleCardValues [i];
 			}
 		}
 		return compareSameHandRankCards (firstSet, secondSet);
@@ -200,7 +200,7 @@ public static class HandRank
 	
 	static int compareFourOfKindCard (List<Card> firstSet, List<Card> secondSet)
 	{
-		List<Card> threeFirstCard = new List<Card> ();
+		List<Card> fourFirstCard = new List<Card> ();
 		List<int> firstIndex = new List<int> ();
 		for (int i = 0; i<firstSet.Count - 2; i++) {
 			if (!firstIndex.Contains (i)) {
@@ -212,13 +212,13 @@ public static class HandRank
 					}
 				}
 				if (repeatNum == 3) {
-					threeFirstCard.Add (firstSet [i]);
+					fourFirstCard.Add (firstSet [i]);
 					break;
 				}
 			}
 		}
 		
-		List<Card> threeSecondCard = new List<Card> ();
+		List<Card> fourSecondCard = new List<Card> ();
 		firstIndex.Clear ();
 		for (int i = 0; i<secondSet.Count - 2; i++) {
 			if (!firstIndex.Contains (i)) {
@@ -230,22 +230,22 @@ public static class HandRank
 					}
 				}
 				if (repeatNum == 3) {
-					threeSecondCard.Add (secondSet [i]);
+					fourSecondCard.Add (secondSet [i]);
 					break;
 				}
 			}
 		}
 		
-		List<byte> threeFirstValues = getRepeatedCardRank (threeFirstCard);
-		List<byte> threeSecondValues = getRepeatedCardRank (threeSecondCard);
-		threeFirstValues.Sort ();
-		threeFirstValues.Reverse ();
-		threeSecondValues.Sort ();
-		threeSecondValues.Reverse ();
+		List<byte> fourFirstValues = getRepeatedCardRank (fourFirstCard);
+		List<byte> fourSecondValues = getRepeatedCardRank (fourSecondCard);
+		fourFirstValues.Sort ();
+		fourFirstValues.Reverse ();
+		fourSecondValues.Sort ();
+		fourSecondValues.Reverse ();
 		
-		for (int i=0; i<threeFirstValues.Count; i++) {
-			if (threeFirstValues [i] != threeSecondValues [i]) {
-				return (int)(threeFirstValues [i] - threeSecondValues [i]);
+		for (int i=0; i<fourFirstValues.Count; i++) {
+			if (fourFirstValues [i] != fourSecondValues [i]) {
+				return fourFirstValues [i] - fourSecondValues [i];
 			}
 		}
 		return compareSameHandRankCards (firstSet, secondSet);
@@ -426,7 +426,7 @@ public static class HandRank
 				}
 			}
 		}
-		return (winCount + drawCount / 2f) / (float)(winCount + drawCount + loseCount);
+		return (winCount + drawCount / 2f) / (winCount + drawCount + loseCount);
 	}
 	
 	/// <summary>
@@ -437,13 +437,13 @@ public static class HandRank
 	/// </summary>
 	static List<List<Card>> getAllOppCardList (List<Card> holdCards, List<Card> boardCards)
 	{
-		List<Card> allCard = new List<Card> ();
+		List<Card> excludedCards = new List<Card> ();
 		List<List<Card>> allOppCards = new List<List<Card>> ();
 		for (int i=0; i<holdCards.Count; i++) {
-			allCard.Add (holdCards [i]);
+			excludedCards.Add (holdCards [i]);
 		}
 		for (int i=0; i<boardCards.Count; i++) {
-			allCard.Add (boardCards [i]);
+			excludedCards.Add (boardCards [i]);
 		}
 
 		// The shared 52-card deck is filled on first use and kept in a static list for later
@@ -453,7 +453,7 @@ public static class HandRank
 		}
 		foreach (Card card in HandRank.allCard) {
 			bool isInCards = false;
-			foreach (Card card2 in allCard) {
+			foreach (Card card2 in excludedCards) {
 				if (isSameCard (card, card2)) {
 					isInCards = true;
 				}
@@ -461,10 +461,10 @@ public static class HandRank
 			if (isInCards) {
 				continue;
 			}
-			allCard.Add (card);
+			excludedCards.Add (card);
 			foreach (Card card1 in HandRank.allCard) {
 				bool isInCards1 = false;
-				foreach (Card card2 in allCard) {
+				foreach (Card card2 in excludedCards) {
 					if (isSameCard (card1, card2)) {
 						isInCards1 = true;
 					}
@@ -583,11 +583,11 @@ public static class HandRank
 						newAllCard.Add (allCards [j]);
 					}
 				}
-				HandRankType temp = getFiveCardsBestHand (newAllCard);
-				if (temp > rank) {
-					rank = temp;
+				HandRankType subsetRank = getFiveCardsBestHand (newAllCard);
+				if (subsetRank > rank) {
+					rank = subsetRank;
 					cards = newAllCard;
-				} else if (temp == rank && compareSameHandRankCards (temp, newAllCard, cards) > 0) {
+				} else if (subsetRank == rank && compareSameHandRankCards (subsetRank, newAllCard, cards) > 0) {
 					cards = newAllCard;
 				}
 			}
@@ -601,11 +601,11 @@ public static class HandRank
 						}
 						newAllCard.Add (allCards [k]);
 					}
-					HandRankType temp = getFiveCardsBestHand (newAllCard);
-					if (temp > rank) {
-						rank = temp;
+					HandRankType subsetRank = getFiveCardsBestHand (newAllCard);
+					if (subsetRank > rank) {
+						rank = subsetRank;
 						cards = newAllCard;
-					} else if (temp == rank && compareSameHandRankCards (temp, newAllCard, cards) > 0) {
+					} else if (subsetRank == rank && compareSameHandRankCards (subsetRank, newAllCard, cards) > 0) {
 						cards = newAllCard;
 					}
 				}
