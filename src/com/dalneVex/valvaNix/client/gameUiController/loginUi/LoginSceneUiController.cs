@@ -120,9 +120,9 @@ namespace com.dalneVex.valvaNix.client.gameUiController.loginUi {
 
 		private void sendStoredLogin() {
 			if (gameSettingMgr.getLoginType() == "guest") {
-				accountHdl.guestLogin(SystemInfo.deviceUniqueIdentifier, false, string.Empty, 130);
+				accountHdl.guestLogin(SystemInfo.deviceUniqueIdentifier, false, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
 			} else {
-				accountHdl.accLogin(gameSettingMgr.getUsername(), gameSettingMgr.getPassword(), false, string.Empty, 130);
+				accountHdl.accLogin(gameSettingMgr.getUsername(), gameSettingMgr.getPassword(), false, string.Empty, NetworkConstant.GAME_CLIENT_VERSION);
 			}
 		}
 
