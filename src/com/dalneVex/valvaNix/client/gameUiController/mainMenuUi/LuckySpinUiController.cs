@@ -138,11 +138,11 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
 						int distance = targetPosition - lightPosition;
 
 						if (distance < 0) {
-							distance += 7;
+							distance += numberOfLight;
 						}
 
 						if (distance < 4) {
-							distance += 7;
+							distance += numberOfLight;
 						}
 
 						acceleration = 2.0f * (distance - rotateSpeed*2.0f) / 4;
