@@ -309,7 +309,7 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
 
         private GameObject createRoom(Sfs2X.Entities.Room room)
         {
-            GameObject roomObj = GameObject.Instantiate(roomPrefab, grid.transform) as GameObject;
+            GameObject roomObj = GameObject.Instantiate(roomPrefab, grid.transform);
 
             foreach (UILabel label in roomObj.GetComponentsInChildren<UILabel>())
             {
