@@ -136,7 +136,7 @@ namespace com.dalneVex.valvaNix.client.loadServerTool
                 spectatorCountInRoom = System.Convert.ToInt32(spectatorInRoomLabel.text);
                 randTime = System.Convert.ToInt32(randomTimeLabel.text);
             } catch (Exception e) {
-                loadServerTool.LoadServerTool.logMgr.logError(e.ToString());
+                logMgr.logError(e.ToString());
                 return;
             }
 
