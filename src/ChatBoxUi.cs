@@ -39,21 +39,21 @@ public class ChatBoxUi : MonoBehaviour
 	public void onReleaseScreenLoggerButtonClicked() {
 		float newPosY = Input.touchCount > 0 ? Input.GetTouch(0).position.y : Input.mousePosition.y;
 		bool isOutOfStep = false;
-		bool toUpStr = true;
+		bool isMovingUp = true;
 		// A release above the press point moves the panel up one state. Any other release,
 		// including one with no movement, moves it down one state. Going past either end does
 		// nothing.
 		if(this.tempDragMessageButtonPosY < newPosY) {
 			if(this.currentMessageBoxStep < 3) {
 				this.currentMessageBoxStep++;
-				toUpStr = true;
+				isMovingUp = true;
 			} else {
 				isOutOfStep = true;
 			}
 		} else {
 			if(this.currentMessageBoxStep > 1) {
 				this.currentMessageBoxStep--;
-				toUpStr = false;
+				isMovingUp = false;
 			} else {
 				isOutOfStep = true;
 			}
@@ -73,7 +73,7 @@ public class ChatBoxUi : MonoBehaviour
 				case 2: //show small window quicky;
 						// Going up from closed only reverses the slide. Coming down from full also
 						// shrinks the height back to 300.
-						if(toUpStr) {
+						if(isMovingUp) {
 							tweenPosition.PlayReverse();
 						} else {
 							tweenPosition.PlayReverse();
