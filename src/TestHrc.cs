@@ -21,10 +21,10 @@ public class TestHrc : MonoBehaviour {
     public TestHrc() {}
 	
     public void initialize() {
-        System.Reflection.Assembly ass = System.Reflection.Assembly.GetExecutingAssembly();
+        System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
         // The serializer looks up SFSObject classes in this assembly, so it must be set before the
         // client is created.
-        DefaultSFSDataSerializer.RunningAssembly =ass;
+        DefaultSFSDataSerializer.RunningAssembly =assembly;
 
 		// A client made before is disconnected first, so its socket does not stay open.
 		if (smartFox != null) smartFox.Disconnect();
