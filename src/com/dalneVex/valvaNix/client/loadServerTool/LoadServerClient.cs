@@ -187,8 +187,8 @@ namespace com.dalneVex.valvaNix.client.loadServerTool
         }
 
         private void onExtensionResponse(BaseEvent evt) {
-            ISFSObject objOut = (ISFSObject)evt.Params["params"];
-            logMgr.logIncomingInfo("LoadServerClient.onExtensionResponse " + username + " cmd=" + evt.Params["cmd"] + " params=" + LogUtility.sfsObjectToString(objOut));
+            ISFSObject responseParams = (ISFSObject)evt.Params["params"];
+            logMgr.logIncomingInfo("LoadServerClient.onExtensionResponse " + username + " cmd=" + evt.Params["cmd"] + " params=" + LogUtility.sfsObjectToString(responseParams));
         }
 
         private void onError(BaseEvent evt) {
