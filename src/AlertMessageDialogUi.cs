@@ -63,36 +63,36 @@ public class AlertMessageDialogUi : MonoBehaviour
 		SoundManager.getSingleton().playSoundEffect("lightButtonSfx");
 		VibrationManager.getSingleton().vibrate(0.5f);
 		NGUITools.SetActive(this.gameObject, false);
-		AfterClickedEvent listeners = afterClickedEvent;
-		clearAfterClickedEvent();
-		if(listeners != null) {
-			listeners(true);
-		}
+		answer(true);
 	}
 	
 	/// <summary>
-	/// The dialog is hidden and its listeners cleared before the callback runs, so the handler can
-	/// open the dialog again with a listener of its own.
+	/// The dialog is hidden before the callback runs, so the handler can open the dialog again
+	/// with a listener of its own.
 	/// </summary>
 	public void onYesButtonClicked() {
 		SoundManager.getSingleton().playSoundEffect("lightButtonSfx");
 		VibrationManager.getSingleton().vibrate(0.5f);
 		NGUITools.SetActive(this.gameObject, false);
-		AfterClickedEvent listeners = afterClickedEvent;
-		clearAfterClickedEvent();
-		if(listeners != null) {
-			listeners(true);
-		}
+		answer(true);
 	}
 
 	public void onNoButtonClicked() {
 		SoundManager.getSingleton().playSoundEffect("lightButtonSfx");
 		VibrationManager.getSingleton().vibrate(0.5f);
 		NGUITools.SetActive(this.gameObject, false);
+		answer(false);
+	}
+
+	/// <summary>
+	/// Takes this dialog's listeners and clears them before calling them, so a listener added
+	/// during the call waits for the next answer.
+	/// </summary>
+	private void answer(bool yes) {
 		AfterClickedEvent listeners = afterClickedEvent;
 		clearAfterClickedEvent();
 		if(listeners != null) {
-			listeners(false);
+			listeners(yes);
 		}
 	}
 
