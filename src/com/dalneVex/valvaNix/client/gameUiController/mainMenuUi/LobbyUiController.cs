@@ -175,24 +175,22 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
                     case SORT_TYPE.STAKE:
                         if (sortByStake)
                         {
-                            // A room without a "stake" variable (such as the unlisted lobby room)
-                            // sorts as 0, as createRoom leaves its label empty.
-                            newList = newList.OrderBy(o => o.ContainsVariable("stake") ? o.GetVariable("stake").GetIntValue() : 0).ToList();
+                            newList = newList.OrderBy(o => intVariableOrZero(o, "stake")).ToList();
                         }
                         else
                         {
-                            newList = newList.OrderByDescending(o => o.ContainsVariable("stake") ? o.GetVariable("stake").GetIntValue() : 0).ToList();
+                            newList = newList.OrderByDescending(o => intVariableOrZero(o, "stake")).ToList();
                         }
                         break;
 
                     case SORT_TYPE.BUYIN:
                         if (sortByBuyIn)
                         {
-                            newList = newList.OrderBy(o => o.ContainsVariable("minBuyIn") ? o.GetVariable("minBuyIn").GetIntValue() : 0).ToList();
+                            newList = newList.OrderBy(o => intVariableOrZero(o, "minBuyIn")).ToList();
                         }
                         else
                         {
-                            newList = newList.OrderByDescending(o => o.ContainsVariable("minBuyIn") ? o.GetVariable("minBuyIn").GetIntValue() : 0).ToList();
+                            newList = newList.OrderByDescending(o => intVariableOrZero(o, "minBuyIn")).ToList();
                         }
                         break;
                 }
@@ -382,6 +380,15 @@ namespace com.dalneVex.valvaNix.client.gameUiController.mainMenuUi
             // need to set it for dynamic resize
             NGUITools.SetActive(roomObj, true);
             return roomObj;
+        }
+
+        /// <summary>
+        /// A room without the variable (such as the unlisted lobby room) sorts as 0, as createRoom
+        /// leaves its label empty.
+        /// </summary>
+        private static int intVariableOrZero(Sfs2X.Entities.Room room, string name)
+        {
+            return room.ContainsVariable(name) ? room.GetVariable(name).GetIntValue() : 0;
         }
 
         private void setEnableRoomInShowGrid(float newPos)
